@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class CardMachineTutorialValidator : TutorialValidator {
+    /// <summary>
+    /// Needs 25 gems, map 5 or later, the hometown world and no daily-login dialog on screen.
+    /// </summary>
+    public override bool IsValidated() {
+        return (int)CurrencyManager.gemCount >= 25
+        && HometownManager.currentMapId >= 5
+        && (int)WorldManager.currentWorldType == (int)WorldType.Hometown 
+        && !UIBase.IsUIShown<UIDailyLogins>();
+    }
+    
+    /// <summary>
+    /// Returning players with five unlocked maps skip this step.
+    /// </summary>
+    public override bool IsCompletedForReturnPlayer() {
+        return HometownManager.unlockedMapCount >= 5;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IDeserialized
+{
+	void Deserialized();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// It has no access modifier, so this interface is internal to its assembly.
+/// </summary>
+interface IStunnable
+{
+    void DoStun();
+}

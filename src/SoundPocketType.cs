@@ -1,0 +1,8 @@
+/// <summary>
+/// Additive is 0 and the default.
+/// </summary>
+public enum SoundPocketType
+{
+    Additive,
+    Subtractive,
+}
