@@ -42,7 +42,7 @@ public class AirEnemySpawner : MonoBehaviour {
     int enemyCount = 0;
     // Classic maps past 22 get 1 at wave 9. Past map 23 they also get 3 at wave 12, 2 at waves 15
     // and 18, and 2 on every third wave from 21 on.
-    if (WorldManager.currentWorldType == WorldType.Classic && HometownManager.currentMapId > 22) {
+    if (WorldManager.currentWorldType == WorldType.Hometown && HometownManager.currentMapId > 22) {
       if (wave == 9) {
         enemyCount = 1;
       }
@@ -58,7 +58,7 @@ public class AirEnemySpawner : MonoBehaviour {
         }
       }
     }
-    else if (WorldManager.currentWorldType != WorldType.Classic) {
+    else if (WorldManager.currentWorldType != WorldType.Hometown) {
       if (wave <= 12) {
         yield break;
       }

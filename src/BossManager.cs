@@ -32,7 +32,7 @@ public class BossManager : MonoBehaviour {
     #region Main
     public static bool shouldSpawnDragon {
         get {
-            return WorldManager.currentWorldType == WorldType.Random && 
+            return WorldManager.currentWorldType == WorldType.Hometown && 
                    WorldManager.currentMapId % DRAGON_HOMETOWN_EVERY == 0;
         }
     }
@@ -70,7 +70,7 @@ public class BossManager : MonoBehaviour {
                 }
             }   
         
-        } else if (WorldManager.currentWorldType == WorldType.Random) {
+        } else if (WorldManager.currentWorldType == WorldType.Hometown) {
             var mapId = WorldManager.currentMapId;
             // Applies from map 32, the first multiple of 8 above 30. The wave is 60% of maxWaves,
             // truncated: 25 waves gives wave 15.

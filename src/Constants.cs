@@ -1,4 +1,3 @@
-using _UI.Gadget;
 using CalriRio;
 using System.Collections.Generic;
 
@@ -150,7 +149,7 @@ public class Constants
                                                                                                                                 { ConsumableType.Meteor, 3 },
                                                                                                                               }
                                                                         },
-                                                                        { DealType.Coin, new Dictionary<ConsumableType, int>() { { ConsumableType.Repair, 65 },
+                                                                        { DealType.VideoReward, new Dictionary<ConsumableType, int>() { { ConsumableType.Repair, 65 },
                                                                                                                                  { ConsumableType.Lightning, 45 },
                                                                                                                                  { ConsumableType.Meteor, 30 },
                                                                                                                                }
@@ -168,7 +167,7 @@ public class Constants
                                                                                                                              { ConsumableType.Meteor, 1 },
                                                                                                                            }
                                                                      },
-                                                                     { DealType.Coin, new Dictionary<ConsumableType, int>() { { ConsumableType.Repair, 3 },
+                                                                     { DealType.VideoReward, new Dictionary<ConsumableType, int>() { { ConsumableType.Repair, 3 },
                                                                                                                               { ConsumableType.Lightning, 2 },
                                                                                                                               { ConsumableType.Meteor, 1 },
                                                                                                                             }
@@ -182,7 +181,7 @@ public class Constants
     static public readonly CurrencyItem PRIZE_CONSUMABLE_DEAL_COST = new CurrencyItem(ItemType.Gem, HOUSE_BASE_HP);
 
     /// <summary>
-    /// The Coin deal amounts reuse UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID, which is 40, so moving that
+    /// The VideoReward deal amounts reuse UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID, which is 40, so moving that
     /// unlock map changes these rewards too.
     /// </summary>
     static public readonly Dictionary<DealType, Dictionary<ResourceType, int>> MADNESS_RESOURCE_REWARD_DEAL_BASE_AMOUNT =
@@ -197,7 +196,7 @@ public class Constants
                                                                                                                            { ResourceType.Metal, 20 },
                                                                                                                          }
                                                                      },
-                                                                     { DealType.Coin, new Dictionary<ResourceType, int>() { { ResourceType.Wood, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
+                                                                     { DealType.VideoReward, new Dictionary<ResourceType, int>() { { ResourceType.Wood, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
                                                                                                                             { ResourceType.Stone, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
                                                                                                                             { ResourceType.Metal, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
                                                                                                                           }
@@ -216,7 +215,7 @@ public class Constants
                                                                                                                            { ResourceType.Metal, 4 },
                                                                                                                          }
                                                                      },
-                                                                     { DealType.Coin, new Dictionary<ResourceType, int>() { { ResourceType.Wood, 8 },
+                                                                     { DealType.VideoReward, new Dictionary<ResourceType, int>() { { ResourceType.Wood, 8 },
                                                                                                                             { ResourceType.Stone, 8 },
                                                                                                                             { ResourceType.Metal, 8 },
                                                                                                                           }

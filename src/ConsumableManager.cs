@@ -37,7 +37,7 @@ public static class ConsumableManager {
 	public static bool isUnlimitedConsumableMap {
 		get {
 			return !BossManager.shouldSpawnDragon
-						 && WorldManager.currentWorldType == WorldType.Adventure
+						 && WorldManager.currentWorldType == WorldType.Hometown
 						 && WorldManager.currentMapId % UNLIMITED_CONSUMABLE_EVERY_MAP == 10;
 		}
 	}

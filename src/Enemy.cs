@@ -306,7 +306,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            if ((WorldManager.currentWorldType == WorldType.Static && WaypointManager.isStaticPath))
+            if ((WorldManager.currentWorldType == WorldType.Hometown && WaypointManager.isStaticPath))
             {
                 var waypoint = WaypointManager.GetStaticWaypoint(_currentWaypointIndex);
                 if (waypoint != null)

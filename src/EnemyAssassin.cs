@@ -57,7 +57,7 @@ public class EnemyAssassin : EnemyChicka
         }
         else
         {
-            if (WorldManager.currentWorldType == WorldType.Campaign && WaypointManager.isStaticPath)
+            if (WorldManager.currentWorldType == WorldType.Hometown && WaypointManager.isStaticPath)
             {
                 Waypoint waypoint = WaypointManager.GetStaticWaypoint(_currentWaypointIndex);
                 if (waypoint != null)

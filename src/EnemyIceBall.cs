@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObjectPooling;
 
 public class EnemyIceBall : EnemyBullet
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ObjectPooling;
 
 /// <summary>
 /// A bullet whose collider is pulsed so it hits in bursts separated by rests.

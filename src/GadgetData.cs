@@ -58,7 +58,7 @@ public class GadgetData : Data {
         // may be empty.
         for(var j = 0; j < 3; j++) {
             var requirement = (GadgetType)DataUtils.GetInt (data[i++]);
-            if(requirement != GadgetType.Nothing) {
+            if(requirement != GadgetType.None) {
                 requirementList.Add(requirement);
             }
         }
@@ -80,7 +80,7 @@ public class GadgetData : Data {
             var rd      = ResourceDatabase.GetData(rt);
             var amount  = DataUtils.GetInt (data[i++]);
             // The amount is already consumed here, so skipping keeps the column index correct.
-            if (rd == null || rt == ResourceType.Nothing) {
+            if (rd == null || rt == ResourceType.None) {
                 continue;
             }
             this.resourceRequiredList.Add(new ResourceItem(rd, amount));

@@ -194,7 +194,7 @@ public static class GadgetManager {
         var tempUnlocked = true;
         for (var i = 0; i < requirementList.Count; i++) {
             var requirement = requirementList[i];
-            if (requirement == GadgetType.Nothing) {
+            if (requirement == GadgetType.None) {
                 continue;
             }
             if (!_gadgetItemDict.ContainsKey(requirement) || !_gadgetItemDict[requirement].isOwned) {
@@ -290,7 +290,7 @@ public static class GadgetManager {
         GameSaveManager.SetIntDictionary (GS_GADGETS, tempDict, SyncBehaviour.AutoSync);
     }
     public static void ToggleUI(bool doShow = true) {
-        StateManager.Set(doShow ? State.Gadget : State.Default);
+        StateManager.Set(doShow ? State.Gadget : State.MainMenu);
 
 		if (uiToggledEvent != null) {
 			uiToggledEvent(doShow);
@@ -299,7 +299,7 @@ public static class GadgetManager {
 
     public static bool IsGadgetUnlocked(GadgetType type) {
         // Nothing counts as unlocked, so empty requirement slots never block.
-        if (type == GadgetType.Nothing) {
+        if (type == GadgetType.None) {
             return true;
         }
         return _ownedGadgetItemDict.ContainsKey(type);

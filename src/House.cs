@@ -68,7 +68,7 @@ public class House : Tower {
 
 			int amount = REGULAR_HP_REGEN_AMOUNT;
 			_nextHpGainTime = Time.time + REGULAR_HP_REGEN_TIME;
-			if (WorldManager.currentWorldType == WorldType.Tutorial && StaticMapTutorialValidator.mapIdList.Contains(WorldManager.currentMapId)) {
+			if (WorldManager.currentWorldType == WorldType.Hometown && StaticMapTutorialValidator.mapIdList.Contains(WorldManager.currentMapId)) {
 				bool criticalVal = hp <= maxHp * HOUSE_CRITICAL_HP_PERCENTAGE;
 				if (criticalVal) amount = TUTORIAL_HP_REGEN_AMOUNT;
 				_nextHpGainTime = Time.time + TUTORIAL_HP_REGEN_TIME;

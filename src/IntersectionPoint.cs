@@ -42,7 +42,7 @@ public class IntersectionPoint : CalriRio.Singleton<IntersectionPoint> {
 	/// <summary>
 	/// Confirming a map resets the rotation. The plane argument is not read.
 	/// </summary>
-	private void OnConfirmedMapGenerated(UnityEngine.XR.iOS.ARPlane dump) {
+	private void OnConfirmedMapGenerated(ARPlane dump) {
 		_myTF.localRotation = Quaternion.identity;
 	}
 

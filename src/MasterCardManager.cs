@@ -13,7 +13,7 @@ public static class MasterCardManager {
 
         var gadgetType = EnumUtils.Parse<GadgetType>(temp);
         var gadgetItem = GadgetManager.GetOwnedGadgetItemByType(gadgetType);
-        if (gadgetItem != null && gadgetType != GadgetType.Nothing) {
+        if (gadgetItem != null && gadgetType != GadgetType.None) {
             return gadgetItem.effectAmount;
         }
         return 0f;

@@ -89,7 +89,7 @@ public class NormalWaveManager : WaveManager {
         }
 
         var diff = Mathf.RoundToInt(DifficultyOverTime.GetDifficulty(mapId, wave) * waveMultiplier);
-        if (WorldManager.currentWorldType == WorldType.Classic) {
+        if (WorldManager.currentWorldType == WorldType.Hometown) {
             // The per-map remote scale wins. The global scale applies only when the per-map value
             // is exactly 1, so a per-map 1 cannot override a global value. Diff 40 with scale 1.25
             // gives 50.

@@ -278,7 +278,7 @@ public static class PackManager
         InGameHelperItem inGameHelperItem = InGameHelperManager.lastUsedInGameHelperItem;
         // Runs only after a helper deal was used. Its reward is cast to CardItem without a type
         // check.
-        if (inGameHelperItem == null || inGameHelperItem.dealType == InGameHelperDealType.None)
+        if (inGameHelperItem == null)
         {
             return;
         }

@@ -86,7 +86,7 @@ public class SeaEnemySpawner : CalriRio.Singleton<SeaEnemySpawner>
 	{
 		// Sea enemies come only on regular maps from id 8 up, and never in Whale or Endless
 		// worlds.
-		if (WorldManager.currentWorldType == WorldType.Regular && HometownManager.currentMapId < 8)	return;
+		if (WorldManager.currentWorldType == WorldType.Hometown && HometownManager.currentMapId < 8)	return;
 		if (WorldManager.currentWorldType == WorldType.Whale)								return;
 		if (WorldManager.currentWorldType == WorldType.Endless)								return;
 
@@ -130,7 +130,7 @@ public class SeaEnemySpawner : CalriRio.Singleton<SeaEnemySpawner>
 			// to 8.
 			if (wave == 9) {
 				enemyCount = 1;
-			} else if ((WorldManager.currentWorldType == WorldType.Regular && HometownManager.currentMapId <= 8)) {
+			} else if ((WorldManager.currentWorldType == WorldType.Hometown && HometownManager.currentMapId <= 8)) {
 				// chill
 			} else if (wave > 11 && wave < 15) {
 				enemyCount = 1;

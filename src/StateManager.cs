@@ -1,56 +1,5 @@
 using UnityEngine.Events;
 
-/// <summary>
-/// Values are used as bit positions by StateManager.Compare(int), so reordering or inserting
-/// members changes which states existing masks match.
-/// </summary>
-public enum State
-{
-	None = 0,
-	Loading,
-	Tutorial,
-	Ad,
-	Load,
-	Game,
-	LevelCardAppear,
-	HeroingAnimation,
-	WinLevel,
-	NextLevel,
-	NextWin,
-	Lose,
-	Menu,
-	Collections,
-	Shop,
-	Quests,		
-	CardCollected,
-	Scoreboard,
-	Settings,
-	Upgrades,
-	UI,
-	Friends,
-	SelectLevel,
-	Links,
-	Daily,
-	DailyBonus,
-	Scene2048,
-	Scene2048Tutorial,
-	Life,
-	ChooseCard,
-	ChooseSkin,	
-	ChoosePerk,
-	ChooseAvatar,
-	GiftBox,
-	EndScreen,
-	NotEnoughItem,
-	OnGameServiceAuth,
-	Swipe,
-	ExitApp,
-	Sample_Settings,
-	Sample_Tutorial,
-	ChooseGift,
-	ResourceObtained
-};
-
 public class StateManager
 {
 	public static event UnityAction<State> stateChangedEvent;

@@ -261,7 +261,7 @@ public class UIARMenu : UIBase
     void ToggleCheckARButton()
     {
         bool isAtMainMenu = StateManager.Compare(State.MainMenu);
-        bool isInMap = WorldManager.currentWorldType == WorldType.Overworld;
+        bool isInMap = WorldManager.currentWorldType == WorldType.Hometown;
         bool isAR = WorldManager.currentWorldType == WorldType.AR;
         bool isInDungeon = DungeonManager.isInDungeon;
         // Shown only on the main menu, outside dungeons, in the overworld or the AR world.

@@ -23,7 +23,7 @@ public class UIAnnouncement : UIBase {
     
 	/////// PUBLIC METHODS //////
     public static void ShowRateUs(UnityAction confirmCallBack = null) {
-        Show(LocalizeUtils.Localize(CalriRio.TermCategory.Menu, "King's Letter"), LocalizeUtils.Localize(CalriRio.TermCategory.Menu, "Rate Us Description"), LocalizeUtils.Localize(CalriRio.TermCategory.Setting, "Rate Us"), confirmCallBack);
+        Show(LocalizeUtils.Localize(TermCategory.Menu, "King's Letter"), LocalizeUtils.Localize(TermCategory.Menu, "Rate Us Description"), LocalizeUtils.Localize(TermCategory.Setting, "Rate Us"), confirmCallBack);
     }
 
     public static void Show(string title, string message, string confirmText, UnityAction confirmCallBack = null) {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-using TowerConstruction;
 using CalriRio;
 
 /// <summary>

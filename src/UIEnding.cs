@@ -99,7 +99,7 @@ public class UIEnding : UIGroupedBaseSlots {
 		_waveLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Ending, "Wave: {0}", string.Format("{0}/{1}", _lastGameResult.waveCount, WaveManager.maxWaves));
 		_killCountLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Ending, "Monster Kills: {0}", _lastGameResult.killCount);
 
-		if(WorldManager.currentWorldType == WorldType.TheOldPark || WorldManager.currentWorldType == WorldType.Whale) {
+		if(WorldManager.currentWorldType == WorldType.Hometown || WorldManager.currentWorldType == WorldType.Whale) {
 			_mapIdLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Menu, "Map #{0}", _lastGameResult.mapId);
 		}
 		else {
@@ -210,7 +210,7 @@ public class UIEnding : UIGroupedBaseSlots {
 			_okButtonGO.SetActive(true);
 
 			//Show hand hint for new player
-			_okButtonHandHintGO.SetActive(WorldManager.currentWorldType == WorldType.TheOldPark && HometownManager.unlockedMapCount <= 3);
+			_okButtonHandHintGO.SetActive(WorldManager.currentWorldType == WorldType.Hometown && HometownManager.unlockedMapCount <= 3);
 		}
 	}
 

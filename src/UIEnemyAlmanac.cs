@@ -94,7 +94,7 @@ public class UIEnemyAlmanac : UIScrollSlots {
 		// types are Fast under 20 and Slow over 25. Values in between, including the bounds, show
 		// Normal.
 		string moveFieldString = LocalizeUtils.Localize(TermCategory.Enemy, "Normal");
-		if (_selectedEnemyData.type == EnemyType.NORMAL){
+		if (_selectedEnemyData.type == EnemyType.Land){
 			if (_selectedEnemyData.moveSeconds < 1f){
 				moveFieldString = LocalizeUtils.Localize(TermCategory.Enemy, "Fast");
 			}else if (_selectedEnemyData.moveSeconds > 1.25f){

@@ -59,7 +59,7 @@ public class UIRewardDealSlot : UIBaseSlot {
                 // Ad availability is read only here. The label and mask keep this state until the
                 // slot is initialised again.
                 var ready = AdsManager.IsRewardedVideoAvailable(AdTag.PrizeDeal);
-                _watchTextLabel.text = LocalizeUtils.LocalizeFormat(CalriRio.TermCategory.Shop, ready ? "Free" : "Ad Not Available");
+                _watchTextLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Shop, ready ? "Free" : "Ad Not Available");
                 // When no rewarded video is ready, the mask covers the watch button.
                 _videoRewardMaskGO.SetActive(!ready);
                 break;

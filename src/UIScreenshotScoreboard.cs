@@ -20,7 +20,7 @@ public class UIScreenshotScoreboard : MonoBehaviour
 			// The maximum comes from the current WaveManager, not from the game result.
 			_waveLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Ending, "Wave: {0}", string.Format("{0}/{1}", gameResult.waveCount, WaveManager.maxWaves));
 			_killCountLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Ending, "Monster Kills: {0}", gameResult.killCount);
-			if (WorldManager.currentWorldType == WorldType.Regular ||
+			if (WorldManager.currentWorldType == WorldType.Hometown ||
 			    WorldManager.currentWorldType == WorldType.Whale)
 			{
 				_mapIdLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Menu, "Map #{0}", gameResult.mapId);

@@ -72,7 +72,7 @@ public class UIShareButton : UIBase
 			string mapName = string.Empty;
 
 			// The main world shows "Map #n", while other worlds prefix the localized world name.
-			if(WorldManager.currentWorldType == WorldType.Main)
+			if(WorldManager.currentWorldType == WorldType.Hometown)
 			{
 				mapName = LocalizeUtils.LocalizeFormat(TermCategory.Menu, "Map #{0}", WorldManager.currentMapId);
 			}

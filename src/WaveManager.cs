@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.Events;
-using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CalriRio;
 

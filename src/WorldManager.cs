@@ -97,7 +97,7 @@ public class WorldManager : MonoBehaviour
 
     public static void ToggleUI(bool doShow = true)
     {
-        StateManager.Set(doShow ? State.Setting : State.SelectMap);
+        StateManager.Set(doShow ? State.WorldSelection : State.MainMenu);
 
         if (doShow)
         {

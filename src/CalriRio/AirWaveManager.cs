@@ -57,7 +57,7 @@ namespace CalriRio {
             difficulty = DifficultyOverTime.GetDifficulty(HometownManager.currentMapId - 40, (int)WaveManager.currentWave / 2);
             // Variant cycles 1 to 3, for example wave 10 gives 9 % 3 + 1 = 1.
             var ewList = AirEnemyChooser.GetEnemyWaveDataList(difficulty, ((int)WaveManager.currentWave - 1) % 3 + 1);
-            var airDivider = WorldManager.currentWorldType == WorldType.Classic ? 5 : 2;
+            var airDivider = WorldManager.currentWorldType == WorldType.Hometown ? 5 : 2;
             // At least one group runs. Classic keeps a fifth of the groups (12 gives 2), other
             // worlds keep half.
             var enemyCount = Mathf.Max(1, ewList.Count / airDivider);

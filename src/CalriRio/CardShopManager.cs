@@ -109,7 +109,7 @@ namespace CalriRio
         public static void ToggleUI(bool isShown = true)
         {
             // State is set before listeners are told, so they see the new state.
-            StateManager.Set(isShown ? State.ItemShop : State.Main);
+            StateManager.Set(isShown ? State.CardMachine : State.MainMenu);
 
             if (uiToggledEvent != null)
             {

@@ -60,7 +60,7 @@ namespace CalriRio
             _totalValueLabel.text = packItem.saleValueString;
             _saleValueLabel.text = shopData.costFullString;
             _discountPercLabel.text = LocalizeUtils.LocalizeFormat(TermCategory.Shop, "{0}% Off Sale!",
-                LocalizeUtils.GetSalePercentageString(Mathf.RoundToInt((1f - shopData.cost.currencyAmount / packItem.saleValue) * 100f)));
+                LocalizeUtils.GetSalePercentageString(Mathf.RoundToInt((1f - shopData.cost.floatAmount / packItem.saleValue) * 100f)));
 
             // Produces text like "A + B = total", where the total is the sale value string.
             var priceBreakdownString = string.Join(" + ", packItem.priceBreakdownStrings);

@@ -1,0 +1,6 @@
+public enum CardMachineType
+{
+	Regular,
+	Advance,
+	RewardVideoReward
+}

@@ -1,0 +1,5 @@
+public enum WaterType
+{
+	None,
+	Normal
+}

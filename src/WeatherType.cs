@@ -1,0 +1,6 @@
+public enum WeatherType
+{
+	Sunny,
+	Rainy,
+	Snowy
+}

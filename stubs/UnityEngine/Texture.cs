@@ -1,0 +1,224 @@
+// Stand-in for Unity's Texture, Texture2D, RenderTexture and Sprite (engine not available here): sizes only, blank pixels.
+using System;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    /// <summary>Nothing is drawn, so every pixel is a blank mid grey.</summary>
+    public class Texture2D : Texture
+    {
+        const byte Blank = 128;
+
+        Texture2D() : this(2, 2)
+        {
+        }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            format = textureFormat;
+        }
+
+        public TextureFormat format { get; private set; }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+        }
+
+        public void Apply()
+        {
+        }
+
+        /// <summary>Takes the size of a PNG or JPEG image; returns false for other data.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (null == data)
+            {
+                return false;
+            }
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+            {
+                width = BigEndian(data, 16);
+                height = BigEndian(data, 20);
+                return true;
+            }
+            for (int i = 2; data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8 && i + 9 < data.Length; )
+            {
+                if (data[i] != 0xFF)
+                {
+                    return false;
+                }
+                byte marker = data[i + 1];
+                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                {
+                    height = (data[i + 5] << 8) | data[i + 6];
+                    width = (data[i + 7] << 8) | data[i + 8];
+                    return true;
+                }
+                i += 2 + ((data[i + 2] << 8) | data[i + 3]);
+            }
+            return false;
+        }
+
+        static int BigEndian(byte[] d, int i)
+        {
+            return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3];
+        }
+
+        /// <summary>A real PNG (8-bit RGB) of this texture's size.</summary>
+        public byte[] EncodeToPNG()
+        {
+            MemoryStream raw = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
+            {
+                byte[] row = new byte[1 + 3 * width];
+                for (int i = 1; i < row.Length; i++)
+                {
+                    row[i] = Blank;
+                }
+                for (int y = 0; y < height; y++)
+                {
+                    z.Write(row, 0, row.Length);
+                }
+            }
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+            byte[] header = new byte[13];
+            PutBigEndian(header, 0, width);
+            PutBigEndian(header, 4, height);
+            header[8] = 8;
+            header[9] = 2;
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void PutBigEndian(byte[] d, int i, int v)
+        {
+            d[i] = (byte)(v >> 24);
+            d[i + 1] = (byte)(v >> 16);
+            d[i + 2] = (byte)(v >> 8);
+            d[i + 3] = (byte)v;
+        }
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] body = new byte[4 + data.Length], word = new byte[4];
+            for (int i = 0; i < 4; i++)
+            {
+                body[i] = (byte)type[i];
+            }
+            Array.Copy(data, 0, body, 4, data.Length);
+            PutBigEndian(word, 0, data.Length);
+            s.Write(word, 0, 4);
+            s.Write(body, 0, body.Length);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in body)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+                }
+            }
+            PutBigEndian(word, 0, (int)~crc);
+            s.Write(word, 0, 4);
+        }
+
+        public byte[] EncodeToJPG()
+        {
+            return EncodeToJPG(75);
+        }
+
+        /// <summary>
+        /// A real baseline greyscale JPEG of this texture's size. Mid grey makes every 8x8 block all zero
+        /// after the level shift, so each block is a zero DC difference and an end-of-block code.
+        /// </summary>
+        public byte[] EncodeToJPG(int quality)
+        {
+            MemoryStream s = new MemoryStream();
+            byte[] table = new byte[64];
+            for (int i = 0; i < 64; i++)
+            {
+                table[i] = 1;
+            }
+            s.Write(new byte[] { 0xFF, 0xD8 }, 0, 2);
+            Segment(s, 0xDB, Concat(new byte[] { 0 }, table));
+            Segment(s, 0xC0, new byte[] { 8, (byte)(height >> 8), (byte)height, (byte)(width >> 8), (byte)width, 1, 1, 0x11, 0 });
+            // One code of length 1 for DC category 0, and one for the AC end-of-block (0x00).
+            Segment(s, 0xC4, new byte[] { 0x00, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+            Segment(s, 0xC4, new byte[] { 0x10, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0x00 });
+            Segment(s, 0xDA, new byte[] { 1, 1, 0x00, 0, 63, 0 });
+            // Two zero bits a block; the last byte is padded with ones.
+            int blocks = ((width + 7) / 8) * ((height + 7) / 8), bits = blocks * 2;
+            byte[] scan = new byte[(bits + 7) / 8];
+            if (bits % 8 != 0)
+            {
+                scan[scan.Length - 1] = (byte)(0xFF >> (bits % 8));
+            }
+            s.Write(scan, 0, scan.Length);
+            s.Write(new byte[] { 0xFF, 0xD9 }, 0, 2);
+            return s.ToArray();
+        }
+
+        static byte[] Concat(byte[] a, byte[] b)
+        {
+            byte[] r = new byte[a.Length + b.Length];
+            a.CopyTo(r, 0);
+            b.CopyTo(r, a.Length);
+            return r;
+        }
+
+        static void Segment(Stream s, byte marker, byte[] data)
+        {
+            int length = data.Length + 2;
+            s.Write(new byte[] { 0xFF, marker, (byte)(length >> 8), (byte)length }, 0, 4);
+            s.Write(data, 0, data.Length);
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+        }
+
+        public int depth { get; set; }
+
+        public bool Create()
+        {
+            return true;
+        }
+
+        public void Release()
+        {
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; internal set; }
+    }
+}
