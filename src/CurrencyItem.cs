@@ -45,24 +45,32 @@ public class CurrencyItem : BaseItem
     }
 
     /// <summary>
-    /// The amount with its currency, e.g. "1,500 Coins".
+    /// The currency's name, e.g. "Coins".
     /// </summary>
-    public string amountFullString
+    public string typeLocalizedString
     {
         get
         {
             switch (itemType)
             {
                 case ItemType.Coin:
-                    return string.Format("{0} {1}", amountString, LocalizeUtils.Localize(TermCategory.Shop, "Coins"));
+                    return LocalizeUtils.Localize(TermCategory.Shop, "Coins");
                 case ItemType.Gem:
-                    return string.Format("{0} {1}", amountString, LocalizeUtils.Localize(TermCategory.Shop, "Gems"));
+                    return LocalizeUtils.Localize(TermCategory.Shop, "Gems");
                 case ItemType.RewardedVideo:
-                    return LocalizeUtils.Localize(TermCategory.Shop, "Watch Video");
+                    return LocalizeUtils.Localize(TermCategory.Shop, "Videos");
                 default:
-                    return amountString;
+                    return LocalizeUtils.Localize(TermCategory.Shop, itemType.ToString());
             }
         }
+    }
+
+    /// <summary>
+    /// The amount with its currency, e.g. "1,500 Coins"; a price alone for real money.
+    /// </summary>
+    public string amountFullString
+    {
+        get { return itemType == ItemType.Money ? amountString : string.Format("{0} {1}", amountString, typeLocalizedString); }
     }
 
     /// <summary>

@@ -49,14 +49,24 @@ public static class DateTimeUtils
         PlayerPrefs.SetString(key, dateTime.ToBinary().ToString());
     }
 
-    public static void SetPlayerPrefsToNow(string key)
+    /// <summary>
+    /// Saves the current time and returns it.
+    /// </summary>
+    public static DateTime SetPlayerPrefsToNow(string key)
     {
-        SetPlayerPrefs(key, Now());
+        DateTime dateTime = Now();
+        SetPlayerPrefs(key, dateTime);
+        return dateTime;
     }
 
-    public static void SetPlayerPrefsHoursFromNow(string key, double hours)
+    /// <summary>
+    /// Saves the time the given hours after now and returns it.
+    /// </summary>
+    public static DateTime SetPlayerPrefsHoursFromNow(string key, double hours)
     {
-        SetPlayerPrefs(key, Now().AddHours(hours));
+        DateTime dateTime = Now().AddHours(hours);
+        SetPlayerPrefs(key, dateTime);
+        return dateTime;
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class FloatingLandsLine : FloatingLandsX2 {
     public override void Init() {
         try {
             var tf = MapGenerator.currentWorldBlockTopTF;
-            var scale = SeaEnemySpawner.instance.transform.localScale;
+            var scale = SeaEnemySpawner.s_Instance.transform.localScale;
 
             // Offsets depend on whether each scale axis is even.
             float xOffset = scale.x % 2 == 0 ? 1f : 1.5f;

@@ -9,7 +9,7 @@ public class FloatingLandsLinex2 : FloatingLandsX2 {
     public override void Init() {
         try {
             var tf = MapGenerator.currentWorldBlockTopTF;
-            var scale = SeaEnemySpawner.instance.transform.localScale;
+            var scale = SeaEnemySpawner.s_Instance.transform.localScale;
 
             float xOffset = scale.x % 2 == 0 ? 1f : 0.5f;
             float zOffset = scale.z % 2 == 0 ? 2.5f : 3f;

@@ -15,7 +15,7 @@ public class FloatingLandsX2 : MonoBehaviour, IGadgets {
     public virtual void Init() {
         try {
             var tf = MapGenerator.currentWorldBlockTopTF;
-            var scale = SeaEnemySpawner.instance.transform.localScale;
+            var scale = SeaEnemySpawner.s_Instance.transform.localScale;
             int x = Mathf.CeilToInt(scale.x / 2);
             int z = -Mathf.CeilToInt(scale.z / 2);
             bool isSizeXEven = scale.x % 2 == 0;

@@ -172,7 +172,7 @@ public class UIInGame : UIBase
     }
 
     //================= EXTERNAL  =================	
-    public static void DoToggle(bool doShow, bool isRushMap = false)
+    public static void DoToggle(bool doShow = true, bool isRushMap = false)
     {
         _instance.Toggle(doShow);
 

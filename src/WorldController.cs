@@ -153,7 +153,7 @@ public abstract class WorldController : MonoBehaviour
 	/// <summary>
 	/// The base class ignores percentage.
 	/// </summary>
-	public virtual void ChangeMap(int mapId, float percentage)
+	public virtual void ChangeMap(int mapId, float percentage = 1f)
 	{
 		this.ChangeMap(mapId);
 	}

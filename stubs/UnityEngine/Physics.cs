@@ -12,6 +12,8 @@ namespace UnityEngine
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+        const float ContactOffset = 0.01f;
+
         // Pairs touching at the last step: true for a trigger pair, false for a collision pair.
         static Dictionary<(Collider, Collider), bool> s_Pairs = new Dictionary<(Collider, Collider), bool>();
 
@@ -189,13 +191,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Whether two colliders overlap; normal points from b towards a, depth is how far to push a out.</summary>
+        /// <summary>
+        /// Whether two colliders touch (within Unity's default contact offset, so a body resting on
+        /// another keeps its contact); normal points from b towards a, depth is how far a is inside.
+        /// </summary>
         static bool Touch(Collider a, Collider b, out Vector3 normal, out float depth)
         {
             normal = Vector3.up;
             depth = 0f;
-            Bounds ba = a.bounds, bb = b.bounds;
-            if (!ba.Intersects(bb))
+            Bounds ba = a.bounds, bb = b.bounds, near = bb;
+            near.Expand(ContactOffset * 2f);
+            if (!ba.Intersects(near))
             {
                 return false;
             }
@@ -204,7 +210,7 @@ namespace UnityEngine
                 Collider s = a.IsSphere ? a : b, o = a.IsSphere ? b : a;
                 Vector3 c = s.WorldCenter, p = o.IsSphere ? o.WorldCenter : o.ClosestPoint(c);
                 float r = s.WorldRadius + (o.IsSphere ? o.WorldRadius : 0f), d = Vector3.Distance(c, p);
-                if (d >= r)
+                if (d >= r + ContactOffset)
                 {
                     return false;
                 }
@@ -221,6 +227,10 @@ namespace UnityEngine
             }
             // Boxes (and a sphere centred inside a box): the smallest push that separates the bounds.
             Vector3 overlap = Vector3.Min(ba.max, bb.max) - Vector3.Max(ba.min, bb.min);
+            if (overlap.x <= -ContactOffset || overlap.y <= -ContactOffset || overlap.z <= -ContactOffset)
+            {
+                return false;
+            }
             int axis = overlap.x < overlap.y ? (overlap.x < overlap.z ? 0 : 2) : (overlap.y < overlap.z ? 1 : 2);
             normal = Vector3.zero;
             normal[axis] = ba.center[axis] >= bb.center[axis] ? 1f : -1f;

@@ -21,6 +21,7 @@ namespace UnityEngine
         internal Vector3 _pendingAngular;
         internal int _restSteps;
         bool _hasMove;
+        Vector3 _lastPosition;
         Vector3 _movePosition;
 
         public void AddForce(Vector3 force)
@@ -99,6 +100,11 @@ namespace UnityEngine
                 transform.position = _movePosition;
                 _hasMove = false;
             }
+            // Moving the transform wakes the body, as in Unity.
+            if (isSleeping && transform.position != _lastPosition)
+            {
+                _restSteps = 0;
+            }
             if (isKinematic || isSleeping)
             {
                 _pendingVelocity = _pendingAngular = Vector3.zero;
@@ -131,7 +137,10 @@ namespace UnityEngine
         /// <summary>Moves the body out of a contact along the normal and stops it going in, with friction.</summary>
         internal void Resolve(Vector3 normal, float depth)
         {
-            transform.position += normal * depth;
+            if (depth > 0f)
+            {
+                transform.position += normal * depth;
+            }
             float vn = Vector3.Dot(_velocity, normal);
             if (vn >= 0f)
             {
@@ -155,6 +164,7 @@ namespace UnityEngine
                 if (++_restSteps >= SleepSteps)
                 {
                     _velocity = _angularVelocity = Vector3.zero;
+                    _lastPosition = transform.position;
                 }
             }
             else

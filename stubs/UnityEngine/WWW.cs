@@ -10,11 +10,12 @@ namespace UnityEngine
 {
     /// <summary>
     /// The request starts when built: GET, or POST when built with a form or bytes. A coroutine can
-    /// `yield return` it; it waits until isDone.
+    /// `yield return` it. Frames do not follow the wall clock, so isDone waits for the answer (up to
+    /// the timeout): a run gets its reply at the same frame each time.
     /// </summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient s_Client = new HttpClient();
+        static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         readonly CancellationTokenSource _cancel = new CancellationTokenSource();
         readonly Task _task;
@@ -97,12 +98,19 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                _error = e is OperationCanceledException ? "Aborted" : e.GetBaseException().Message;
+                _error = e is OperationCanceledException ? (_cancel.IsCancellationRequested ? "Aborted" : "Request timeout") : e.GetBaseException().Message;
             }
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return _task.IsCompleted; } }
+        public bool isDone
+        {
+            get
+            {
+                _task.Wait();
+                return true;
+            }
+        }
         public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();

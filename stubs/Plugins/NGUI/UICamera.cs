@@ -1,5 +1,4 @@
-// Stand-in for NGUI's UICamera (NGUI not available here): the UI camera and touch state. Nothing is
-// hit-tested here, so isOverUI and lastWorldPosition keep what a caller (a test) sets.
+// Stand-in for NGUI's UICamera (NGUI not available here): the UI camera and touch state; nothing is hit-tested, so isOverUI and lastWorldPosition keep what a caller (a test) sets.
 using System.Collections.Generic;
 using UnityEngine;
 
