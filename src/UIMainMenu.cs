@@ -93,7 +93,7 @@ public class UIMainMenu : UIBase
         ToggleSideBar(!ARKitManager.isOn && !GoldRushManager.isOn);
     }
 
-    public static void DoToggle(bool doShow)
+    public static void DoToggle(bool doShow = true)
     {
         if (_instance != null)
         {

@@ -14,8 +14,6 @@ namespace CalriRio
 	{
 		public static event UnityAction gameSaveUpdatedEvent;
 
-		private static bool _isSavePending;
-
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			if (!PlayerPrefs.HasKey(key))
@@ -100,19 +98,9 @@ namespace CalriRio
 					break;
 
 				case SyncBehaviour.AutoSync:
-					if (!_isSavePending)
-					{
-						_isSavePending = true;
-						TimeManager.CallOnNextFrame(SavePending);
-					}
+					TimeManager.CallOnNextFrame(PlayerPrefs.Save);
 					break;
 			}
-		}
-
-		private static void SavePending()
-		{
-			_isSavePending = false;
-			PlayerPrefs.Save();
 		}
 	}
 }

@@ -1,0 +1,15 @@
+// Stand-in for Prime31's GoogleSkuInfo (plug-in not available here): a product as the Play store lists it.
+namespace Prime31
+{
+    public class GoogleSkuInfo
+    {
+        public string productId;
+        public string title;
+        public string price;
+
+        public override string ToString()
+        {
+            return string.Format("<GoogleSkuInfo> productId: {0}, title: {1}, price: {2}", productId, title, price);
+        }
+    }
+}
