@@ -5,6 +5,7 @@ public class Constants
 {
     public const string BULLET_PREFAB_LOCATION = "Prefabs/BulletPrefabs/";
     public const string WEAPON_PREFAB_LOCATION = "Weapons/";
+    public const string PERMISSION_WRITE_EXTERNAL_STORAGE = "android.permission.WRITE_EXTERNAL_STORAGE";
 
     static public readonly int[] STARTING_CARDS = new int[] { 1, 17 };
     static public readonly int[] EXP_REQUIREMENTS = new int[] { 5, 5, 5, 5, 5, 5 };

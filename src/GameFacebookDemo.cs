@@ -64,7 +64,7 @@ public class GameFacebookDemo : MonoBehaviourGUI
 		 
 		if( GUILayout.Button( "Show Share Dialog" ) )
 		{
-			GameFacebookManager.ShowShareDialog();
+			GameFacebookManager.ShowShareDialog( Application.productName );
 		}
 	}
 
@@ -72,7 +72,7 @@ public class GameFacebookDemo : MonoBehaviourGUI
 	{
 		if ( GUILayout.Button( "Send Game Request" ) )
 		{
-			GameFacebookManager.SendGameRequest();
+			GameFacebookManager.SendGameRequest( "Send Game Request", Application.productName );
 		}
 		if( GUILayout.Button( "Send Game Request To First 2 Friends" ) )
 		{
@@ -82,7 +82,7 @@ public class GameFacebookDemo : MonoBehaviourGUI
 				GameFacebookState.friendPlayers[ 0 ].id, 
 				GameFacebookState.friendPlayers[ 1 ].id,
 			};
-			GameFacebookManager.SendGameRequest( friendIdsToInviteList: friendIdsToInviteList );
+			GameFacebookManager.SendGameRequest( "Send Game Request", Application.productName, friendIdsToInviteList );
 		}
 		
 		if( GUILayout.Button( "Print Requests" ) )

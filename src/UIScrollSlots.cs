@@ -114,9 +114,10 @@ public class UIScrollSlots : UIBase
         {
             yield break;
         }
-        // The scroll view moves opposite to the slot's place in it.
+        // From the start, the view moves opposite to the slot's place in it.
         Vector3 slotPosition = slot.transform.localPosition + _grid.transform.localPosition;
-        _scrollView.transform.localPosition = new Vector3(-slotPosition.x, -slotPosition.y, _scrollView.transform.localPosition.z);
+        _scrollView.ResetPosition();
+        _scrollView.MoveRelative(new Vector3(-slotPosition.x, -slotPosition.y, 0f));
     }
 
     protected void ToggleRefreshing(bool doShow)

@@ -12,7 +12,8 @@ namespace CalriRio
 
 		public static void Report(Leaderboard leaderboard, long score)
 		{
-			PlayGameCenterManager.Leaderboard serviceLeaderboard = ToServiceLeaderboard(leaderboard);
+			// Maps, the only game leaderboard, is the service's best map completed.
+			PlayGameCenterManager.Leaderboard serviceLeaderboard = PlayGameCenterManager.Leaderboard.BestMapCompleted;
 			string key = PREF_LEADERBOARD + serviceLeaderboard;
 			long best;
 			if (!long.TryParse(PlayerPrefs.GetString(key, "0"), out best) || score > best)
@@ -34,15 +35,6 @@ namespace CalriRio
 			if (!PlayGameCenterManager.isAuthenticated)
 			{
 				PlayGameCenterManager.TryAuthentication(true);
-			}
-		}
-
-		private static PlayGameCenterManager.Leaderboard ToServiceLeaderboard(Leaderboard leaderboard)
-		{
-			switch (leaderboard)
-			{
-				default:
-					return PlayGameCenterManager.Leaderboard.BestMapCompleted;
 			}
 		}
 	}

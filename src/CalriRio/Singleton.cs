@@ -15,6 +15,16 @@ namespace CalriRio
 			get { return null != s_Instance; }
 		}
 
+		public static T Instance
+		{
+			get { return s_Instance; }
+		}
+
+		public static bool exists
+		{
+			get { return s_InstanceExists; }
+		}
+
 		protected virtual void Awake()
 		{
 			s_Instance = (T)this;

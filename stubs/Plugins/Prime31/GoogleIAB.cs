@@ -5,24 +5,36 @@ namespace Prime31
 {
     public static class GoogleIAB
     {
+        static readonly HashSet<string> s_TestPaid = new HashSet<string>();
+
         /// <summary>Billing is supported: the answer comes on a later frame through GoogleIABManager.billingSupportedEvent.</summary>
         public static void init(string publicKey)
         {
             P31Dispatcher.Later(GoogleIABManager.OnBillingSupported);
         }
 
-        /// <summary>Nothing is paid here: the purchase fails on a later frame as cancelled by the user.</summary>
+        /// <summary>Nothing is paid here: on a later frame the purchase fails as cancelled by the user.</summary>
         public static void purchaseProduct(string sku, string developerPayload)
         {
-            P31Dispatcher.Later(() => GoogleIABManager.OnPurchaseFailed("User cancelled (stand-in store: nothing is paid)", GoogleIABManager.BILLING_RESPONSE_RESULT_USER_CANCELED));
+            P31Dispatcher.Later(() =>
+            {
+                if (s_TestPaid.Remove(sku))
+                {
+                    GooglePurchase purchase = new GooglePurchase { productId = sku, orderId = "test-" + sku, purchaseState = GooglePurchase.GooglePurchaseState.Purchased };
+                    purchase.originalJson = MiniJSON.jsonEncode(new Dictionary<string, object> { { "productId", sku }, { "orderId", purchase.orderId }, { "developerPayload", developerPayload } });
+                    GoogleIABManager.OnPurchaseSucceeded(purchase);
+                }
+                else
+                {
+                    GoogleIABManager.OnPurchaseFailed("User cancelled (stand-in store: nothing is paid)", GoogleIABManager.BILLING_RESPONSE_RESULT_USER_CANCELED);
+                }
+            });
         }
 
-        /// <summary>For tests only: answers the purchase of productId as paid, on a later frame.</summary>
+        /// <summary>For tests only: the purchase of productId made this frame (or the next one made) is answered as paid.</summary>
         public static void TestCompletePurchase(string productId)
         {
-            GooglePurchase purchase = new GooglePurchase { productId = productId, orderId = "test-" + productId, purchaseState = GooglePurchase.GooglePurchaseState.Purchased };
-            purchase.originalJson = MiniJSON.jsonEncode(new Dictionary<string, object> { { "productId", productId }, { "orderId", purchase.orderId } });
-            P31Dispatcher.Later(() => GoogleIABManager.OnPurchaseSucceeded(purchase));
+            s_TestPaid.Add(productId);
         }
     }
 }

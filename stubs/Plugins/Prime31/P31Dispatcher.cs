@@ -22,6 +22,12 @@ namespace Prime31
             s_Pending.Add(action);
         }
 
+        /// <summary>Answers still pending when the engine is reset are dropped with it.</summary>
+        void OnDestroy()
+        {
+            s_Pending.Clear();
+        }
+
         void Update()
         {
             Action[] due = s_Pending.ToArray();

@@ -1,0 +1,22 @@
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: plays the Unity player's part. Registers the scenes and prefabs, loads Loader and
+    /// runs the frames for the seconds given (default 5); the engine's Debug prints the log.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
+            Scenes.Register();
+            SceneManager.LoadScene("Loader");
+            Engine.RunSeconds(seconds);
+            return 0;
+        }
+    }
+}
