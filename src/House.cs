@@ -225,7 +225,7 @@ public class House : Tower {
 			base.DoDying();
 		}
 
-		if (HometownManager.unlockedMapCount >= 11 && ARKitManager.isOn == false) ScreenshotCamera.TakeScreenshot(take360Shot: false, shouldSave: false);
+		if (HometownManager.unlockedMapCount >= 11 && ARKitManager.isOn == false) ScreenshotCamera.TakeScreenshot(false, false);
 	}
 
 	protected override void OnPostDying() {
