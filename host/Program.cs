@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 namespace Host
 {
     /// <summary>
-    /// The start: plays the Unity player's part. Registers the scenes and prefabs, loads Loader and
-    /// runs the frames for the seconds given (default 5); the engine's Debug prints the log.
+    /// The start: plays the Unity player's part. Registers the scenes and prefabs, starts the game server's
+    /// stand-in where ServerSettings points, loads Loader and runs the frames for the seconds given (default 5); the engine's Debug prints the log.
     /// </summary>
     public static class Program
     {
@@ -14,8 +14,10 @@ namespace Host
         {
             float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
             Scenes.Register();
+            GameServer.Start(new System.Uri(Resources.Load<ServerSettings>("ServerSettings").domain).Port);
             SceneManager.LoadScene("Loader");
             Engine.RunSeconds(seconds);
+            GameServer.Stop();
             return 0;
         }
     }

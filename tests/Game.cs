@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using CalriRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The game's state is static, as in Unity: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the game as the host does (Loader, then Main), on a fresh save in its own folder.
+    /// </summary>
+    public static class Game
+    {
+        /// <summary>An empty engine and an empty save folder; the scenes and prefabs registered.</summary>
+        public static void Fresh()
+        {
+            Engine.Reset();
+            string path = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
+            PlayerPrefs.DeleteAll();
+            Host.Scenes.Register();
+        }
+
+        /// <summary>Fresh, then loads Loader and runs until the main menu shows (Main active, Loader gone).</summary>
+        public static void Launch()
+        {
+            Fresh();
+            SceneManager.LoadScene("Loader");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
+            Engine.RunFrames(2);
+        }
+    }
+}
