@@ -57,9 +57,10 @@ namespace Host
                 {
                     components.Add(weapon);
                 }
-                Asset(row[4], components.ToArray());
+                Asset(Constants.WEAPON_PREFAB_LOCATION + row[4], components.ToArray());
             }
 
+            Battle.RegisterPrefabs();
             Asset("Spells/Repair");
             Asset("Spells/Lightning", typeof(Lightning));
             Asset("Spells/Meteor", typeof(Meteor));

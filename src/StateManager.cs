@@ -31,8 +31,8 @@ public class StateManager
 	}
 	
 	/// <summary>
-	/// Bit n of the mask stands for the state with value n. For example, (1 &lt;&lt; 5) | (1
-	/// &lt;&lt; 12) matches Game or Menu.
+	/// Bit n of the mask stands for the state with value n. For example, (1 &lt;&lt; 8) | (1
+	/// &lt;&lt; 3) matches Game or MainMenu.
 	/// </summary>
 	public static bool Compare(int checkStateMask)
 	{

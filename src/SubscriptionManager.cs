@@ -31,7 +31,44 @@ public class SubscriptionManager : Singleton<SubscriptionManager>
 			subscribeInfoToggledEvent(doShow, onSubscribed, onCancel);
 	}
 	
+	/// <summary>
+	/// Subscribed while the saved expiring date is still ahead.
+	/// </summary>
+	protected override void Awake()
+	{
+		base.Awake();
+		SetSubscribed(!DateTimeUtils.IsPast(DateTimeUtils.GetPastPlayerPrefs(PREF_EXPIRING_DATE_TIME)));
+	}
+
 	public static void Purchase(UnityAction onSuccess = null, UnityAction onFailed = null)
 	{
+		_subscribeSucceedAction = onSuccess;
+		_subscribeFailedAction = onFailed;
+		BillingManager.Purchase(s_Instance._subscriptionProductId, OnPurchaseSucceed, OnPurchaseFailed);
+	}
+
+	/// <summary>
+	/// A paid subscription runs one month from now.
+	/// </summary>
+	private static void OnPurchaseSucceed()
+	{
+		DateTimeUtils.SetPlayerPrefs(PREF_EXPIRING_DATE_TIME, DateTimeUtils.Now().AddMonths(1));
+		PlayerPrefs.Save();
+		SetSubscribed(true);
+		if (_subscribeSucceedAction != null)
+			_subscribeSucceedAction();
+	}
+
+	private static void OnPurchaseFailed()
+	{
+		if (_subscribeFailedAction != null)
+			_subscribeFailedAction();
+	}
+
+	private static void SetSubscribed(bool subscribed)
+	{
+		isSubscribed = subscribed;
+		if (subscribeStateUpdatedEvent != null)
+			subscribeStateUpdatedEvent(subscribed);
 	}
 }

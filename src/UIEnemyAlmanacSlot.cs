@@ -61,6 +61,6 @@ public class UIEnemyAlmanacSlot : UISlot {
 	private void ToggleUnlock(bool isUnlock) {
 		if (_lockMaskGO == null) return;
 		
-		_lockMaskGO.SetActive(false);
+		_lockMaskGO.SetActive(!isUnlock);
 	}
 }

@@ -201,8 +201,8 @@ public class UIGift : UIBase {
 	}
 
 	public void OnGiftClick() {
-		// The ad is only offered while the status is Open.
-		if(_currentStatus != RewardStatus.Open)
+		// The ad is only offered while the gift is ready (Idle).
+		if(_currentStatus != RewardStatus.Idle)
 			return;
 
 		// This is set before the ad so canShow stays true; CancelReward clears it.

@@ -159,7 +159,7 @@ public class UIInputBox : UIBase
 
 			// trim for illegal length
 			string newString = _textInput.value;
-			if (newString.Length > _inputBox.allowedCharacters)
+			if (_inputBox.allowedCharacters > 0 && newString.Length > _inputBox.allowedCharacters)
 			{
 				newString = newString.Remove(_inputBox.allowedCharacters);
 			}

@@ -557,28 +557,31 @@ public class UIMessage : UIBase
 	/// </summary>
 	public void OnConfirmClick()
 	{
+		UnityEngine.Events.UnityAction action = _confirmAction;
 		Hide();
-		if (_confirmAction != null)
+		if (action != null)
 		{
-			_confirmAction();
+			action();
 		}
 	}
 
 	public void OnCancelClick()
 	{
+		UnityEngine.Events.UnityAction action = _cancelledAction;
 		Hide();
-		if (_cancelledAction != null)
+		if (action != null)
 		{
-			_cancelledAction();
+			action();
 		}
 	}
 
 	public void OnExtraClick()
 	{
+		UnityEngine.Events.UnityAction action = _extraAction;
 		Hide();
-		if (_extraAction != null)
+		if (action != null)
 		{
-			_extraAction();
+			action();
 		}
 	}
 }

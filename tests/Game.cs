@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using CalriRio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,14 +16,22 @@ namespace Tests
     /// </summary>
     public static class Game
     {
-        /// <summary>An empty engine and an empty save folder; the scenes and prefabs registered.</summary>
+        /// <summary>An empty engine, log and save folder; the scenes and prefabs registered.</summary>
         public static void Fresh()
         {
             Engine.Reset();
+            Debug.logLines.Clear();
             string path = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
             PlayerPrefs.DeleteAll();
+            // The save's statics outlive Engine.Reset: the game's own reload empties them.
+            GameSaveManager.LoadPlayGameCenterGameSave();
+            GameManager.isInGame = false;
+            // The deck is read once a run, by CardManager's static constructor: read it from the fresh save.
+            ((System.Collections.IDictionary)typeof(CardManager).GetField("_deckCardsDict", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            typeof(CardManager).GetMethod("LoadDeck", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            DungeonManager.ClearDungeon();
             Host.Scenes.Register();
         }
 

@@ -138,9 +138,9 @@ namespace CalriRio {
                 
                 //记录花费购物金额
                 if (!string.IsNullOrEmpty(shopData.productId)) {
-                    // Only items with a product id add to the total, adding cost.amount in
+                    // Only items with a product id add to the total, adding the cost in
                     // real-money units.
-                    _totalRealMoneyPurchased += shopData.cost.amount;
+                    _totalRealMoneyPurchased += shopData.cost.floatAmount;
                 }
 
                 //Analytics

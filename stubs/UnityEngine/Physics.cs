@@ -79,9 +79,13 @@ namespace UnityEngine
             List<Collider> all = Live();
             int n = all.Count;
             Rigidbody[] bodies = new Rigidbody[n];
+            Bounds[] box = new Bounds[n], near = new Bounds[n];
             for (int i = 0; i < n; i++)
             {
                 bodies[i] = all[i].attachedRigidbody;
+                // Bounds taken once a step, and widened by the contact offset, so far pairs are skipped cheaply.
+                box[i] = near[i] = all[i].bounds;
+                near[i].Expand(ContactOffset * 2f);
             }
 
             Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
@@ -95,13 +99,13 @@ namespace UnityEngine
                 for (int j = 0; j < n; j++)
                 {
                     Collider b = all[j];
-                    if (j == i || bodies[j] == bodies[i] || (null != bodies[j] && j < i))
+                    if (j == i || bodies[j] == bodies[i] || (null != bodies[j] && j < i) || !near[i].Intersects(near[j]))
                     {
                         continue;
                     }
                     Vector3 normal;
                     float depth;
-                    if (!Touch(a, b, out normal, out depth))
+                    if (!Touch(a, b, out normal, out depth, box[i], box[j]))
                     {
                         continue;
                     }
@@ -121,6 +125,15 @@ namespace UnityEngine
                         if (bMoves)
                         {
                             bodies[j].Resolve(-normal, depth * share);
+                        }
+                        // The pushed bodies' colliders have moved: their bounds are taken again.
+                        for (int k = 0; k < n; k++)
+                        {
+                            if (null != bodies[k] && ((aMoves && bodies[k] == bodies[i]) || (bMoves && bodies[k] == bodies[j])))
+                            {
+                                box[k] = near[k] = all[k].bounds;
+                                near[k].Expand(ContactOffset * 2f);
+                            }
                         }
                     }
                     (Collider, Collider) key = s_Pairs.ContainsKey((b, a)) ? (b, a) : (a, b);
@@ -195,11 +208,11 @@ namespace UnityEngine
         /// Whether two colliders touch (within Unity's default contact offset, so a body resting on
         /// another keeps its contact); normal points from b towards a, depth is how far a is inside.
         /// </summary>
-        static bool Touch(Collider a, Collider b, out Vector3 normal, out float depth)
+        static bool Touch(Collider a, Collider b, out Vector3 normal, out float depth, Bounds ba, Bounds bb)
         {
             normal = Vector3.up;
             depth = 0f;
-            Bounds ba = a.bounds, bb = b.bounds, near = bb;
+            Bounds near = bb;
             near.Expand(ContactOffset * 2f);
             if (!ba.Intersects(near))
             {

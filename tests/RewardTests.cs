@@ -1,0 +1,285 @@
+using System;
+using System.Linq;
+using CalriRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The economy around battles: energy, the energy shop, consumables, gadgets, the daily login,
+    /// gifts, the ending's rewards and the revive.
+    /// </summary>
+    public class RewardTests
+    {
+        static int _logStart;
+
+        /// <summary>
+        /// Game.Launch with the static managers reloaded from the fresh save before the scenes load
+        /// (the game's own reload), then on until the first battle has started.
+        /// </summary>
+        static void Launch()
+        {
+            _logStart = Debug.logLines.Count;
+            Game.Fresh();
+            GameSaveManager.LoadPlayGameCenterGameSave();
+            Engine.RunFrames(3);
+            bool started = false;
+            UnityEngine.Events.UnityAction onStarted = () => started = true;
+            GameManager.gameStartedEvent += onStarted;
+            SceneManager.LoadScene("Loader");
+            bool ran = Engine.RunUntil(() => started, 600);
+            GameManager.gameStartedEvent -= onStarted;
+            Assert.True(ran);
+            Engine.RunSeconds(1f);
+        }
+
+        /// <summary>The screen or part of type T in the scene, shown or not.</summary>
+        static T UI<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>Wins the running battle with three stars and waits for the ending screen.</summary>
+        static UIEnding WinBattle()
+        {
+            UI<UIInGame>().OnPassGameClick();
+            UIEnding ending = UI<UIEnding>();
+            Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
+            return ending;
+        }
+
+        /// <summary>Opens the three chests (the madness one with its free deal) and leaves the ending for the main menu.</summary>
+        static void CollectAndLeave(UIEnding ending)
+        {
+            UIRewardSlot[] chests = ending.GetComponentsInChildren<UIRewardSlot>();
+            chests[0].OnClick();
+            chests[1].OnClick();
+            chests[2].OnClick();
+            UIRewardDeals deals = UI<UIRewardDeals>();
+            Assert.True(Engine.RunUntil(() => deals.isShown, 30));
+            deals.GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            Engine.RunSeconds(1f);
+            ending.OnBackClick();
+            Assert.True(Engine.RunUntil(() => StateManager.currentState == State.MainMenu, 300));
+        }
+
+        static void NoExceptions()
+        {
+            Assert.DoesNotContain(Debug.logLines.Skip(_logStart), line => line.StartsWith("[Exception]"));
+        }
+
+        [Fact]
+        public void AGameStartTakesOneEnergyAndWithoutEnergyNoBattleStarts()
+        {
+            Launch();
+            Assert.Equal(EnergyManager.maxEnergy - 1, EnergyManager.energyCount);
+
+            CollectAndLeave(WinBattle());
+
+            while (EnergyManager.ConsumeEnergy())
+            {
+            }
+            bool shopAsked = false;
+            UnityEngine.Events.UnityAction<bool> onShop = doShow => shopAsked = doShow;
+            EnergyManager.shopUIToggledEvent += onShop;
+            UI<UIStartButtons>().OnStartGameClick();
+            UI<UIPrepareGame>().OnStartGameClick();
+            Engine.RunSeconds(3f);
+            EnergyManager.shopUIToggledEvent -= onShop;
+
+            Assert.True(shopAsked);
+            Assert.False(GameManager.isInGame);
+            Assert.NotEqual(State.Game, StateManager.currentState);
+            Assert.Equal(0, EnergyManager.energyCount);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void EnergyComesBackOneEveryFiveMinutesUpToTheMaximum()
+        {
+            Game.Fresh();
+            PlayerPrefs.SetInt("Energy", 0);
+            DateTimeUtils.SetPlayerPrefs("EnergyLastRefillDateTime", DateTimeUtils.Now().AddSeconds(-(2 * EnergyManager.REFILL_SECONDS + 10)));
+            Assert.Equal(2, EnergyManager.energyCount);
+            Assert.Equal(2, EnergyManager.energyCount);
+
+            DateTimeUtils.SetPlayerPrefs("EnergyLastRefillDateTime", DateTimeUtils.Now().AddHours(-10));
+            Assert.Equal(EnergyManager.maxEnergy, EnergyManager.energyCount);
+        }
+
+        [Fact]
+        public void TheEnergyShopSellsCoffeeForGemsAndRefusesWhenShort()
+        {
+            Launch();
+            ShopData potOfCoffee = ShopDatabase.GetDatasByItemType(ItemType.Energy).First(d => d.cost.itemType == ItemType.Gem);
+            GameObject slotGO = NGUITools.AddChild(GameObject.Find("UI Root"), Host.Prefabs.Slot(typeof(UIEnergyShopSlot)));
+            slotGO.GetComponent<UIEnergyShopSlot>().InitSlot(new ShopItem(potOfCoffee));
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, potOfCoffee.cost.amount));
+            int energy = EnergyManager.energyCount;
+
+            slotGO.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            Assert.Equal(energy + potOfCoffee.amount, EnergyManager.energyCount);
+            Assert.Equal(0, CurrencyManager.gemCount);
+
+            slotGO.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            Assert.Equal(energy + potOfCoffee.amount, EnergyManager.energyCount);
+            Assert.True(UIBase.IsUIShown<UIMessage>());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AConsumableBoughtIsUsedInBattleAndAnEmptyOneOffersTheShop()
+        {
+            Launch();
+            ShopData repairShop = ShopDatabase.GetDatasByItemType(ItemType.Consumable).First(d => d.name == "Repair");
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, repairShop.cost.amount));
+            ShopManager.TryPurchase(new ShopItem(repairShop), null);
+            ConsumableItem repair = ConsumableManager.GetConsumableItem(ConsumableType.Repair);
+            Assert.Equal(1, repair.amount);
+            Assert.Equal(0, CurrencyManager.gemCount);
+
+            int used = 0;
+            UnityEngine.Events.UnityAction<BaseItem> onUsed = item => used++;
+            ConsumableManager.consumableUsedEvent += onUsed;
+            UIConsumableSlot slot = UI<UIConsumables>().GetComponentsInChildren<UIConsumableSlot>(true).First(s => s.name == "Repair");
+            slot.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            Assert.Equal(0, repair.amount);
+            Assert.Equal(1, used);
+
+            slot.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            ConsumableManager.consumableUsedEvent -= onUsed;
+            Assert.Equal(1, used);
+            Assert.True(UIBase.IsUIShown<UIMessage>());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AVictoryGivesAChestPerStarAndOpeningThemAddsTheRewards()
+        {
+            Launch();
+            UIEnding ending = WinBattle();
+            UIRewardSlot[] chests = ending.GetComponentsInChildren<UIRewardSlot>();
+
+            // A first victory on map 1: two coins, a gem, and a card deal picked from the madness chest.
+            chests[0].OnClick();
+            Assert.Equal(Constants.REWARD_BASE_COIN_AMOUNT, CurrencyManager.coinCount);
+            chests[1].OnClick();
+            Assert.Equal(Constants.BONUS_REWARD_BASE_GEM_AMOUNT, CurrencyManager.gemCount);
+            chests[2].OnClick();
+            UIRewardDeals deals = UI<UIRewardDeals>();
+            Assert.True(Engine.RunUntil(() => deals.isShown, 30));
+            UIRewardDealSlot freeDeal = deals.GetComponentsInChildren<UIRewardDealSlot>()[0];
+            int cardCount = CardManager.totalCards;
+            freeDeal.OnClick();
+            Assert.False(deals.isShown);
+            Assert.Equal(cardCount + 1, CardManager.totalCards);
+
+            Engine.RunSeconds(1f);
+            ending.OnBackClick();
+            Assert.True(Engine.RunUntil(() => StateManager.currentState == State.MainMenu, 300));
+            Assert.Equal(Constants.REWARD_BASE_COIN_AMOUNT, CurrencyManager.coinCount);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AReviveIsRefusedWhenShortOfGemsAndTakesThemOtherwise()
+        {
+            Launch();
+            ReviveManager.ShowAskRevive();
+            UIRevive revive = UI<UIRevive>();
+            Assert.True(revive.isShown);
+            int cost = ReviveManager.reviveGemCost.amount;
+
+            revive.OnGemReviveClick();
+            Assert.True(revive.isShown);
+            Assert.True(UIBase.IsUIShown<UIMessage>());
+            Assert.Equal(cost, ReviveManager.reviveGemCost.amount);
+
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, cost));
+            revive.OnGemReviveClick();
+            Assert.False(revive.isShown);
+            Assert.Equal(0, CurrencyManager.gemCount);
+            Assert.True(ReviveManager.reviveGemCost.amount > cost);
+            Assert.True(GameManager.isInGame);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AGadgetIsBoughtWithResourcesAndRefusedWhenShort()
+        {
+            Launch();
+            GadgetItem gadget = null;
+            UnityEngine.Events.UnityAction<string, BaseItem, System.Collections.Generic.List<ResourceItem>> onConfirm = (title, item, required) => gadget = (GadgetItem)item;
+            ResourceManager.confirmShownEvent += onConfirm;
+            UIGadgetSlot slot = UI<UIGadgets>().GetComponentsInChildren<UIGadgetSlot>(true).First(s => s.name == "GadgetSlotGold Master");
+            slot.OnClick();
+            UI<UIGadgets>().OnPurchaseSelectedGadget();
+            ResourceManager.confirmShownEvent -= onConfirm;
+            Assert.Equal(GadgetType.GoldMaster, gadget.gadgetData.type);
+
+            // The confirmation's OK, short of resources: nothing is taken.
+            GadgetManager.PurchaseGadgetCheck(gadget);
+            Assert.False(gadget.isOwned);
+
+            foreach (ResourceItem required in gadget.resourceRequiredList)
+            {
+                ResourceManager.Add(required.resourceType, required.amount);
+            }
+            CurrencyManager.AddCurrency(gadget.cost);
+            GadgetManager.PurchaseGadgetCheck(gadget);
+            Assert.True(gadget.isOwned);
+            Assert.All(gadget.resourceRequiredList, required => Assert.Equal(0, ResourceManager.GetResourceAmount(required.resourceType)));
+            Assert.Equal(0, CurrencyManager.coinCount);
+            Assert.Same(gadget, GadgetManager.GetOwnedGadgetItemByType(GadgetType.GoldMaster));
+            Assert.Equal(1, gadget.level);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TheDailyLoginRewardIsClaimedOnceADay()
+        {
+            Launch();
+            HometownManager.UnlockMapTo(6);
+            CollectAndLeave(WinBattle());
+            UIDailyLogins dailyLogins = UI<UIDailyLogins>();
+            Assert.True(Engine.RunUntil(() => dailyLogins.isShown, 300));
+            int coins = CurrencyManager.coinCount;
+
+            dailyLogins.OnClaimClick();
+            Assert.False(dailyLogins.isShown);
+            Assert.Equal(coins + DailyLoginManager.rewardItems[0].amount, CurrencyManager.coinCount);
+            Assert.Equal(1, DailyLoginManager.cycleDay);
+
+            DailyLoginManager.ToggleUI();
+            dailyLogins.OnClaimClick();
+            Assert.Equal(coins + DailyLoginManager.rewardItems[0].amount, CurrencyManager.coinCount);
+            Assert.Equal(1, DailyLoginManager.cycleDay);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TheGiftChestNeedsAVideoAndAGiftIsOpenedOnce()
+        {
+            Launch();
+            HometownManager.UnlockMapTo(5);
+            CollectAndLeave(WinBattle());
+            Engine.RunSeconds(16f);
+            // No rewarded video in this build: the gift chest is not offered.
+            Assert.False(UI<UIGift>().isShown);
+
+            int coins = CurrencyManager.coinCount;
+            GiftManager.giftItem = new CurrencyItem(ItemType.Coin, 500);
+            GiftManager.OpenGift();
+            GiftManager.OpenGift();
+            Assert.Equal(coins + 500, CurrencyManager.coinCount);
+            Assert.Null(GiftManager.giftItem);
+            NoExceptions();
+        }
+    }
+}
