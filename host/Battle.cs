@@ -6,7 +6,7 @@ namespace Host
     /// <summary>
     /// The battle's scene content and prefabs: the map blocks the generators stack (ground layer 12,
     /// with the ClickDetection of their placement), the tap catcher of the play field, the build
-    /// indicators, the bolt the ballistas fire and the parts of the tower prefabs.
+    /// indicators, the bolts, rocks and smashes the turrets fire and the parts of the tower prefabs.
     /// </summary>
     public static class Battle
     {
@@ -18,7 +18,11 @@ namespace Host
         public static void RegisterPrefabs()
         {
             _blockTop = Block("Scene/BlockTop", CardData.PlacementType.TopBlock);
-            _blockSide = Block("Scene/BlockSide", CardData.PlacementType.SideBlock);
+            Faces(_blockTop.transform);
+            // A side block is built on only through its faces.
+            _blockSide = Prefab("Scene/BlockSide", typeof(BoxCollider));
+            _blockSide.layer = GroundLayer;
+            Faces(_blockSide.transform);
             // The generator puts path tiles on layer 13; their tappable top is a child on the ground layer.
             _blockPath = Prefab("Scene/BlockPath");
             Transform pathTop = Block("Scene/BlockPathTop", CardData.PlacementType.Path).transform;
@@ -33,6 +37,27 @@ namespace Host
             bolt.GetComponent<Bullet>().explosionOnDamage = false;
             bolt.GetComponent<SelfDeactivator>().duration = 2f;
 
+            // The rockfall's rock: a falling trigger on the bullet layer with a solid body to land and roll
+            // on, gone once it stops (or after 3 s).
+            GameObject rock = Prefab(Constants.BULLET_PREFAB_LOCATION + "Rock", typeof(Rigidbody), typeof(SphereCollider), typeof(Boulder), typeof(SelfDeactivator));
+            rock.layer = BulletLayer;
+            rock.GetComponent<SphereCollider>().isTrigger = true;
+            rock.GetComponent<SphereCollider>().radius = 0.3f;
+            rock.GetComponent<Boulder>().attackType = AttackType.Boulder;
+            rock.GetComponent<Boulder>().explosionOnDamage = false;
+            rock.GetComponent<SelfDeactivator>().duration = 3f;
+            Scenes.New("Body", rock.transform, typeof(SphereCollider)).GetComponent<SphereCollider>().radius = 0.25f;
+            rock.transform.Find("Body").gameObject.layer = IgnoreRaycastLayer;
+
+            // The hammer's smash: a short blunt blow that stuns.
+            GameObject smash = Prefab(Constants.BULLET_PREFAB_LOCATION + "Smash", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(Stunner), typeof(SelfDeactivator));
+            smash.layer = BulletLayer;
+            smash.GetComponent<Rigidbody>().useGravity = false;
+            smash.GetComponent<SphereCollider>().isTrigger = true;
+            smash.GetComponent<Bullet>().attackType = AttackType.Blunt;
+            smash.GetComponent<Bullet>().explosionOnDamage = false;
+            smash.GetComponent<SelfDeactivator>().duration = 0.4f;
+
             foreach (string[] row in Rows("Data/Card"))
             {
                 GameObject tower = Resources.Load<GameObject>(Constants.WEAPON_PREFAB_LOCATION + row[4]);
@@ -40,16 +65,36 @@ namespace Host
                 {
                     continue;
                 }
+                float range = float.Parse(row[13], System.Globalization.CultureInfo.InvariantCulture);
                 if (tower.GetComponent<Ballista>() != null)
                 {
                     BallistaParts(tower, bolt);
                 }
                 else if (row[5] == "Block")
                 {
-                    // A block is built like a tower and is a top surface for the next one.
+                    // A block is built like a tower and is a top surface (and four side ones) for the next one.
                     tower.AddComponent<Weapon>();
                     tower.AddComponent<ClickDetection>().placementType = CardData.PlacementType.TopBlock;
                     tower.layer = GroundLayer;
+                    Faces(tower.transform);
+                }
+                else if (tower.GetComponent<Rockfall>() != null)
+                {
+                    TurretParts(tower, row[5] == "Hammer" ? smash : rock, range, row[5] == "Hammer" ? 6f : 5f);
+                }
+                else if (tower.GetComponent<BeamWeapon>() != null)
+                {
+                    BeamParts(tower, row[4]);
+                }
+                else if (tower.GetComponent<WeaponWithDamage>() != null)
+                {
+                    HolderParts(tower, row[5], range);
+                }
+                else if (row[5] == "Wall")
+                {
+                    // Enemies stop at a wall and attack it until it falls (its weapon only lets it be built).
+                    tower.AddComponent<Weapon>();
+                    tower.GetComponent<Tower>().isWall = true;
                 }
                 if (row[8] == "TopBlock")
                 {
@@ -82,6 +127,159 @@ namespace Host
             Scenes.Set(ballista, "_rocketMaker", rocketMaker);
         }
 
+        /// <summary>
+        /// The rockfall's and the hammer's turret: its RocketMaker throws the bullet from an aimer (a trigger
+        /// of the card's range, a little out from the wall) at the first enemy in range.
+        /// </summary>
+        static void TurretParts(GameObject tower, GameObject bullet, float range, float speed)
+        {
+            GameObject turret = Part(tower, "_turretTF");
+            turret.layer = IgnoreRaycastLayer;
+            turret.transform.localPosition = Vector3.up * 0.5f;
+            SphereCollider aim = turret.AddComponent<SphereCollider>();
+            aim.isTrigger = true;
+            aim.radius = range;
+            Part(tower, "_bulletAimTF").transform.SetParent(turret.transform, false);
+            turret.transform.Find("_bulletAimTF").localPosition = Vector3.forward;
+
+            RocketMaker rocketMaker = tower.GetComponent<RocketMaker>();
+            Scenes.Set(rocketMaker, "_bulletPrefab", bullet.transform);
+            Scenes.Set(rocketMaker, "_enemyAimer", turret.AddComponent<EnemyAimer>());
+            Scenes.Set(rocketMaker, "_bulletSpeed", speed);
+        }
+
+        /// <summary>
+        /// The beam towers: the beam holder carries the aim collider (resized to the card's range) with the
+        /// beam of the tower: the laser's LazerBeam, the fire tower's FireBeam, the ice tower's slowing
+        /// DamageOverTime.
+        /// </summary>
+        static void BeamParts(GameObject tower, string prefabName)
+        {
+            GameObject holder = Part(tower, "_beamHolderGO");
+            holder.transform.localPosition = Vector3.up;
+            GameObject beam = Part(tower, "_aimCollider");
+            beam.transform.SetParent(holder.transform, false);
+            beam.GetComponent<SphereCollider>().isTrigger = true;
+            if (prefabName.StartsWith("Laser"))
+            {
+                beam.layer = IgnoreRaycastLayer;
+                beam.AddComponent<LazerBeam>();
+                return;
+            }
+            beam.layer = BulletLayer;
+            if (prefabName.StartsWith("Fire"))
+            {
+                beam.AddComponent<FireBeam>().attackType = AttackType.Elemental;
+            }
+            else
+            {
+                DamageOverTime frost = beam.AddComponent<DamageOverTime>();
+                frost.attackType = AttackType.Elemental;
+                frost.slow = true;
+            }
+        }
+
+        /// <summary>
+        /// The weapons whose holder is shown while firing: the trap's FireTrap over the path tile, the
+        /// spinner's blades (a DamageOverTime of the card's range) and the bomb's fuse, which shows the
+        /// blast (of the card's range) when an enemy comes near; the blast despawns the bomb.
+        /// </summary>
+        static void HolderParts(GameObject tower, string group, float range)
+        {
+            GameObject holder = Part(tower, "weaponHolder");
+            if (group == "Trap")
+            {
+                holder.layer = BulletLayer;
+                holder.AddComponent<BoxCollider>().isTrigger = true;
+                holder.AddComponent<FireTrap>().GetComponent<Bullet>().explosionOnDamage = false;
+            }
+            else if (group == "Spinner")
+            {
+                holder.layer = BulletLayer;
+                SphereCollider blades = holder.AddComponent<SphereCollider>();
+                blades.isTrigger = true;
+                blades.radius = range;
+                holder.AddComponent<DamageOverTime>().explosionOnDamage = false;
+            }
+            else
+            {
+                holder.layer = IgnoreRaycastLayer;
+                holder.AddComponent<SphereCollider>().isTrigger = true;
+                holder.AddComponent<ToggleOnEnemyEnter>();
+                GameObject blast = Part(holder, "_activateGO");
+                blast.layer = BulletLayer;
+                SphereCollider area = blast.AddComponent<SphereCollider>();
+                area.isTrigger = true;
+                area.radius = range;
+                Bullet bullet = blast.AddComponent<Bullet>();
+                bullet.attackType = AttackType.Explosion;
+                bullet.explosionOnDamage = false;
+                DespawnTowerOnEnable despawn = blast.AddComponent<DespawnTowerOnEnable>();
+                despawn._tower = tower.GetComponent<Tower>();
+                despawn._duration = 0.5f;
+                blast.SetActive(false);
+            }
+        }
+
+        /// <summary>
+        /// The four side faces of a block, the surfaces side towers are built on: each is turned so its up is
+        /// the face's outward normal (the turns GiantBladeRotationHelper knows), with a thin collider just
+        /// outside the block.
+        /// </summary>
+        static void Faces(Transform block)
+        {
+            string[] names = { "Right", "Left", "Front", "Back" };
+            Vector3[] turns = { new Vector3(0f, 0f, -90f), new Vector3(0f, 0f, 90f), new Vector3(90f, 0f, 0f), new Vector3(-90f, 0f, 0f) };
+            for (int i = 0; i < names.Length; i++)
+            {
+                GameObject face = Scenes.New(names[i], block, typeof(BoxCollider), typeof(ClickDetection));
+                face.layer = GroundLayer;
+                face.transform.localEulerAngles = turns[i];
+                face.GetComponent<BoxCollider>().size = new Vector3(1f, 0.02f, 1f);
+                face.GetComponent<BoxCollider>().center = Vector3.up * 0.51f;
+                face.GetComponent<ClickDetection>().placementType = CardData.PlacementType.SideBlock;
+            }
+        }
+
+        /// <summary>
+        /// When a battle starts, drops the faces of the map's blocks that another block covers: no tap can
+        /// reach them, and far fewer colliders keep the physics stand-in quick.
+        /// </summary>
+        static void DropCoveredFaces()
+        {
+            Transform land = MapGeneratorController.landHolderTF;
+            if (null == land)
+            {
+                return;
+            }
+            System.Collections.Generic.HashSet<Vector3> cells = new System.Collections.Generic.HashSet<Vector3>();
+            foreach (Transform block in land)
+            {
+                cells.Add(Cell(block.localPosition));
+            }
+            foreach (Transform block in land)
+            {
+                foreach (ClickDetection face in block.GetComponentsInChildren<ClickDetection>())
+                {
+                    if (face.transform != block && cells.Contains(Cell(block.localPosition + face.transform.localRotation * Vector3.up)))
+                    {
+                        UnityEngine.Object.Destroy(face.gameObject);
+                    }
+                }
+            }
+        }
+
+        static Vector3 Cell(Vector3 position)
+        {
+            return new Vector3(Mathf.Round(position.x * 2f), Mathf.Round(position.y * 2f), Mathf.Round(position.z * 2f));
+        }
+
+        /// <summary>The blank child the engine made for a serialized field of a component added to owner.</summary>
+        static GameObject Part(GameObject owner, string field)
+        {
+            return owner.transform.Find(field).gameObject;
+        }
+
         /// <summary>Called from Scenes.BuildMain after the world: the blocks of each habitat, the tap catcher and the build indicators.</summary>
         public static void BuildScene()
         {
@@ -92,6 +290,9 @@ namespace Host
                 env.blockPathPrefab = _blockPath;
                 env.blockPathCornerPrefab = _blockPath;
             }
+
+            GameManager.gameStartedEvent -= DropCoveredFaces;
+            GameManager.gameStartedEvent += DropCoveredFaces;
 
             // NGUI sends OnClick to this full-screen collider for a tap on the play field.
             Scenes.New("UIClickDetection", null, typeof(BoxCollider), typeof(UIClickDetection));

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using CalriRio;
 
 /// <summary>
@@ -9,9 +8,6 @@ using CalriRio;
 public static class DungeonManager
 {
     const string PREF_COMPLETED_DUNGEON_COUNT = "completedDungeonCount";
-
-    public static event UnityAction<bool> uiToggledEvent;
-    public static event UnityAction<bool> dungeonDetailToggledEvent;
 
     public static DungeonItem selectedDungeonItem { get; private set; }
 
@@ -28,15 +24,13 @@ public static class DungeonManager
     public static void ToggleUI(bool doShow = true)
     {
         StateManager.Set(doShow ? State.Dungeon : State.MainMenu);
-
-        if (uiToggledEvent != null)
-            uiToggledEvent(doShow);
     }
 
+    /// <summary>
+    /// No screen of this build shows the dungeon detail, so there is nothing to toggle.
+    /// </summary>
     public static void ToggleDungeonDetailUI(bool doShow = true)
     {
-        if (dungeonDetailToggledEvent != null)
-            dungeonDetailToggledEvent(doShow);
     }
 
     /// <summary>

@@ -12,12 +12,11 @@ public static class ResourceManager
     private static Dictionary<ResourceType, ResourceItem> _ownedResourceDict = new Dictionary<ResourceType, ResourceItem>();
 
     public static event UnityAction<ResourceItem> resourceUpdatedEvent;
+
     /// <summary>
-    /// A purchase that costs resources asks for a confirmation: title, the item bought and the
-    /// resources it needs.
+    /// The confirmation of the last purchase that costs resources.
     /// </summary>
-    public static event UnityAction<string, BaseItem, List<ResourceItem>> confirmShownEvent;
-    public static event UnityAction<bool> confirmToggledEvent;
+    private static Message _confirmMessage;
 
     static ResourceManager()
     {
@@ -118,14 +117,49 @@ public static class ResourceManager
         if (resourceUpdatedEvent != null) resourceUpdatedEvent(resourceItem);
     }
 
+    /// <summary>
+    /// Asks in the message box for a purchase that costs resources; its OK runs the purchase check
+    /// of the item (a GadgetItem or a WorldItem), which spends and closes it.
+    /// </summary>
     public static void ShowConfirm(string title, BaseItem item, List<ResourceItem> requiredList)
     {
-        if (confirmShownEvent != null) confirmShownEvent(title, item, requiredList);
+        var gadgetItem = item as GadgetItem;
+        var worldItem = item as WorldItem;
+        var lines = new List<string>();
+        foreach (var resourceItem in requiredList)
+        {
+            lines.Add(string.Format("{0} {1}", resourceItem.amount, LocalizeUtils.LocalizePlural(TermCategory.Resource, resourceItem.resourceType, resourceItem.amount)));
+        }
+        var cost = null != gadgetItem ? gadgetItem.cost : worldItem.cost;
+        if (null != cost)
+        {
+            lines.Add(cost.amountFullString);
+        }
+        _confirmMessage = new Message()
+        {
+            title = title,
+            content = string.Join("\n", lines),
+            confirmCallback = () =>
+            {
+                if (null != gadgetItem) GadgetManager.PurchaseGadgetCheck(gadgetItem);
+                else WorldManager.PurchaseWorldCheck(worldItem);
+            }
+        };
         ToggleConfirm(true);
     }
 
+    /// <summary>
+    /// Shows the confirmation, or closes it if it is still shown.
+    /// </summary>
     public static void ToggleConfirm(bool doShow = true)
     {
-        if (confirmToggledEvent != null) confirmToggledEvent(doShow);
+        if (doShow)
+        {
+            _confirmMessage.Show();
+        }
+        else if (null != _confirmMessage && UIMessage.isInstanceShown && UIMessage.currentMessage == _confirmMessage)
+        {
+            UnityEngine.Object.FindObjectOfType<UIMessage>().Hide();
+        }
     }
 }

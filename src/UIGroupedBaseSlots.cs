@@ -4,15 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A screen listing items: one slot per item, made from the slot prefab under the grid.
 /// </summary>
-public class UIGroupedBaseSlots : UIBase
+public class UIGroupedBaseSlots : UIScrollSlots
 {
-    [SerializeField]
-    protected UIGrid _grid;
-    [SerializeField]
-    protected UIScrollView _scrollView;
-    [SerializeField]
-    protected GameObject _slotPrefab;
-
     protected List<UIBaseSlot> _itemSlots = new List<UIBaseSlot>();
 
     protected virtual void Init(List<BaseItem> items)
@@ -71,18 +64,12 @@ public class UIGroupedBaseSlots : UIBase
 
     protected virtual void RepositionGrid()
     {
-        if (null != _grid)
-        {
-            _grid.Reposition();
-        }
+        ResetPosition(false);
     }
 
     protected virtual void ResetScrollViewPosition()
     {
-        if (null != _scrollView)
-        {
-            _scrollView.ResetPosition();
-        }
+        ResetScrollView();
     }
 
     protected void DestroySlots()
@@ -92,18 +79,5 @@ public class UIGroupedBaseSlots : UIBase
             DestroySlotObject(slot);
         }
         _itemSlots.Clear();
-    }
-
-    /// <summary>
-    /// The slot leaves the grid at once, so a reposition in the same frame skips it.
-    /// </summary>
-    private static void DestroySlotObject(UIBaseSlot slot)
-    {
-        if (null == slot)
-        {
-            return;
-        }
-        slot.transform.parent = null;
-        Destroy(slot.gameObject);
     }
 }

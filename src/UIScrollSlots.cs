@@ -49,6 +49,14 @@ public class UIScrollSlots : UIBase
     protected void RemoveSlot(UISlot slot)
     {
         _slots.Remove(slot);
+        DestroySlotObject(slot);
+    }
+
+    /// <summary>
+    /// The slot leaves the grid at once, so a reposition in the same frame skips it.
+    /// </summary>
+    protected static void DestroySlotObject(Component slot)
+    {
         if (null != slot)
         {
             slot.transform.parent = null;

@@ -214,17 +214,17 @@ namespace Tests
         public void AGadgetIsBoughtWithResourcesAndRefusedWhenShort()
         {
             Launch();
-            GadgetItem gadget = null;
-            UnityEngine.Events.UnityAction<string, BaseItem, System.Collections.Generic.List<ResourceItem>> onConfirm = (title, item, required) => gadget = (GadgetItem)item;
-            ResourceManager.confirmShownEvent += onConfirm;
             UIGadgetSlot slot = UI<UIGadgets>().GetComponentsInChildren<UIGadgetSlot>(true).First(s => s.name == "GadgetSlotGold Master");
             slot.OnClick();
-            UI<UIGadgets>().OnPurchaseSelectedGadget();
-            ResourceManager.confirmShownEvent -= onConfirm;
+            GadgetItem gadget = GadgetManager.selectedGadget;
             Assert.Equal(GadgetType.GoldMaster, gadget.gadgetData.type);
+            UI<UIGadgets>().OnPurchaseSelectedGadget();
+            Assert.Equal("Technology", UIMessage.currentMessage.title);
+            Assert.Contains(gadget.cost.amountFullString, UIMessage.currentMessage.content);
 
             // The confirmation's OK, short of resources: nothing is taken.
-            GadgetManager.PurchaseGadgetCheck(gadget);
+            UI<UIMessage>().OnConfirmClick();
+            Assert.StartsWith("Not Enough", UIMessage.currentMessage.content);
             Assert.False(gadget.isOwned);
 
             foreach (ResourceItem required in gadget.resourceRequiredList)
@@ -232,7 +232,10 @@ namespace Tests
                 ResourceManager.Add(required.resourceType, required.amount);
             }
             CurrencyManager.AddCurrency(gadget.cost);
-            GadgetManager.PurchaseGadgetCheck(gadget);
+            // OK on the refusal, then buy again.
+            UI<UIMessage>().OnConfirmClick();
+            UI<UIGadgets>().OnPurchaseSelectedGadget();
+            UI<UIMessage>().OnConfirmClick();
             Assert.True(gadget.isOwned);
             Assert.All(gadget.resourceRequiredList, required => Assert.Equal(0, ResourceManager.GetResourceAmount(required.resourceType)));
             Assert.Equal(0, CurrencyManager.coinCount);

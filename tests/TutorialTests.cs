@@ -10,7 +10,7 @@ namespace Tests
 {
     public class TutorialTests
     {
-        const string CompletedKey = "TutorialCompleted_GameSpeedTutorial";
+        const int GroundMask = 1 << 12;
 
         static Transform UI(string path)
         {
@@ -22,16 +22,79 @@ namespace Tests
             get { return UI("UIInGame/_panelGO/GameSpeedButton"); }
         }
 
+        static UILabel Text
+        {
+            get { return UITutorialPanel.GetTutorialPanel().textTF.GetComponentInChildren<UILabel>(true); }
+        }
+
+        static bool Done(string tutorial)
+        {
+            return PlayerPrefs.GetInt("TutorialCompleted_" + tutorial) == 1;
+        }
+
         /// <summary>A new app session: the game's per-session statics start over, as on a real launch.</summary>
         static void NewSession()
         {
             typeof(GameSpeedManager).GetProperty("hasSpeedChanged").SetValue(null, false);
         }
 
-        /// <summary>Runs until the tutorial's click step waits for the tap on the speed button.</summary>
-        static void RunToClickStep()
+        /// <summary>A fresh save where the given tutorials are already done, launched into the first battle.</summary>
+        static void LaunchToBattle(params string[] done)
         {
-            Assert.True(Engine.RunUntil(() => null != SpeedButton.GetComponent<TutorialCall>(), 900));
+            NewSession();
+            Game.Fresh();
+            HometownManager.ReloadWorldItem();
+            foreach (string tutorial in done)
+            {
+                PlayerPrefs.SetInt("TutorialCompleted_" + tutorial, 1);
+            }
+            bool started = false;
+            UnityEngine.Events.UnityAction onStarted = () => started = true;
+            GameManager.gameStartedEvent += onStarted;
+            SceneManager.LoadScene("Loader");
+            bool ran = Engine.RunUntil(() => started, 900);
+            GameManager.gameStartedEvent -= onStarted;
+            Assert.True(ran);
+        }
+
+        /// <summary>Runs until the step shows this text and its click listener waits on the target.</summary>
+        static void RunToStep(string text, Transform target)
+        {
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith(text) && null != target.GetComponent<TutorialCall>(), 2400));
+        }
+
+        /// <summary>A top block of the field that a tap at its top reaches first.</summary>
+        static ClickDetection FreeTopBlock()
+        {
+            return Object.FindObjectsOfType<ClickDetection>().First(b =>
+            {
+                RaycastHit hit;
+                Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(b.transform.position + Vector3.up * 0.49f));
+                return b.placementType == CardData.PlacementType.TopBlock && b.IsLandAvailable()
+                    && Physics.Raycast(ray, out hit, 1000f, GroundMask) && hit.transform == b.transform;
+            });
+        }
+
+        /// <summary>The player taps the block, as NGUI sends OnClick to the field's tap catcher.</summary>
+        static void Tap(ClickDetection block)
+        {
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(block.transform.position + Vector3.up * 0.49f) / SettingManager.getResolutionRatio);
+            Object.FindObjectOfType<UIClickDetection>().SendMessage("OnClick");
+        }
+
+        /// <summary>The three build steps: the field (a free top block), the ballista card, the card again.</summary>
+        static ClickDetection BuildAsShown(string firstText)
+        {
+            ClickDetection block = FreeTopBlock();
+            RunToStep(firstText, Object.FindObjectOfType<UIClickDetection>().transform);
+            Tap(block);
+            Transform card = UI("UITowerControl/_grid/CardButtons0");
+            RunToStep("Tap the Ballista card", card);
+            card.SendMessage("OnClick");
+            RunToStep("Tap it again", card);
+            card.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            return block;
         }
 
         /// <summary>From the ending of a left map: its OK button, back to the main menu.</summary>
@@ -43,36 +106,24 @@ namespace Tests
         }
 
         [Fact]
-        public void FirstBattleRunsTheSpeedTutorialOnceAndSavesItDone()
+        public void TheFirstBattleRunsTheBallistaTutorialOnceAndSavesItDone()
         {
-            NewSession();
-            Game.Launch();
+            LaunchToBattle();
             Assert.True(Engine.RunUntil(() => TutorialManager.isRunningATutorial, 600));
             UITutorialPanel panel = UITutorialPanel.GetTutorialPanel();
-            UILabel text = panel.textTF.GetComponentInChildren<UILabel>(true);
             Engine.RunFrames(2);
-            Assert.True(panel.isShown && panel.textTF.gameObject.activeInHierarchy);
-            Assert.StartsWith("The chickens are coming", text.text);
+            Assert.True(panel.isShown);
+            Assert.StartsWith("The chickens are coming", Text.text);
             Assert.False(panel.handTextureTF.gameObject.activeInHierarchy);
 
-            // The click step: hand and spotlight on the button; a tap before its listener is added does nothing.
-            Assert.True(Engine.RunUntil(() => text.text.StartsWith("Tap here"), 600));
-            Assert.True(panel.handTextureTF.gameObject.activeInHierarchy && panel.spotlightGO.activeInHierarchy);
-            Assert.Null(SpeedButton.GetComponent<TutorialCall>());
-            SpeedButton.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-            Engine.RunFrames(2);
-            Assert.StartsWith("Tap here", text.text);
-
-            RunToClickStep();
-            SpeedButton.SendMessage("OnClick");
-            Object.FindObjectOfType<UIInGame>().OnFastForwardClick();
-            Engine.RunFrames(2);
-            Assert.True(Engine.RunUntil(() => text.text.StartsWith("Tap it again"), 120));
-            Assert.Null(SpeedButton.GetComponent<TutorialCall>());
-
+            ClickDetection block = BuildAsShown("Tap a spot");
+            Assert.Equal(1, block.currentTowerGO.GetComponent<Tower>().cardId);
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Well done"), 120));
             Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
             Assert.False(panel.isShown);
-            Assert.Equal(1, PlayerPrefs.GetInt(CompletedKey));
+            Assert.True(Done("BallistaTutorial"));
+            Assert.Contains(Debug.logLines, l => l.Contains("first_user_agency"));
+            Assert.Contains(Debug.logLines, l => l.Contains("first_user_play"));
 
             // Relaunch on the same save: the first battle starts again, the tutorial does not.
             NewSession();
@@ -87,23 +138,104 @@ namespace Tests
         }
 
         [Fact]
+        public void LaterWavesOfMapOneRunTheBuildTowerThenTheSpeedTutorial()
+        {
+            LaunchToBattle("BallistaTutorial");
+            Engine.RunSeconds(3f);
+            Assert.False(TutorialManager.isRunningATutorial);
+
+            // Wave 2 with no tower yet: another tower, built as shown.
+            Assert.True(Engine.RunUntil(() => TutorialManager.isRunningATutorial, 3000));
+            Assert.Equal(2, (int)WaveManager.currentWave - 1);
+            Assert.NotNull(BuildAsShown("More chickens are coming").currentTowerGO);
+            Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
+            Assert.True(Done("BuildTowerTutorial"));
+
+            // Wave 3: the speed button; a tap before its listener is added does nothing.
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Tap here"), 3000));
+            Assert.Equal(3, (int)WaveManager.currentWave - 1);
+            UITutorialPanel panel = UITutorialPanel.GetTutorialPanel();
+            Assert.True(panel.handTextureTF.gameObject.activeInHierarchy && panel.spotlightGO.activeInHierarchy);
+            Assert.Null(SpeedButton.GetComponent<TutorialCall>());
+            SpeedButton.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Engine.RunFrames(2);
+            Assert.StartsWith("Tap here", Text.text);
+
+            RunToStep("Tap here", SpeedButton);
+            SpeedButton.SendMessage("OnClick");
+            Object.FindObjectOfType<UIInGame>().OnFastForwardClick();
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Tap it again"), 120));
+            Assert.Null(SpeedButton.GetComponent<TutorialCall>());
+            Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
+            Assert.True(Done("GameSpeedTutorial"));
+        }
+
+        [Fact]
+        public void TwoTowersBeforeWaveTwoAndAChangedSpeedSkipTheirTutorials()
+        {
+            LaunchToBattle("BallistaTutorial");
+            Engine.RunSeconds(3f);
+            foreach (int i in new[] { 0, 1 })
+            {
+                Tap(FreeTopBlock());
+                Transform card = UI("UITowerControl/_grid/CardButtons0");
+                card.SendMessage("OnClick");
+                Engine.RunFrames(3);
+                card.SendMessage("OnClick");
+                Engine.RunFrames(2);
+            }
+            Assert.Equal(2, TowerConstructor.builtTowerCount);
+            Object.FindObjectOfType<UIInGame>().OnFastForwardClick();
+
+            Assert.True(Engine.RunUntil(() => (int)WaveManager.currentWave > 4, 6000));
+            Assert.False(TutorialManager.isRunningATutorial);
+            Assert.False(Done("BuildTowerTutorial"));
+            Assert.False(Done("GameSpeedTutorial"));
+        }
+
+        [Fact]
         public void ExitingTheMapAbortsTheTutorialAndTheNextGameRunsItAgain()
         {
-            NewSession();
-            Game.Launch();
-            RunToClickStep();
+            LaunchToBattle();
+            RunToStep("Tap a spot", Object.FindObjectOfType<UIClickDetection>().transform);
 
             Object.FindObjectOfType<UIInGame>().OnExitClick();
             Object.FindObjectOfType<UIMessage>().OnConfirmClick();
             Engine.RunFrames(2);
             Assert.False(TutorialManager.isRunningATutorial);
             Assert.False(UITutorialPanel.GetTutorialPanel().isShown);
-            Assert.Null(SpeedButton.GetComponent<TutorialCall>());
-            Assert.Equal(0, PlayerPrefs.GetInt(CompletedKey));
+            Engine.RunFrames(1);
+            Assert.Empty(Object.FindObjectsOfType<TutorialCall>());
+            Assert.False(Done("BallistaTutorial"));
 
             BackToMenu();
             GameManager.StartGame(true);
             Assert.True(Engine.RunUntil(() => TutorialManager.isRunningATutorial, 900));
+        }
+
+        [Fact]
+        public void MapTwoGivesAMeteorAndShowsHowToDropIt()
+        {
+            LaunchToBattle("BallistaTutorial");
+            Object.FindObjectOfType<UIInGame>().OnExitClick();
+            Object.FindObjectOfType<UIMessage>().OnConfirmClick();
+            BackToMenu();
+            HometownManager.CheckStarCount(3);
+            HometownManager.CheckUnlockNextMap();
+            GameManager.StartGame(true);
+
+            Transform meteor = UI("UIConsumables/_grid/Meteor");
+            RunToStep("Here is a meteor", meteor);
+            Assert.Equal(2, HometownManager.currentMapId);
+            ConsumableItem item = ConsumableManager.GetConsumableItem(ConsumableType.Meteor);
+            Assert.Equal(1, item.amount);
+            meteor.SendMessage("OnClick");
+            RunToStep("Now tap where", Object.FindObjectOfType<UIClickDetection>().transform);
+            Tap(FreeTopBlock());
+            Engine.RunFrames(2);
+            Assert.Equal(0, item.amount);
+            Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
+            Assert.True(Done("ConsumableTutorial"));
         }
 
         /// <summary>

@@ -147,26 +147,20 @@ namespace Tests
             ResourceManager.Add(ResourceType.Stone, 30);
             ResourceManager.Add(ResourceType.Metal, 10);
             int gems = CurrencyManager.gemCount;
-            BaseItem confirming = null;
-            UnityEngine.Events.UnityAction<string, BaseItem, List<ResourceItem>> onConfirm = (title, item, list) => confirming = item;
-            ResourceManager.confirmShownEvent += onConfirm;
-            try
-            {
-                UIWorld page = Screen<UIWorld>();
-                Screen<UIMainMenu>().OnWorldsClick();
-                Assert.Equal(State.WorldSelection, StateManager.currentState);
-                page.OnNextWorldClick();
-                Assert.Equal(WorldType.Whale, WorldManager.currentWorldType);
-                Assert.False(WorldManager.isWorldUnlocked);
+            UIWorld page = Screen<UIWorld>();
+            Screen<UIMainMenu>().OnWorldsClick();
+            Assert.Equal(State.WorldSelection, StateManager.currentState);
+            page.OnNextWorldClick();
+            Assert.Equal(WorldType.Whale, WorldManager.currentWorldType);
+            Assert.False(WorldManager.isWorldUnlocked);
 
-                page.OnBuyWorldClick();
-                // The resource confirmation's OK.
-                WorldManager.PurchaseWorldCheck((WorldItem)confirming);
-            }
-            finally
-            {
-                ResourceManager.confirmShownEvent -= onConfirm;
-            }
+            // The buy button asks first; the confirmation lists what the world takes.
+            page.OnBuyWorldClick();
+            Assert.True(UIMessage.isInstanceShown);
+            Assert.Equal("New World", UIMessage.currentMessage.title);
+            Assert.Equal("50 Wood\n30 Stone\n10 Metal\n100 Gems", UIMessage.currentMessage.content);
+            Assert.Equal(gems, CurrencyManager.gemCount);
+            Screen<UIMessage>().OnConfirmClick();
             Assert.True(WorldManager.isWorldUnlocked);
             Assert.Equal(gems - 100, CurrencyManager.gemCount);
             Assert.Equal(0, ResourceManager.GetResourceAmount(ResourceType.Wood));
@@ -211,7 +205,9 @@ namespace Tests
             page.OnNextWorldClick();
             Assert.False(Part<GameObject>(page, "_goButtonGO").activeSelf);
             Assert.True(Part<GameObject>(page, "_buyButtonGO").activeSelf);
-            WorldManager.PurchaseWorldCheck(WorldManager.currentWorldController.worldItem);
+            page.OnBuyWorldClick();
+            Screen<UIMessage>().OnConfirmClick();
+            Assert.Equal(MessageFormat.QuickShop, UIMessage.currentMessage.format);
             Assert.False(WorldManager.isWorldUnlocked);
             Assert.Equal(gems, CurrencyManager.gemCount);
             Assert.Equal(50, ResourceManager.GetResourceAmount(ResourceType.Wood));

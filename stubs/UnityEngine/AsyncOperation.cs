@@ -7,11 +7,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
 
-        public float progress
-        {
-            get { return isDone ? 1f : allowSceneActivation ? 0f : 0.9f; }
-        }
-
         public bool allowSceneActivation { get; set; } = true;
 
         internal void Complete(Action work)

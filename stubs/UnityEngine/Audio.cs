@@ -46,14 +46,6 @@ namespace UnityEngine
             _startTime = Time.unscaledTime + delay;
         }
 
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
-
         public void Stop()
         {
             _playing = false;

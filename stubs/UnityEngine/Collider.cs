@@ -230,7 +230,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
 
         internal override Vector3 LocalCenter { get { return null != sharedMesh ? sharedMesh.bounds.center : Vector3.zero; } }
         internal override Vector3 LocalHalfSize { get { return null != sharedMesh ? sharedMesh.bounds.extents : Vector3.zero; } }

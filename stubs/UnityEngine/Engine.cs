@@ -135,14 +135,6 @@ namespace UnityEngine
             SceneManager.Reset();
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every live script, as the player does when the app is paused or resumed.</summary>
-        public static void ApplicationPause(bool paused)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.m_GameObject.IsLive)
-                    Call(mb, FindMethod(mb.GetType(), "OnApplicationPause"), paused);
-        }
-
         // ---- Objects ----
 
         internal static void RegisterGameObject(GameObject go)
@@ -660,14 +652,6 @@ namespace UnityEngine
                 if (e.target == (object)mb && (null == method || e.method == method))
                     e.cancelled = true;
             s_Invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            foreach (InvokeEntry e in s_Invokes)
-                if (!e.cancelled && e.target == (object)mb && (null == method || e.method == method))
-                    return true;
-            return false;
         }
 
         static void RunInvokes()

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class GUISkin
     {
         public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle button { get; set; } = new GUIStyle();
     }
 
     public static class GUI

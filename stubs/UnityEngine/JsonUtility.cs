@@ -35,11 +35,6 @@ namespace UnityEngine
             return Fill(obj, type, JsonNode.Parse(json));
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            Fill(objectToOverwrite, objectToOverwrite.GetType(), JsonNode.Parse(json));
-        }
-
         static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (Type t = type; null != t && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)

@@ -12,29 +12,11 @@ namespace UnityEngine
             { "Waypoint", 8 }, { "Ground", 12 }, { "Path", 13 }, { "Tower", 14 },
         };
 
-        int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
         /// <summary>The layer index of a name, -1 for an unknown name.</summary>
         public static int NameToLayer(string layerName)
         {
             int layer;
             return null != layerName && s_Layers.TryGetValue(layerName, out layer) ? layer : -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) { mask |= 1 << layer; }
-            }
-            return mask;
         }
     }
 }

@@ -5,10 +5,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
     }
 
     public class Material : Object
@@ -32,13 +28,7 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
-        public void SetColor(string name, Color value) { _values[name] = value; }
-        public Color GetColor(string name) { object v; return _values.TryGetValue(name, out v) && v is Color ? (Color)v : Color.white; }
-        public void SetFloat(string name, float value) { _values[name] = value; }
-        public float GetFloat(string name) { object v; return _values.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void SetTexture(string name, Texture value) { _values[name] = value; }
         public Texture GetTexture(string name) { object v; return _values.TryGetValue(name, out v) ? v as Texture : null; }
     }
@@ -49,10 +39,7 @@ namespace UnityEngine
 
 
         public void SetColor(string name, Color value) { _values[name] = value; }
-        public Color GetColor(string name) { object v; return _values.TryGetValue(name, out v) && v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f); }
         public void SetFloat(string name, float value) { _values[name] = value; }
-        public float GetFloat(string name) { object v; return _values.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-        public void Clear() { _values.Clear(); }
 
         internal MaterialPropertyBlock Copy()
         {

@@ -56,126 +56,12 @@ namespace UnityEngine
         public static Matrix4x4 identity { get { return new Matrix4x4(new Vector4(1f, 0f, 0f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 1f, 0f), new Vector4(0f, 0f, 0f, 1f)); } }
 
         public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-        public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
-        public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
-        public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-            float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-            float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-        }
 
         public static Matrix4x4 Scale(Vector3 v)
         {
             Matrix4x4 m = identity;
             m.m00 = v.x; m.m11 = v.y; m.m22 = v.z;
             return m;
-        }
-
-        public static Matrix4x4 Translate(Vector3 v)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = v.x; m.m13 = v.y; m.m23 = v.z;
-            return m;
-        }
-
-        public static Matrix4x4 Rotate(Quaternion q)
-        {
-            Vector3 c0 = q * Vector3.right, c1 = q * Vector3.up, c2 = q * Vector3.forward;
-            return new Matrix4x4(new Vector4(c0.x, c0.y, c0.z, 0f), new Vector4(c1.x, c1.y, c1.z, 0f), new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(0f, 0f, 0f, 1f));
-        }
-
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return Translate(pos) * Rotate(q) * Scale(s); }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) { r[i, j] = this[j, i]; } }
-                return r;
-            }
-        }
-
-        public Matrix4x4 inverse { get { return Inverse(this); } }
-
-        /// <summary>Gauss-Jordan elimination with partial pivoting; zero matrix when singular, as Unity.</summary>
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            double[,] a = new double[4, 8];
-            for (int i = 0; i < 4; i++)
-            {
-                for (int j = 0; j < 4; j++) { a[i, j] = m[i, j]; }
-                a[i, 4 + i] = 1.0;
-            }
-            for (int c = 0; c < 4; c++)
-            {
-                int pivot = c;
-                for (int r = c + 1; r < 4; r++) { if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c])) { pivot = r; } }
-                if (Math.Abs(a[pivot, c]) < 1e-12) { return zero; }
-                if (pivot != c)
-                {
-                    for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[pivot, j]; a[pivot, j] = t; }
-                }
-                double inv = 1.0 / a[c, c];
-                for (int j = 0; j < 8; j++) { a[c, j] *= inv; }
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == c || a[r, c] == 0.0) { continue; }
-                    double f = a[r, c];
-                    for (int j = 0; j < 8; j++) { a[r, j] -= f * a[c, j]; }
-                }
-            }
-            Matrix4x4 result = new Matrix4x4();
-            for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) { result[i, j] = (float)a[i, 4 + j]; } }
-            return result;
-        }
-
-        public float determinant
-        {
-            get
-            {
-                float a = m00, b = m01, c = m02, d = m03, e = m10, f = m11, g = m12, h = m13;
-                float i = m20, j = m21, k = m22, l = m23, mm = m30, n = m31, o = m32, p = m33;
-                float kp_lo = k * p - l * o, jp_ln = j * p - l * n, jo_kn = j * o - k * n;
-                float ip_lm = i * p - l * mm, io_km = i * o - k * mm, in_jm = i * n - j * mm;
-                return a * (f * kp_lo - g * jp_ln + h * jo_kn) - b * (e * kp_lo - g * ip_lm + h * io_km)
-                    + c * (e * jp_ln - f * ip_lm + h * in_jm) - d * (e * jo_kn - f * io_km + g * in_jm);
-            }
-        }
-
-        public Vector3 lossyScale { get { return new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude); } }
-
-        public Quaternion rotation { get { return Quaternion.LookRotation((Vector3)GetColumn(2), (Vector3)GetColumn(1)); } }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int i = 0; i < 4; i++)
-            {
-                for (int j = 0; j < 4; j++)
-                {
-                    r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
-                }
-            }
-            return r;
         }
 
         public static Vector4 operator *(Matrix4x4 m, Vector4 v)
@@ -186,9 +72,6 @@ namespace UnityEngine
                 m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
                 m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
         }
-
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { return a.Equals(b); }
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !a.Equals(b); }
 
         public bool Equals(Matrix4x4 other)
         {

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         bool _playing;
 
-        public bool isPlaying { get { return _playing; } }
-
         public void Play()
         {
             _playing = true;
@@ -18,10 +16,6 @@ namespace UnityEngine
         }
 
         public void Emit(int count)
-        {
-        }
-
-        public void Clear()
         {
         }
     }

@@ -66,7 +66,5 @@ namespace UnityEngine
                 return new Vector3(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r, z);
             }
         }
-
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); } }
     }
 }

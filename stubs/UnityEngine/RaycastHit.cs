@@ -8,6 +8,5 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Transform transform { get { return null != collider ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return null != collider ? collider.attachedRigidbody : null; } }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public bool isVisible { get { return false; } }
 
         public Material sharedMaterial
         {
@@ -104,11 +103,6 @@ namespace UnityEngine
         {
             _block = null != properties ? properties.Copy() : null;
         }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.CopyFrom(_block);
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -123,8 +117,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = Color.white;
-        public Sprite sprite { get; set; }
-        public bool flipX { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -134,53 +126,11 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
-
-        public int positionCount
-        {
-            get { return _positions.Count; }
-            set
-            {
-                while (_positions.Count < value)
-                {
-                    _positions.Add(Vector3.zero);
-                }
-                if (_positions.Count > value)
-                {
-                    _positions.RemoveRange(value, _positions.Count - value);
-                }
-            }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            _positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return _positions[index];
-        }
-
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < positions.Length && i < _positions.Count; i++)
-            {
-                _positions[i] = positions[i];
-            }
-        }
     }
 
     public class TrailRenderer : Renderer
     {
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public float time { get; set; } = 5f;
-
-        public void Clear()
-        {
-        }
     }
 }

@@ -83,12 +83,6 @@ namespace UnityEngine
             }
         }
 
-        public void MovePosition(Vector3 position)
-        {
-            _movePosition = position;
-            _hasMove = true;
-        }
-
         internal bool isSleeping { get { return _restSteps >= SleepSteps; } }
 
         const int SleepSteps = 10;

@@ -43,11 +43,6 @@ namespace UnityEngine.SceneManagement
             get { return null != m_Data && m_Data.isLoaded; }
         }
 
-        public bool IsValid()
-        {
-            return null != m_Data;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             List<GameObject> roots = new List<GameObject>();
@@ -56,16 +51,6 @@ namespace UnityEngine.SceneManagement
                     if (null == (object)go.transform.m_Parent && go.m_Scene == m_Data)
                         roots.Add(go);
             return roots.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.m_Data == b.m_Data;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.m_Data != b.m_Data;
         }
 
         public override bool Equals(object other)
@@ -185,21 +170,11 @@ namespace UnityEngine.SceneManagement
                 Engine.ActivateNew(root);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
             Engine.s_NextFrame.Add(() => op.Complete(() => LoadScene(sceneName, mode)));
             return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
@@ -214,13 +189,6 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             Engine.s_NextFrame.Add(() => op.Complete(() => Unload(scene.m_Data)));
             return op;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (null != (object)go.transform.m_Parent || !scene.isLoaded)
-                return;
-            go.m_Scene = scene.m_Data;
         }
 
         internal static void MoveToDontDestroyOnLoad(GameObject root)

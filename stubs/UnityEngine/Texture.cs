@@ -33,10 +33,6 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
 
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-        }
-
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
         }
@@ -206,19 +202,5 @@ namespace UnityEngine
         }
 
         public int depth { get; set; }
-
-        public bool Create()
-        {
-            return true;
-        }
-
-        public void Release()
-        {
-        }
-    }
-
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; internal set; }
     }
 }

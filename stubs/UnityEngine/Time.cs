@@ -43,11 +43,6 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float fixedTime
-        {
-            get { return (float)s_FixedTime; }
-        }
-
         internal static void Reset()
         {
             s_Time = s_UnscaledTime = s_FixedTime = 0;

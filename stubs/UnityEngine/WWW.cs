@@ -31,10 +31,6 @@ namespace UnityEngine
         {
         }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -111,7 +107,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
@@ -152,11 +147,6 @@ namespace UnityEngine
                 _body.Append('&');
             }
             _body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
         }
 
         public byte[] data { get { return Encoding.UTF8.GetBytes(_body.ToString()); } }

@@ -19,7 +19,6 @@ namespace UnityEngine
         internal int m_YieldFrame;
         internal long m_YieldTick;
         internal bool m_Done;
-        internal Coroutine m_Parent;
 
         internal Coroutine()
         {

@@ -17,8 +17,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static ObscuredInt operator ++(ObscuredInt input) { return new ObscuredInt(input.value + 1); }
 
-        public static ObscuredInt operator --(ObscuredInt input) { return new ObscuredInt(input.value - 1); }
-
         public bool Equals(ObscuredInt other) { return value == other.value; }
 
         public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }

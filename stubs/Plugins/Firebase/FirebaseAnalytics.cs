@@ -31,11 +31,6 @@ namespace Firebase.Analytics
             LogEvent(name, new Parameter(parameterName, parameterValue));
         }
 
-        public static void LogEvent(string name, string parameterName, double parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
         public static void LogEvent(string name, params Parameter[] parameters)
         {
             Debug.Log("Firebase event: " + name + string.Concat(parameters.Select(p => " " + p)));

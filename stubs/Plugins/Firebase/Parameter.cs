@@ -18,12 +18,6 @@ namespace Firebase.Analytics
             _value = parameterValue;
         }
 
-        public Parameter(string parameterName, double parameterValue)
-        {
-            _name = parameterName;
-            _value = parameterValue;
-        }
-
         public override string ToString()
         {
             return _name + "=" + _value;

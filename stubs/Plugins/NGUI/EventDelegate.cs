@@ -20,11 +20,6 @@ public class EventDelegate
         }
     }
 
-    public static void Add(List<EventDelegate> list, Callback call)
-    {
-        list.Add(new EventDelegate(call));
-    }
-
     /// <summary>
     /// Calls each delegate of the list in order.
     /// </summary>

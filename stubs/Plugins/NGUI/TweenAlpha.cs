@@ -14,17 +14,7 @@ public class TweenAlpha : UITweener
         set { if (null != Rect) Rect.alpha = value; }
     }
 
-    UIRect Rect
-    {
-        get
-        {
-            if (null == mRect)
-            {
-                mRect = GetComponent<UIRect>();
-            }
-            return mRect;
-        }
-    }
+    UIRect Rect { get { return Cached(ref mRect); } }
 
     protected override void OnUpdate(float factor, bool isFinished)
     {

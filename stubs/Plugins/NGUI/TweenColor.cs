@@ -14,17 +14,7 @@ public class TweenColor : UITweener
         set { if (null != Widget) Widget.color = value; }
     }
 
-    UIWidget Widget
-    {
-        get
-        {
-            if (null == mWidget)
-            {
-                mWidget = GetComponent<UIWidget>();
-            }
-            return mWidget;
-        }
-    }
+    UIWidget Widget { get { return Cached(ref mWidget); } }
 
     protected override void OnUpdate(float factor, bool isFinished)
     {

@@ -8,17 +8,7 @@ public class TweenHeight : UITweener
 
     UIWidget mWidget;
 
-    public UIWidget cachedWidget
-    {
-        get
-        {
-            if (null == mWidget)
-            {
-                mWidget = GetComponent<UIWidget>();
-            }
-            return mWidget;
-        }
-    }
+    public UIWidget cachedWidget { get { return Cached(ref mWidget); } }
 
     public int value { get { return cachedWidget.height; } set { cachedWidget.height = value; } }
 

@@ -124,6 +124,18 @@ public abstract class UITweener : MonoBehaviour
     protected abstract void OnUpdate(float factor, bool isFinished);
 
     /// <summary>
+    /// The component of that type on this object, looked up once and kept in the field.
+    /// </summary>
+    protected T Cached<T>(ref T field) where T : Component
+    {
+        if (null == (Object)field)
+        {
+            field = GetComponent<T>();
+        }
+        return field;
+    }
+
+    /// <summary>
     /// Gets or adds a tween of that type on the object and starts it once, forward, over the
     /// duration.
     /// </summary>

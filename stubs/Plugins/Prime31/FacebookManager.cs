@@ -8,11 +8,6 @@ namespace Prime31
         public static event Action sessionOpenedEvent;
         public static event Action<P31Error> loginFailedEvent;
 
-        internal static void OnSessionOpened()
-        {
-            if (null != sessionOpenedEvent) sessionOpenedEvent();
-        }
-
         internal static void OnLoginFailed(P31Error error)
         {
             if (null != loginFailedEvent) loginFailedEvent(error);

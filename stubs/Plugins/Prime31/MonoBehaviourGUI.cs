@@ -9,11 +9,6 @@ namespace Prime31
         {
         }
 
-        protected void endColumn()
-        {
-            endColumn(false);
-        }
-
         protected void endColumn(bool hasSecondColumn)
         {
         }

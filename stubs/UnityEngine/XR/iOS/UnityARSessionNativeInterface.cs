@@ -5,8 +5,6 @@ namespace UnityEngine.XR.iOS
 {
     public struct ARKitWorldTrackingSessionConfiguration
     {
-        public bool getPointCloudData;
-        public bool enableLightEstimation;
     }
 
     public struct UnityARCamera
@@ -30,19 +28,7 @@ namespace UnityEngine.XR.iOS
         public static event ARAnchorAdded ARAnchorAddedEvent;
         public static event ARAnchorUpdated ARAnchorUpdatedEvent;
         public static event ARAnchorRemoved ARAnchorRemovedEvent;
-
-        static UnityARSessionNativeInterface s_Session;
         static readonly Dictionary<string, ARPlaneAnchor> s_Anchors = new Dictionary<string, ARPlaneAnchor>();
-
-        public bool isRunning { get; private set; }
-
-        public static UnityARSessionNativeInterface GetARSessionNativeInterface()
-        {
-            return s_Session ?? (s_Session = new UnityARSessionNativeInterface());
-        }
-
-        public void RunWithConfig(ARKitWorldTrackingSessionConfiguration config) { isRunning = true; }
-        public void Pause() { isRunning = false; }
 
         public Matrix4x4 GetCameraPose() { return Matrix4x4.identity; }
 

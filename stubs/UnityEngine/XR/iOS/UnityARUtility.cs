@@ -3,14 +3,9 @@ namespace UnityEngine.XR.iOS
 {
     public static class UnityARUtility
     {
-        static GameObject s_PlanePrefab;
-
-        /// <summary>The prefab CreatePlaneInScene copies; without one a bare GameObject is made.</summary>
-        public static void InitializePlanePrefab(GameObject go) { s_PlanePrefab = go; }
-
         public static GameObject CreatePlaneInScene(ARPlaneAnchor arPlaneAnchor)
         {
-            GameObject plane = null != s_PlanePrefab ? Object.Instantiate(s_PlanePrefab) : new GameObject();
+            GameObject plane = new GameObject();
             plane.name = arPlaneAnchor.identifier;
             return UpdatePlaneWithAnchorTransform(plane, arPlaneAnchor);
         }
