@@ -150,6 +150,12 @@ namespace Tests
             Engine.RunSeconds(3f);
             info.OnBackClick();
             Engine.RunFrames(2);
+            // A rarer card's reveal may still run: back skips it, and the next back closes.
+            if (UICardInfo.isShowing)
+            {
+                info.OnBackClick();
+                Engine.RunFrames(2);
+            }
             Assert.False(UICardInfo.isShowing);
             Assert.False(machine.isShown);
             Assert.True(Screen<UICardShop>().isShown);
