@@ -20,16 +20,16 @@ namespace Host
             _blockTop = Block("Scene/BlockTop", CardData.PlacementType.TopBlock);
             Faces(_blockTop.transform);
             // A side block is built on only through its faces.
-            _blockSide = Prefab("Scene/BlockSide", typeof(BoxCollider));
+            _blockSide = Prefabs.Asset("Scene/BlockSide", typeof(BoxCollider));
             _blockSide.layer = GroundLayer;
             Faces(_blockSide.transform);
             // The generator puts path tiles on layer 13; their tappable top is a child on the ground layer.
-            _blockPath = Prefab("Scene/BlockPath");
+            _blockPath = Prefabs.Asset("Scene/BlockPath");
             Transform pathTop = Block("Scene/BlockPathTop", CardData.PlacementType.Path).transform;
             pathTop.SetParent(_blockPath.transform, false);
 
             // The ballista's bolt: a trigger on the bullet layer, flying straight, gone after 2 s.
-            GameObject bolt = Prefab(Constants.BULLET_PREFAB_LOCATION + "Bolt", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(SelfDeactivator));
+            GameObject bolt = Prefabs.Asset(Constants.BULLET_PREFAB_LOCATION + "Bolt", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(SelfDeactivator));
             bolt.layer = BulletLayer;
             bolt.GetComponent<Rigidbody>().useGravity = false;
             bolt.GetComponent<SphereCollider>().isTrigger = true;
@@ -39,7 +39,7 @@ namespace Host
 
             // The rockfall's rock: a falling trigger on the bullet layer with a solid body to land and roll
             // on, gone once it stops (or after 3 s).
-            GameObject rock = Prefab(Constants.BULLET_PREFAB_LOCATION + "Rock", typeof(Rigidbody), typeof(SphereCollider), typeof(Boulder), typeof(SelfDeactivator));
+            GameObject rock = Prefabs.Asset(Constants.BULLET_PREFAB_LOCATION + "Rock", typeof(Rigidbody), typeof(SphereCollider), typeof(Boulder), typeof(SelfDeactivator));
             rock.layer = BulletLayer;
             rock.GetComponent<SphereCollider>().isTrigger = true;
             rock.GetComponent<SphereCollider>().radius = 0.3f;
@@ -50,7 +50,7 @@ namespace Host
             rock.transform.Find("Body").gameObject.layer = IgnoreRaycastLayer;
 
             // The hammer's smash: a short blunt blow that stuns.
-            GameObject smash = Prefab(Constants.BULLET_PREFAB_LOCATION + "Smash", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(Stunner), typeof(SelfDeactivator));
+            GameObject smash = Prefabs.Asset(Constants.BULLET_PREFAB_LOCATION + "Smash", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(Stunner), typeof(SelfDeactivator));
             smash.layer = BulletLayer;
             smash.GetComponent<Rigidbody>().useGravity = false;
             smash.GetComponent<SphereCollider>().isTrigger = true;
@@ -58,7 +58,7 @@ namespace Host
             smash.GetComponent<Bullet>().explosionOnDamage = false;
             smash.GetComponent<SelfDeactivator>().duration = 0.4f;
 
-            foreach (string[] row in Rows("Data/Card"))
+            foreach (string[] row in Prefabs.Rows("Data/Card"))
             {
                 GameObject tower = Resources.Load<GameObject>(Constants.WEAPON_PREFAB_LOCATION + row[4]);
                 if (null == tower)
@@ -308,36 +308,10 @@ namespace Host
 
         static GameObject Block(string path, CardData.PlacementType placement)
         {
-            GameObject block = Prefab(path, typeof(BoxCollider), typeof(ClickDetection));
+            GameObject block = Prefabs.Asset(path, typeof(BoxCollider), typeof(ClickDetection));
             block.layer = GroundLayer;
             block.GetComponent<ClickDetection>().placementType = placement;
             return block;
-        }
-
-        /// <summary>Builds the prefab inactive so its scripts don't wake, then makes it the asset at path.</summary>
-        static GameObject Prefab(string path, params Type[] components)
-        {
-            GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-            go.SetActive(false);
-            foreach (Type t in components)
-            {
-                go.AddComponent(t);
-            }
-            Resources.Register(path, go);
-            go.SetActive(true);
-            return go;
-        }
-
-        static System.Collections.Generic.IEnumerable<string[]> Rows(string path)
-        {
-            foreach (string line in Resources.Load<TextAsset>(path).text.Split('\n'))
-            {
-                string l = line.Trim();
-                if (l.Length > 0 && !l.StartsWith("#"))
-                {
-                    yield return l.Split(',');
-                }
-            }
         }
     }
 }

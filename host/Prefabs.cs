@@ -84,7 +84,7 @@ namespace Host
         }
 
         /// <summary>Builds the prefab inactive so its scripts don't wake, then makes it the asset at path.</summary>
-        static GameObject Asset(string path, params Type[] components)
+        public static GameObject Asset(string path, params Type[] components)
         {
             GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             go.SetActive(false);
@@ -98,7 +98,7 @@ namespace Host
         }
 
         /// <summary>The comma-separated rows of a data file in Resources, without the # header.</summary>
-        static IEnumerable<string[]> Rows(string path)
+        public static IEnumerable<string[]> Rows(string path)
         {
             TextAsset text = Resources.Load<TextAsset>(path);
             foreach (string line in text.text.Split('\n'))

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace Host
 {
@@ -8,7 +9,9 @@ namespace Host
     /// tutorials point at, and the tutorial prefabs TutorialManager runs (each a TutorialInstance
     /// with its validator and its steps in order). Map 1 teaches building (the ballista at the
     /// start, another tower at wave 2 if short of two, the speed button at wave 3); map 2 the
-    /// meteor at wave 1. The static tutorial map's own content (StaticMapTutorial, land hints with
+    /// meteor at wave 1. From map 5 with 25 gems the card machine (card shop, advance machine, the
+    /// card dragged out); at map 10 the spell caster gadget (side bar, technology, its slot, buy,
+    /// OK). The static tutorial map's own content (StaticMapTutorial, land hints with
     /// TutorialLandClick, PanCameraTutorial, TutorialDeckSlotEnabler) needs an authored map and is
     /// not here.
     /// </summary>
@@ -18,6 +21,14 @@ namespace Host
         const string FieldPath = "UIClickDetection";
         const string BallistaCardPath = "UI Root/UITowerControl/_grid/CardButtons0";
         const string MeteorPath = "UI Root/UIConsumables/_grid/Meteor";
+        const string CardShopButtonPath = "UI Root/UIMainMenu/_panelGO/CardShopButton";
+        const string AdvanceMachinePath = "UI Root/UICardShop/_panelGO/AdvanceCardMachineButton";
+        const string CardPath = "UI Root/UICardMachine/_cardTF";
+        const string SideButtonPath = "UI Root/UIMainMenu/_sidePanelHolderGO/SideButton";
+        const string TechnologyPath = "UI Root/UIMainMenu/_sidePanelHolderGO/TechnologyButton";
+        const string SpellCasterSlotPath = "UI Root/UIGadgets/_gadgetTableGO/GadgetSlotSpell Caster";
+        const string UpgradePath = "UI Root/UIGadgets/_upgradeButtonGO";
+        const string ConfirmPath = "UI Root/UIMessage/_normalPanelGO/ConfirmButton";
 
         public static void Build(Transform root, Transform managers)
         {
@@ -37,12 +48,32 @@ namespace Host
             root.GetComponentInChildren<UITowerControl>(true).transform.Find("_grid").gameObject.layer = LayerMask.NameToLayer("UI");
             root.GetComponentInChildren<UIConsumables>(true).transform.Find("_grid").gameObject.layer = LayerMask.NameToLayer("UI");
 
+            // The menu, shop, gadget and message buttons of those two tutorials, and the machine's card.
+            UIMainMenu menu = root.GetComponentInChildren<UIMainMenu>(true);
+            Button(CardShopButtonPath, menu.OnCardShopClick);
+            Button(SideButtonPath, menu.OnSideButtonClick);
+            Button(TechnologyPath, menu.OnTechnologyClick);
+            Button(AdvanceMachinePath, root.GetComponentInChildren<UICardShop>(true).OnAdvanceCardMachineShopClick);
+            Button(UpgradePath, root.GetComponentInChildren<UIGadgets>(true).OnPurchaseSelectedGadget);
+            Button(ConfirmPath, root.GetComponentInChildren<UIMessage>(true).OnConfirmClick);
+            Button(Prefabs.Slot(typeof(UIGadgetSlot)));
+            root.GetComponentInChildren<UIGadgets>(true).transform.Find("_gadgetTableGO").gameObject.layer = LayerMask.NameToLayer("UI");
+            TransformUtils.GetTransformByPath(CardPath).gameObject.layer = LayerMask.NameToLayer("UI");
+
+            // The spell caster the gadget tutorial leads to builds its gadget object when bought.
+            GameObject spellCaster = Prefab("SpellCaster");
+            Scenes.Set(spellCaster.AddComponent<Gadget>(), "_gadgetType", GadgetType.SpellCaster);
+            Resources.Register("Gadgets/SpellCaster", spellCaster);
+            spellCaster.SetActive(true);
+
             Scenes.Set(managers.GetComponentInChildren<TutorialManager>(true), "_tutorialPrefabs", new List<TutorialInstance>
             {
                 BallistaTutorial(),
                 BuildTowerTutorial(),
                 GameSpeedTutorial(),
                 ConsumableTutorial(),
+                CardMachineTutorial(),
+                GadgetTutorial(),
             });
         }
 
@@ -53,6 +84,27 @@ namespace Host
                 go.AddComponent<BoxCollider>();
             }
             go.layer = LayerMask.NameToLayer("UI");
+        }
+
+        /// <summary>The object at path (made if missing) as a UI button: a collider, and NGUI's OnClick sent on to the handler.</summary>
+        static void Button(string path, UnityAction onClick)
+        {
+            int slash = path.LastIndexOf('/');
+            Transform target = TransformUtils.GetTransformByPath(path);
+            GameObject go = null != target ? target.gameObject : Scenes.New(path.Substring(slash + 1), TransformUtils.GetTransformByPath(path.Substring(0, slash)));
+            go.AddComponent<OnClickSender>().onClick = onClick;
+            Button(go);
+        }
+
+        /// <summary>What NGUI's UIButton does with its On Click list: calls it when the button is clicked.</summary>
+        public class OnClickSender : MonoBehaviour
+        {
+            public UnityAction onClick;
+
+            void OnClick()
+            {
+                onClick();
+            }
         }
 
         /// <summary>Hand, text (with its label), character, mask and spotlight inside the panel, which starts hidden.</summary>
@@ -112,6 +164,36 @@ namespace Host
             MapAndWave(go.AddComponent<ConsumableTutorialValidator>(), 2, 1);
             Click(go, MeteorPath, "Here is a meteor for you. Tap it!").showSpotlight = true;
             Click(go, FieldPath, "Now tap where the chickens are.").showBackgroundMask = false;
+            return Register(go);
+        }
+
+        /// <summary>From map 5 with 25 gems: the card shop, the advance machine (25 gems), then the card dragged out, which its hint reports.</summary>
+        static TutorialInstance CardMachineTutorial()
+        {
+            GameObject go = Prefab("CardMachineTutorial");
+            go.AddComponent<CardMachineTutorialValidator>();
+            Click(go, CardShopButtonPath, "New cards come from the card shop. Tap here!");
+            Click(go, AdvanceMachinePath, "Draw a card with 25 gems.");
+            TutorialHighlight drag = go.AddComponent<TutorialHighlight>();
+            drag.targetPath = CardPath;
+            drag.text = "Drag the card down!";
+            drag.showBackgroundMask = false;
+            drag.completeTrigger = TutorialTrigger.Call;
+            // The hint completes the step (a Call) once the card is down past the pull-out limit.
+            Scenes.New("CardMachineTutorialHint", go.transform, typeof(CardMachineTutorialHint));
+            return Register(go);
+        }
+
+        /// <summary>Map 10 at the main menu: the side bar, technology, the spell caster (its price given), buy, OK.</summary>
+        static TutorialInstance GadgetTutorial()
+        {
+            GameObject go = Prefab("GadgetTutorial");
+            go.AddComponent<GadgetTutorialValidation>();
+            Click(go, SideButtonPath, "Tap here for more.");
+            Click(go, TechnologyPath, "Technology is open now. Tap here!");
+            Click(go, SpellCasterSlotPath, "Tap the Spell Caster.");
+            Click(go, UpgradePath, "Here is what it costs. Get it!");
+            Click(go, ConfirmPath, "Tap OK.");
             return Register(go);
         }
 

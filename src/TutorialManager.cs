@@ -28,7 +28,18 @@ public class TutorialManager : Singleton<TutorialManager>
     {
         foreach (TutorialInstance prefab in _tutorialPrefabs)
         {
-            if (null != prefab && !IsCompleted(prefab))
+            if (null == prefab || IsCompleted(prefab))
+            {
+                continue;
+            }
+            // A returning player, whose save at launch is past the tutorial, has seen it already.
+            // Checked once here: a player who gets there while playing is shown it.
+            TutorialValidator validator = prefab.GetComponent<TutorialValidator>();
+            if (null != validator && validator.IsCompletedForReturnPlayer())
+            {
+                SetCompleted(prefab);
+            }
+            else
             {
                 AddWaitingTutorial(prefab);
             }
@@ -45,12 +56,6 @@ public class TutorialManager : Singleton<TutorialManager>
         foreach (TutorialInstance tutorial in _waitingTutorials)
         {
             TutorialValidator validator = tutorial.validator;
-            if (null != validator && validator.IsCompletedForReturnPlayer())
-            {
-                // A returning player has seen it already.
-                FinishTutorial(tutorial, true);
-                return;
-            }
             if (null == validator || validator.IsValidated())
             {
                 _currentTutorial = tutorial;
@@ -64,6 +69,12 @@ public class TutorialManager : Singleton<TutorialManager>
     private static bool IsCompleted(TutorialInstance prefab)
     {
         return PlayerPrefs.GetInt(PREF_TUTORIAL_COMPLETED + prefab.name, 0) == 1;
+    }
+
+    private static void SetCompleted(TutorialInstance prefab)
+    {
+        PlayerPrefs.SetInt(PREF_TUTORIAL_COMPLETED + prefab.name, 1);
+        PlayerPrefs.Save();
     }
 
     private void AddWaitingTutorial(TutorialInstance prefab)
@@ -88,8 +99,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
         if (isCompleted)
         {
-            PlayerPrefs.SetInt(PREF_TUTORIAL_COMPLETED + prefab.name, 1);
-            PlayerPrefs.Save();
+            SetCompleted(prefab);
         }
         else
         {

@@ -36,6 +36,7 @@ namespace Tests
         static void NewSession()
         {
             typeof(GameSpeedManager).GetProperty("hasSpeedChanged").SetValue(null, false);
+            typeof(DailyLoginManager).GetField("_isEnabled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         /// <summary>A fresh save where the given tutorials are already done, launched into the first battle.</summary>
@@ -236,6 +237,102 @@ namespace Tests
             Assert.Equal(0, item.amount);
             Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
             Assert.True(Done("ConsumableTutorial"));
+        }
+
+        /// <summary>A fresh save with maps 1 to mapCount open (the last not cleared), launched to the main menu.</summary>
+        static void LaunchToMenu(int mapCount)
+        {
+            NewSession();
+            Game.Fresh();
+            Dictionary<int, int> stars = new Dictionary<int, int>();
+            for (int i = 1; i <= mapCount; i++)
+            {
+                stars[i] = i < mapCount ? 3 : 0;
+            }
+            GameSaveManager.SetIntDictionary("mapStarsDict", stars);
+            HometownManager.ReloadWorldItem();
+            SceneManager.LoadScene("Loader");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
+            Engine.RunSeconds(2.5f);
+            Assert.Equal(State.MainMenu, StateManager.currentState);
+            Assert.False(TutorialManager.isRunningATutorial);
+        }
+
+        /// <summary>The player clears the current map: the next one opens and becomes current.</summary>
+        static void ClearMap()
+        {
+            HometownManager.CheckStarCount(3);
+            HometownManager.CheckUnlockNextMap();
+        }
+
+        /// <summary>Runs until the step shows this text with the hand on the UI object at path, then the player clicks it.</summary>
+        static void Press(string text, string path)
+        {
+            Transform target = TransformUtils.GetTransformByPath(path);
+            RunToStep(text, target);
+            Assert.True(UITutorialPanel.GetTutorialPanel().handTextureTF.gameObject.activeInHierarchy);
+            target.SendMessage("OnClick");
+        }
+
+        /// <summary>The player presses the machine's card and drags it down until it slides out.</summary>
+        static void DragCard()
+        {
+            UICardMachine machine = Object.FindObjectOfType<UICardMachine>();
+            Vector3 finger = UICardMachine.cardTF.position;
+            UICamera.lastWorldPosition = finger;
+            machine.OnPress();
+            for (int i = 1; i <= 40; i++)
+            {
+                finger += Vector3.down * 0.02f;
+                UICamera.lastWorldPosition = finger;
+                Input.SetMousePosition(new Vector3(200f, 400f - 5f * i));
+                Engine.Step();
+            }
+            machine.OnRelease();
+            UICamera.lastWorldPosition = Vector3.zero;
+        }
+
+        [Fact]
+        public void FromMapFiveWithGemsTheCardMachineTutorialGuidesADraw()
+        {
+            LaunchToMenu(4);
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, 25));
+            Engine.RunSeconds(1f);
+            Assert.False(TutorialManager.isRunningATutorial);
+
+            ClearMap();
+            int cards = CardManager.totalCards;
+            Press("New cards", "UI Root/UIMainMenu/_panelGO/CardShopButton");
+            Press("Draw a card", "UI Root/UICardShop/_panelGO/AdvanceCardMachineButton");
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Drag the card"), 120));
+            Assert.Equal(0, CurrencyManager.gemCount);
+            Assert.Equal(cards + 1, CardManager.totalCards);
+            DragCard();
+            Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 120));
+            Assert.True(Done("CardMachineTutorial"));
+
+            // Gems enough again: it does not come back.
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, 25));
+            Engine.RunSeconds(1f);
+            Assert.False(TutorialManager.isRunningATutorial);
+        }
+
+        [Fact]
+        public void AtMapTenTheGadgetTutorialGivesTheSpellCastersPriceAndBuysIt()
+        {
+            LaunchToMenu(9);
+            ClearMap();
+            Press("Tap here for more", "UI Root/UIMainMenu/_sidePanelHolderGO/SideButton");
+            Press("Technology is open", "UI Root/UIMainMenu/_sidePanelHolderGO/TechnologyButton");
+            Press("Tap the Spell Caster", "UI Root/UIGadgets/_gadgetTableGO/GadgetSlotSpell Caster");
+            Press("Here is what it costs", "UI Root/UIGadgets/_upgradeButtonGO");
+            Press("Tap OK", "UI Root/UIMessage/_normalPanelGO/ConfirmButton");
+            Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 120));
+            Assert.True(GadgetManager.IsGadgetUnlocked(GadgetType.SpellCaster));
+            Assert.Equal(0, CurrencyManager.coinCount);
+            Assert.NotNull(Object.FindObjectOfType<Gadget>());
+            Assert.True(Done("GadgetTutorial"));
+            Assert.DoesNotContain(Debug.logLines, l => l.StartsWith("[Exception]") || l.StartsWith("[Error]"));
         }
 
         /// <summary>
