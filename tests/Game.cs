@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using CalriRio;
@@ -42,6 +43,23 @@ namespace Tests
             SceneManager.LoadScene("Loader");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
             Engine.RunFrames(2);
+        }
+
+        /// <summary>A fresh save with maps 1 to openMaps open (the last not cleared), launched to the main menu.</summary>
+        public static void LaunchToMenu(int openMaps)
+        {
+            Fresh();
+            Dictionary<int, int> stars = new Dictionary<int, int>();
+            for (int i = 1; i <= openMaps; i++)
+            {
+                stars[i] = i < openMaps ? 3 : 0;
+            }
+            GameSaveManager.SetIntDictionary("mapStarsDict", stars);
+            GameSaveManager.LoadPlayGameCenterGameSave();
+            SceneManager.LoadScene("Loader");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
+            Engine.RunSeconds(2.5f);
+            Assert.Equal(State.MainMenu, StateManager.currentState);
         }
     }
 }

@@ -17,14 +17,8 @@ namespace Tests
         /// <summary>A fresh save whose first map is cleared (the second unlocked), so the game waits at the main menu; the card cache reloaded from it.</summary>
         static void LaunchToMenu()
         {
-            Game.Fresh();
-            GameSaveManager.SetIntDictionary("mapStarsDict", new Dictionary<int, int> { { 1, 3 }, { 2, 0 } });
-            GameSaveManager.LoadPlayGameCenterGameSave();
             ForgetStore();
-            SceneManager.LoadScene("Loader");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
-            Engine.RunSeconds(2.5f);
-            Assert.Equal(State.MainMenu, StateManager.currentState);
+            Game.LaunchToMenu(2);
             Assert.True(BillingManager.isAvailable);
         }
 

@@ -243,18 +243,7 @@ namespace Tests
         static void LaunchToMenu(int mapCount)
         {
             NewSession();
-            Game.Fresh();
-            Dictionary<int, int> stars = new Dictionary<int, int>();
-            for (int i = 1; i <= mapCount; i++)
-            {
-                stars[i] = i < mapCount ? 3 : 0;
-            }
-            GameSaveManager.SetIntDictionary("mapStarsDict", stars);
-            HometownManager.ReloadWorldItem();
-            SceneManager.LoadScene("Loader");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
-            Engine.RunSeconds(2.5f);
-            Assert.Equal(State.MainMenu, StateManager.currentState);
+            Game.LaunchToMenu(mapCount);
             Assert.False(TutorialManager.isRunningATutorial);
         }
 
