@@ -61,5 +61,17 @@ namespace Tests
             Engine.RunSeconds(2.5f);
             Assert.Equal(State.MainMenu, StateManager.currentState);
         }
+
+        /// <summary>The screen or part of type T under UI Root, shown or not.</summary>
+        public static T UI<T>() where T : Component
+        {
+            return GameObject.Find("UI Root").GetComponentInChildren<T>(true);
+        }
+
+        /// <summary>Nothing logged as an exception since the log line given.</summary>
+        public static void NoExceptions(int fromLine = 0)
+        {
+            Assert.DoesNotContain(Debug.logLines.GetRange(fromLine, Debug.logLines.Count - fromLine), line => line.StartsWith("[Exception]"));
+        }
     }
 }
