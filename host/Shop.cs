@@ -8,8 +8,8 @@ namespace Host
 {
     /// <summary>
     /// The parts of the Main scene that the shops need: the store products the billing manager
-    /// asks for (the product ids of Data/Shop), the subscription's product, the currency shop's slot, the pack offers of the
-    /// pack popup and the stat popups of the upgrade screen.
+    /// asks for (the product ids of Data/Shop), the subscription's product, the currency and energy shops' slot, the pack offers of the
+    /// pack popup and the packs screen and the stat popups of the upgrade screen.
     /// </summary>
     public static class Shop
     {
@@ -30,13 +30,16 @@ namespace Host
             Scenes.Set(UnityEngine.Object.FindObjectOfType<SubscriptionManager>(), "_subscriptionProductId", "com.dorsalio.3dtd.subscribe");
 
             Scenes.Set(root.GetComponentInChildren<UICurrencyShop>(true), "_slotPrefab", Prefabs.Slot(typeof(UIEnergyShopSlot)));
+            Scenes.Set(root.GetComponentInChildren<UIEnergyShop>(true), "_slotPrefab", Prefabs.Slot(typeof(UIEnergyShopSlot)));
 
-            UIPackPopup packs = root.GetComponentInChildren<UIPackPopup>(true);
-            Scenes.Set(packs, "_balloonPackPrefabGO", Pack(typeof(UIBalloonPackSlot), "_extraSlotPrefab"));
-            Scenes.Set(packs, "_starterPackPrefabGO", Pack(typeof(UIPackSlot)));
-            Scenes.Set(packs, "_deluxePackPrefabGO", Pack(typeof(UIDeluxePackSlot), "_extraCardPrefabGO"));
-            Scenes.Set(packs, "_ultimatePackPrefabGO", Pack(typeof(UIUltimatePackSlot), "_extraCardPrefabGO"));
-            Scenes.Set(packs, "_awesomePackPrefabGO", Pack(typeof(UIAwesomePackSlot), "_extraCardPrefabGO"));
+            foreach (UIBase packs in new UIBase[] { root.GetComponentInChildren<UIPackPopup>(true), root.GetComponentInChildren<UIPacks>(true) })
+            {
+                Scenes.Set(packs, "_balloonPackPrefabGO", Pack(typeof(UIBalloonPackSlot), "_extraSlotPrefab"));
+                Scenes.Set(packs, "_starterPackPrefabGO", Pack(typeof(UIPackSlot)));
+                Scenes.Set(packs, "_deluxePackPrefabGO", Pack(typeof(UIDeluxePackSlot), "_extraCardPrefabGO"));
+                Scenes.Set(packs, "_ultimatePackPrefabGO", Pack(typeof(UIUltimatePackSlot), "_extraCardPrefabGO"));
+                Scenes.Set(packs, "_awesomePackPrefabGO", Pack(typeof(UIAwesomePackSlot), "_extraCardPrefabGO"));
+            }
 
             // The card slides out along its -right, which points down; the machine is at NGUI's usual
             // UI scale (2 / 720 a unit), so 2 world units a second cross the slot in under a second.
