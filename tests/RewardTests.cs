@@ -110,28 +110,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheEnergyShopSellsCoffeeForGemsAndRefusesWhenShort()
-        {
-            Launch();
-            ShopData potOfCoffee = ShopDatabase.GetDatasByItemType(ItemType.Energy).First(d => d.cost.itemType == ItemType.Gem);
-            GameObject slotGO = NGUITools.AddChild(GameObject.Find("UI Root"), Host.Prefabs.Slot(typeof(UIEnergyShopSlot)));
-            slotGO.GetComponent<UIEnergyShopSlot>().InitSlot(new ShopItem(potOfCoffee));
-            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, potOfCoffee.cost.amount));
-            int energy = EnergyManager.energyCount;
-
-            slotGO.SendMessage("OnClick");
-            Engine.RunFrames(2);
-            Assert.Equal(energy + potOfCoffee.amount, EnergyManager.energyCount);
-            Assert.Equal(0, CurrencyManager.gemCount);
-
-            slotGO.SendMessage("OnClick");
-            Engine.RunFrames(2);
-            Assert.Equal(energy + potOfCoffee.amount, EnergyManager.energyCount);
-            Assert.True(UIBase.IsUIShown<UIMessage>());
-            NoExceptions();
-        }
-
-        [Fact]
         public void AConsumableBoughtIsUsedInBattleAndAnEmptyOneOffersTheShop()
         {
             Launch();

@@ -44,25 +44,15 @@ namespace Tests
             ForgetStore();
         }
 
-        static T Screen<T>() where T : Component
-        {
-            return GameObject.Find("UI Root").GetComponentInChildren<T>(true);
-        }
-
         /// <summary>The currency shop's slot showing the given shop row (coin rows first, then gem rows).</summary>
         static GameObject ShopSlot(int shopDataId)
         {
-            return Screen<UICurrencyShop>().GetComponentsInChildren<UIEnergyShopSlot>(true).First(s => s.name == string.Format("Item{0:D2}", shopDataId - 1)).gameObject;
-        }
-
-        static void NoExceptions()
-        {
-            Assert.DoesNotContain(Debug.logLines, line => line.StartsWith("[Exception]"));
+            return Game.UI<UICurrencyShop>().GetComponentsInChildren<UIEnergyShopSlot>(true).First(s => s.name == string.Format("Item{0:D2}", shopDataId - 1)).gameObject;
         }
 
         static void CloseMessage()
         {
-            Screen<UIMessage>().OnCancelClick();
+            Game.UI<UIMessage>().OnCancelClick();
             Engine.RunFrames(2);
             Assert.False(UIMessage.isInstanceShown);
         }
@@ -71,10 +61,11 @@ namespace Tests
         public void GemsAreGivenForAPaidStorePurchaseAndNotForAnUnpaidOne()
         {
             LaunchToMenu();
-            Screen<UITopLeft>().OnGemsClick();
+            Game.UI<UITopLeft>().OnGemsClick();
             Engine.RunFrames(3);
-            Assert.True(Screen<UICurrencyShop>().isShown);
+            Assert.True(Game.UI<UICurrencyShop>().isShown);
             Assert.Equal(State.Shop, StateManager.currentState);
+            Assert.Equal("$0.99", ShopSlot(5).GetComponentInChildren<UICostLabel>(true).GetComponent<UILabel>().text);
 
             ShopSlot(5).SendMessage("OnClick");
             Engine.RunFrames(3);
@@ -91,16 +82,16 @@ namespace Tests
             Assert.True(UIMessage.isInstanceShown);
             Assert.True(ShopManager.hasPaidRealMoney);
 
-            Screen<UICurrencyShop>().OnBackClick();
+            Game.UI<UICurrencyShop>().OnBackClick();
             Assert.Equal(State.MainMenu, StateManager.currentState);
-            NoExceptions();
+            Game.NoExceptions();
         }
 
         [Fact]
         public void CoinsAreBoughtWithGemsAndRefusedWhenGemsAreShort()
         {
             LaunchToMenu();
-            Screen<UITopLeft>().OnCoinsClick();
+            Game.UI<UITopLeft>().OnCoinsClick();
             Engine.RunFrames(3);
 
             ShopSlot(2).SendMessage("OnClick");
@@ -114,7 +105,7 @@ namespace Tests
             Engine.RunFrames(2);
             Assert.Equal(1250, CurrencyManager.coinCount);
             Assert.Equal(2, CurrencyManager.gemCount);
-            NoExceptions();
+            Game.NoExceptions();
         }
 
         [Fact]
@@ -123,16 +114,16 @@ namespace Tests
             LaunchToMenu();
             CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Coin, 350));
             int copies = CardManager.totalCards;
-            Screen<UIMainMenu>().OnCardShopClick();
+            Game.UI<UIMainMenu>().OnCardShopClick();
             Engine.RunFrames(2);
-            Assert.True(Screen<UICardShop>().isShown);
+            Assert.True(Game.UI<UICardShop>().isShown);
             Assert.Equal(State.CardMachine, StateManager.currentState);
 
-            Screen<UICardShop>().OnBasicCardMachineShopClick();
+            Game.UI<UICardShop>().OnBasicCardMachineShopClick();
             Engine.RunFrames(2);
             Assert.Equal(50, CurrencyManager.coinCount);
             Assert.Equal(copies + 1, CardManager.totalCards);
-            UICardMachine machine = Screen<UICardMachine>();
+            UICardMachine machine = Game.UI<UICardMachine>();
             Assert.True(machine.isShown);
 
             // The player sends the card out; it is revealed in the card info, whose back closes
@@ -140,7 +131,7 @@ namespace Tests
             Engine.RunSeconds(1.5f);
             machine.OnBackClick();
             Assert.True(Engine.RunUntil(() => UICardInfo.isShowing, 300));
-            UICardInfo info = Screen<UICardInfo>();
+            UICardInfo info = Game.UI<UICardInfo>();
             Engine.RunSeconds(3f);
             info.OnBackClick();
             Engine.RunFrames(2);
@@ -152,8 +143,8 @@ namespace Tests
             }
             Assert.False(UICardInfo.isShowing);
             Assert.False(machine.isShown);
-            Assert.True(Screen<UICardShop>().isShown);
-            NoExceptions();
+            Assert.True(Game.UI<UICardShop>().isShown);
+            Game.NoExceptions();
         }
 
         [Fact]
@@ -161,8 +152,8 @@ namespace Tests
         {
             LaunchToMenu();
             int copies = CardManager.totalCards;
-            UICardShop shop = Screen<UICardShop>();
-            Screen<UIMainMenu>().OnCardShopClick();
+            UICardShop shop = Game.UI<UICardShop>();
+            Game.UI<UIMainMenu>().OnCardShopClick();
             Engine.RunFrames(2);
 
             shop.OnBasicCardMachineShopClick();
@@ -170,7 +161,7 @@ namespace Tests
             Assert.Equal(copies, CardManager.totalCards);
             Assert.True(UIMessage.isInstanceShown);
             Assert.False(shop.isShown);
-            Assert.False(Screen<UICardMachine>().isShown);
+            Assert.False(Game.UI<UICardMachine>().isShown);
 
             // Getting gems brings the shop back; the advance machine then takes 25 of them.
             CloseMessage();
@@ -181,8 +172,8 @@ namespace Tests
             Engine.RunFrames(2);
             Assert.Equal(5, CurrencyManager.gemCount);
             Assert.Equal(copies + 1, CardManager.totalCards);
-            Assert.True(Screen<UICardMachine>().isShown);
-            NoExceptions();
+            Assert.True(Game.UI<UICardMachine>().isShown);
+            Game.NoExceptions();
         }
 
         [Fact]
@@ -192,7 +183,7 @@ namespace Tests
             int[] packCards = { 13, 3, 21, 25, 90 };
             PackManager.CheckShowPack();
             Engine.RunFrames(2);
-            UIPackSlot offer = Screen<UIPackPopup>().GetComponentsInChildren<UIPackSlot>(true).Single();
+            UIPackSlot offer = Game.UI<UIPackPopup>().GetComponentsInChildren<UIPackSlot>(true).Single();
             Assert.True(offer.isShown);
 
             offer.OnBuyPackClick();
@@ -212,14 +203,97 @@ namespace Tests
             Assert.Equal(Tier.T3, PackManager.tier);
             Assert.False(offer.isShown);
             Assert.True(UICardInfo.isShowing);
-            NoExceptions();
+            Game.NoExceptions();
+        }
+
+        [Fact]
+        public void ThePacksScreenListsTheOfferedPackAtASaleBelowItsValue()
+        {
+            LaunchToMenu();
+            PackManager.CheckShowPack();
+            Engine.RunFrames(2);
+            UIPackSlot offer = Game.UI<UIPacks>().GetComponentsInChildren<UIPackSlot>(true).Single();
+            Assert.True(offer.isShown);
+            Assert.Equal(5, offer.GetComponentsInChildren<UIPackItemSlot>(true).Length);
+            Assert.Equal("57% Off Sale!", offer.transform.Find("_discountPercLabel").GetComponent<UILabel>().text);
+
+            // The balloon pack offers a card of the player's rank: rank 1 for a new player.
+            PackItem balloon = PackManager.GenerateBalloonPackItem(1);
+            Assert.True(balloon.saleValue > balloon.shopItem.shopData.cost.floatAmount);
+            Game.NoExceptions();
+        }
+
+        [Fact]
+        public void ALockedDeckSlotIsBoughtWithGemsAndRefusedWhenShort()
+        {
+            LaunchToMenu();
+            Game.UI<UIStartButtons>().OnStartGameClick();
+            Engine.RunFrames(2);
+            int deckSize = CardManager.deckSize;
+            UIDeckSlotForSale locked = Game.UI<UIPrepareGame>().GetComponentsInChildren<UIDeckSlotForSale>(true).First();
+            Assert.Equal(8 - deckSize, Game.UI<UIPrepareGame>().GetComponentsInChildren<UIDeckSlotForSale>(true).Length);
+
+            locked.OnClick();
+            Engine.RunFrames(2);
+            Game.UI<UIMessage>().OnConfirmClick();
+            Engine.RunFrames(2);
+            Assert.Equal(deckSize, CardManager.deckSize);
+            Assert.True(UIMessage.isInstanceShown);
+            CloseMessage();
+
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, 100));
+            locked.OnClick();
+            Engine.RunFrames(2);
+            Game.UI<UIMessage>().OnConfirmClick();
+            Engine.RunFrames(2);
+            Assert.Equal(deckSize + 1, CardManager.deckSize);
+            Assert.Equal(0, CurrencyManager.gemCount);
+            Assert.Equal(8 - deckSize - 1, Game.UI<UIPrepareGame>().GetComponentsInChildren<UIDeckSlotForSale>(true).Length);
+            Game.NoExceptions();
+        }
+
+        [Fact]
+        public void OutOfEnergyTheEnergyShopSellsCoffeeForGemsAndTheBattleThenStarts()
+        {
+            LaunchToMenu();
+            while (EnergyManager.ConsumeEnergy())
+            {
+            }
+            Game.UI<UIStartButtons>().OnStartGameClick();
+            Game.UI<UIPrepareGame>().OnStartGameClick();
+            Engine.RunFrames(2);
+            UIEnergyShop shop = Game.UI<UIEnergyShop>();
+            Assert.True(shop.isShown);
+            Assert.False(GameManager.isInGame);
+            GameObject potOfCoffee = shop.GetComponentsInChildren<UIEnergyShopSlot>(true).Single(s => s.name == "Item01").gameObject;
+
+            potOfCoffee.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            Assert.Equal(0, EnergyManager.energyCount);
+            Assert.True(UIMessage.isInstanceShown);
+            CloseMessage();
+
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, 10));
+            potOfCoffee.SendMessage("OnClick");
+            Engine.RunFrames(2);
+            Assert.Equal(10, EnergyManager.energyCount);
+            Assert.Equal(0, CurrencyManager.gemCount);
+            Game.UI<UIMessage>().OnConfirmClick();
+            Engine.RunFrames(2);
+            Assert.False(shop.isShown);
+
+            Game.UI<UIStartButtons>().OnStartGameClick();
+            Game.UI<UIPrepareGame>().OnStartGameClick();
+            Assert.True(Engine.RunUntil(() => StateManager.currentState == State.Game, 300));
+            Assert.Equal(9, EnergyManager.energyCount);
+            Game.NoExceptions();
         }
 
         [Fact]
         public void ACardWithEnoughCopiesAndCoinsEvolvesIntoTheNextCardOfItsChain()
         {
             LaunchToMenu();
-            UICardInfo info = Screen<UICardInfo>();
+            UICardInfo info = Game.UI<UICardInfo>();
             CardItem ballista = CardManager.GetUnlockedCardItem(1);
             CardManager.UnlockAddNewCard(1, 4);
             CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Coin, 9));
@@ -238,7 +312,7 @@ namespace Tests
             Assert.True(CardManager.IsCardIdUnlocked(2));
             Assert.Equal(0, CurrencyManager.coinCount);
             Assert.Equal(0, ballista.amount);
-            Assert.True(Screen<UIUpgrade>().isShown);
+            Assert.True(Game.UI<UIUpgrade>().isShown);
 
             // One copy of Ballista II is not enough to evolve it, whatever the coins.
             CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Coin, 500));
@@ -247,21 +321,21 @@ namespace Tests
             Engine.RunFrames(2);
             Assert.False(CardManager.IsCardIdUnlocked(3));
             Assert.Equal(500, CurrencyManager.coinCount);
-            NoExceptions();
+            Game.NoExceptions();
         }
 
         [Fact]
         public void ASubscriptionIsTakenOnlyWhenPaidAndEndsWhenItExpires()
         {
             LaunchToMenu();
-            Screen<UISubscription>().OnSubscribeClick();
+            Game.UI<UISubscription>().OnSubscribeClick();
             Engine.RunFrames(3);
             Assert.False(SubscriptionManager.isSubscribed);
             CloseMessage();
 
             Engine.RunSeconds(2.1f);
             Prime31.GoogleIAB.TestCompletePurchase("com.dorsalio.3dtd.subscribe");
-            Screen<UISubscription>().OnSubscribeClick();
+            Game.UI<UISubscription>().OnSubscribeClick();
             Engine.RunFrames(3);
             Assert.True(SubscriptionManager.isSubscribed);
             Assert.True(UIMessage.isInstanceShown);
@@ -272,7 +346,7 @@ namespace Tests
             SceneManager.LoadScene("Loader");
             Engine.RunSeconds(3f);
             Assert.False(SubscriptionManager.isSubscribed);
-            NoExceptions();
+            Game.NoExceptions();
         }
     }
 }
