@@ -23,8 +23,4 @@ public class TweenPosition : UITweener
     {
         value = from * (1f - factor) + to * factor;
     }
-
-    public override void SetStartToCurrentValue() { from = value; }
-
-    public override void SetEndToCurrentValue() { to = value; }
 }

@@ -20,6 +20,4 @@ public class TweenRotation : UITweener
     }
 
     public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-
-    public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }

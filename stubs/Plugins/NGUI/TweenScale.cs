@@ -14,6 +14,4 @@ public class TweenScale : UITweener
     }
 
     public override void SetStartToCurrentValue() { from = value; }
-
-    public override void SetEndToCurrentValue() { to = value; }
 }

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's UITweener (NGUI not available here): the base of the tweens, run each frame by Update.
-using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -11,16 +10,11 @@ public abstract class UITweener : MonoBehaviour
         PingPong,
     }
 
-    /// <summary>The tween whose onFinished is running.</summary>
-    public static UITweener current;
-
     public Style style = Style.Once;
     /// <summary>Runs on real time, so it goes on while the game is paused.</summary>
     public bool ignoreTimeScale = true;
     public float delay = 0f;
     public float duration = 1f;
-    /// <summary>Called when a Once tween reaches its end.</summary>
-    public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted = false;
     float mStartTime = 0f;
@@ -73,11 +67,6 @@ public abstract class UITweener : MonoBehaviour
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-
-            UITweener before = current;
-            current = this;
-            EventDelegate.Execute(onFinished);
-            current = before;
         }
         else
         {
@@ -151,7 +140,6 @@ public abstract class UITweener : MonoBehaviour
         comp.mDirection = 1f;
         comp.duration = duration;
         comp.style = Style.Once;
-        comp.onFinished.Clear();
         comp.enabled = true;
         return comp;
     }

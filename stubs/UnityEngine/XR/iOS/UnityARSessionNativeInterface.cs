@@ -1,6 +1,4 @@
-// Stand-in for the Unity ARKit plug-in's session (device not available here): no camera; anchors only where a caller adds them.
-using System.Collections.Generic;
-
+// Stand-in for the Unity ARKit plug-in's session (device not available here): no camera, no anchors.
 namespace UnityEngine.XR.iOS
 {
     public struct ARKitWorldTrackingSessionConfiguration
@@ -14,8 +12,7 @@ namespace UnityEngine.XR.iOS
 
     /// <summary>
     /// The ARKit session. The device has no camera, so the pose stays at the origin and no frame or
-    /// anchor is ever detected; a caller (a test) adds, updates and removes plane anchors with
-    /// AddPlaneAnchor, UpdatePlaneAnchor and RemovePlaneAnchor, which raise the plug-in's events.
+    /// anchor is ever detected.
     /// </summary>
     public class UnityARSessionNativeInterface
     {
@@ -28,7 +25,6 @@ namespace UnityEngine.XR.iOS
         public static event ARAnchorAdded ARAnchorAddedEvent;
         public static event ARAnchorUpdated ARAnchorUpdatedEvent;
         public static event ARAnchorRemoved ARAnchorRemovedEvent;
-        static readonly Dictionary<string, ARPlaneAnchor> s_Anchors = new Dictionary<string, ARPlaneAnchor>();
 
         public Matrix4x4 GetCameraPose() { return Matrix4x4.identity; }
 
@@ -44,38 +40,6 @@ namespace UnityEngine.XR.iOS
             m.m23 = -2f * f * n / (f - n);
             m.m32 = -1f;
             return m;
-        }
-
-        /// <summary>Caller feed: a new plane anchor (an identifier already known counts as an update).</summary>
-        public static void AddPlaneAnchor(ARPlaneAnchor anchor)
-        {
-            if (s_Anchors.ContainsKey(anchor.identifier))
-            {
-                UpdatePlaneAnchor(anchor);
-                return;
-            }
-            s_Anchors[anchor.identifier] = anchor;
-            ARAnchorAdded handler = ARAnchorAddedEvent;
-            if (null != handler) { handler(anchor); }
-        }
-
-        /// <summary>Caller feed: a known plane anchor changed; unknown identifiers are ignored.</summary>
-        public static void UpdatePlaneAnchor(ARPlaneAnchor anchor)
-        {
-            if (!s_Anchors.ContainsKey(anchor.identifier)) { return; }
-            s_Anchors[anchor.identifier] = anchor;
-            ARAnchorUpdated handler = ARAnchorUpdatedEvent;
-            if (null != handler) { handler(anchor); }
-        }
-
-        /// <summary>Caller feed: a known plane anchor is gone; unknown identifiers are ignored.</summary>
-        public static void RemovePlaneAnchor(string identifier)
-        {
-            ARPlaneAnchor anchor;
-            if (!s_Anchors.TryGetValue(identifier, out anchor)) { return; }
-            s_Anchors.Remove(identifier);
-            ARAnchorRemoved handler = ARAnchorRemovedEvent;
-            if (null != handler) { handler(anchor); }
         }
     }
 }
