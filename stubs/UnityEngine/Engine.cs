@@ -405,7 +405,7 @@ namespace UnityEngine
                 return;
             object result = Call(mb, method, null);
             if (message == Message.Start && result is IEnumerator routine)
-                StartCoroutine(mb, routine, null);
+                StartCoroutine(mb, routine);
         }
 
         /// <summary>Calls a parameterless message on any object (ScriptableObject Awake/OnEnable/OnDestroy).</summary>
@@ -506,7 +506,7 @@ namespace UnityEngine
 
         // ---- Coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (null == routine)
             {
@@ -521,7 +521,6 @@ namespace UnityEngine
             Coroutine c = new Coroutine();
             c.m_Owner = mb;
             c.m_Routine = routine;
-            c.m_MethodName = methodName;
             s_Coroutines.Add(c);
             Advance(c);
             return c;
