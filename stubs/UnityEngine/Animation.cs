@@ -131,11 +131,6 @@ namespace UnityEngine
             return state;
         }
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            AddState(clip, newName);
-        }
-
         public AnimationClip GetClip(string name)
         {
             foreach (AnimationState s in _states)
@@ -146,12 +141,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = _states.Find(x => x.name == name);
-            return null != s && s.playing;
         }
 
         /// <summary>Plays the default clip.</summary>

@@ -225,13 +225,4 @@ namespace UnityEngine
             }
         }
     }
-
-    /// <summary>Treated as the box of its mesh's bounds.</summary>
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh;
-
-        internal override Vector3 LocalCenter { get { return null != sharedMesh ? sharedMesh.bounds.center : Vector3.zero; } }
-        internal override Vector3 LocalHalfSize { get { return null != sharedMesh ? sharedMesh.bounds.extents : Vector3.zero; } }
-    }
 }

@@ -167,11 +167,6 @@ namespace UnityEngine
             }
         }
 
-        internal static Type EngineType(string name)
-        {
-            return typeof(Engine).Assembly.GetType("UnityEngine." + name);
-        }
-
         internal static Component AddComponent(GameObject go, Type type, bool fill, int depth = 0)
         {
             if (null == type || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)

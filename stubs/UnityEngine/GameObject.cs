@@ -263,18 +263,9 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             GameObject go = new GameObject(type.ToString());
-            go.AddComponent(Engine.EngineType("MeshFilter"));
-            go.AddComponent(Engine.EngineType("MeshRenderer"));
-            string collider;
-            switch (type)
-            {
-                case PrimitiveType.Sphere: collider = "SphereCollider"; break;
-                case PrimitiveType.Capsule:
-                case PrimitiveType.Cylinder: collider = "CapsuleCollider"; break;
-                case PrimitiveType.Cube: collider = "BoxCollider"; break;
-                default: collider = "MeshCollider"; break;
-            }
-            go.AddComponent(Engine.EngineType(collider));
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<SphereCollider>();
             return go;
         }
     }

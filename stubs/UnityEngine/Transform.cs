@@ -230,14 +230,6 @@ namespace UnityEngine
             }
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; null != (object)t; t = t.m_Parent)
-                if (t == parent)
-                    return true;
-            return false;
-        }
-
         public Transform Find(string n)
         {
             Transform t = this;
