@@ -35,22 +35,7 @@ namespace UnityEngine
 
     public class MaterialPropertyBlock
     {
-        Dictionary<string, object> _values = new Dictionary<string, object>();
-
-
-        public void SetColor(string name, Color value) { _values[name] = value; }
-        public void SetFloat(string name, float value) { _values[name] = value; }
-
-        internal MaterialPropertyBlock Copy()
-        {
-            MaterialPropertyBlock copy = new MaterialPropertyBlock();
-            copy.CopyFrom(this);
-            return copy;
-        }
-
-        internal void CopyFrom(MaterialPropertyBlock source)
-        {
-            _values = null != source ? new Dictionary<string, object>(source._values) : new Dictionary<string, object>();
-        }
+        public void SetColor(string name, Color value) { }
+        public void SetFloat(string name, float value) { }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's Renderer family (engine not available here): keeps its state, draws nothing.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -8,7 +6,6 @@ namespace UnityEngine
         bool _enabled = true;
         Material[] _materials = new Material[0];
         bool _instanced;
-        MaterialPropertyBlock _block;
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public string sortingLayerName { get; set; } = "Default";
@@ -101,7 +98,6 @@ namespace UnityEngine
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
-            _block = null != properties ? properties.Copy() : null;
         }
     }
 
@@ -121,8 +117,6 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        List<Vector3> _positions = new List<Vector3>();
-
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public float widthMultiplier { get; set; } = 1f;
