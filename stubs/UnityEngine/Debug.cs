@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     /// <summary>Writes to Console.Out with a level prefix and keeps every line in <see cref="logLines"/> for the host and tests.</summary>
     public static class Debug

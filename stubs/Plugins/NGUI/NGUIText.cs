@@ -4,9 +4,5 @@ public static class NGUIText
     public enum Alignment
     {
         Automatic,
-        Left,
-        Center,
-        Right,
-        Justified,
     }
 }

@@ -6,8 +6,7 @@ public abstract class UIBasicSprite : UIWidget
     public enum Flip
     {
         Nothing,
-        Horizontally,
-        Vertically,
+        Vertically = 2,
         Both,
     }
 

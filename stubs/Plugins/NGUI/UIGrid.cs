@@ -3,13 +3,6 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     /// <summary>Cells per row (or column); 0 puts all on one line.</summary>
     public int maxPerLine = 0;
     public float cellWidth = 200f;
@@ -36,8 +29,8 @@ public class UIGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Places the active children in sibling order, row by row from the top left (column by
-    /// column when Vertical), keeping each child's z.
+    /// Places the active children in sibling order, row by row from the top left, keeping
+    /// each child's z.
     /// </summary>
     public void Reposition()
     {
@@ -52,9 +45,7 @@ public class UIGrid : MonoBehaviour
                 continue;
             }
             Vector3 pos = t.localPosition;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, pos.z)
-                : new Vector3(cellWidth * y, -cellHeight * x, pos.z);
+            t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, pos.z);
             if (++x >= maxPerLine && maxPerLine > 0)
             {
                 x = 0;

@@ -6,13 +6,6 @@ public class UIInput : MonoBehaviour
     public enum KeyboardType
     {
         Default,
-        ASCIICapable,
-        NumbersAndPunctuation,
-        URL,
-        NumberPad,
-        PhonePad,
-        NamePhonePad,
-        EmailAddress,
     }
 
     public KeyboardType keyboardType = KeyboardType.Default;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Prime31
 {
-    public enum HTTPVerb { GET, POST, PUT, DELETE }
+    public enum HTTPVerb { GET, POST, DELETE = 3 }
 
     public class FacebookBaseDTO
     {

@@ -3,7 +3,7 @@ namespace Prime31
 {
     public class GooglePurchase
     {
-        public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+        public enum GooglePurchaseState { Purchased }
 
         public string orderId;
         public string productId;

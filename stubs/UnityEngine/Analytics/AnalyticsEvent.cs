@@ -5,9 +5,9 @@ using System.Text;
 namespace UnityEngine.Analytics.Experimental
 {
     public enum AnalyticsResult { Ok }
-    public enum AcquisitionType { Soft, Premium }
-    public enum ShareType { None, TextOnly, Image }
-    public enum SocialNetwork { None, Facebook }
+    public enum AcquisitionType { Soft }
+    public enum ShareType { Image = 2 }
+    public enum SocialNetwork { Facebook = 1 }
     public enum StoreType { Soft, Premium }
 
     public static class AnalyticsEvent
