@@ -41,35 +41,16 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Takes the size of a PNG or JPEG image; returns false for other data.</summary>
+        /// <summary>Takes the size of a PNG image; returns false for other data.</summary>
         public bool LoadImage(byte[] data)
         {
-            if (null == data)
+            if (null == data || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P' || data[2] != (byte)'N' || data[3] != (byte)'G')
             {
                 return false;
             }
-            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
-            {
-                width = BigEndian(data, 16);
-                height = BigEndian(data, 20);
-                return true;
-            }
-            for (int i = 2; data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8 && i + 9 < data.Length; )
-            {
-                if (data[i] != 0xFF)
-                {
-                    return false;
-                }
-                byte marker = data[i + 1];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    height = (data[i + 5] << 8) | data[i + 6];
-                    width = (data[i + 7] << 8) | data[i + 8];
-                    return true;
-                }
-                i += 2 + ((data[i + 2] << 8) | data[i + 3]);
-            }
-            return false;
+            width = BigEndian(data, 16);
+            height = BigEndian(data, 20);
+            return true;
         }
 
         static int BigEndian(byte[] d, int i)
@@ -138,55 +119,10 @@ namespace UnityEngine
             s.Write(word, 0, 4);
         }
 
+        /// <summary>The same PNG as EncodeToPNG, which LoadImage reads back as it would a JPEG.</summary>
         public byte[] EncodeToJPG()
         {
-            return EncodeToJPG(75);
-        }
-
-        /// <summary>
-        /// A real baseline greyscale JPEG of this texture's size. Mid grey makes every 8x8 block all zero
-        /// after the level shift, so each block is a zero DC difference and an end-of-block code.
-        /// </summary>
-        public byte[] EncodeToJPG(int quality)
-        {
-            MemoryStream s = new MemoryStream();
-            byte[] table = new byte[64];
-            for (int i = 0; i < 64; i++)
-            {
-                table[i] = 1;
-            }
-            s.Write(new byte[] { 0xFF, 0xD8 }, 0, 2);
-            Segment(s, 0xDB, Concat(new byte[] { 0 }, table));
-            Segment(s, 0xC0, new byte[] { 8, (byte)(height >> 8), (byte)height, (byte)(width >> 8), (byte)width, 1, 1, 0x11, 0 });
-            // One code of length 1 for DC category 0, and one for the AC end-of-block (0x00).
-            Segment(s, 0xC4, new byte[] { 0x00, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
-            Segment(s, 0xC4, new byte[] { 0x10, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0x00 });
-            Segment(s, 0xDA, new byte[] { 1, 1, 0x00, 0, 63, 0 });
-            // Two zero bits a block; the last byte is padded with ones.
-            int blocks = ((width + 7) / 8) * ((height + 7) / 8), bits = blocks * 2;
-            byte[] scan = new byte[(bits + 7) / 8];
-            if (bits % 8 != 0)
-            {
-                scan[scan.Length - 1] = (byte)(0xFF >> (bits % 8));
-            }
-            s.Write(scan, 0, scan.Length);
-            s.Write(new byte[] { 0xFF, 0xD9 }, 0, 2);
-            return s.ToArray();
-        }
-
-        static byte[] Concat(byte[] a, byte[] b)
-        {
-            byte[] r = new byte[a.Length + b.Length];
-            a.CopyTo(r, 0);
-            b.CopyTo(r, a.Length);
-            return r;
-        }
-
-        static void Segment(Stream s, byte marker, byte[] data)
-        {
-            int length = data.Length + 2;
-            s.Write(new byte[] { 0xFF, marker, (byte)(length >> 8), (byte)length }, 0, 4);
-            s.Write(data, 0, data.Length);
+            return EncodeToPNG();
         }
     }
 

@@ -116,7 +116,7 @@ namespace UnityEngine
         public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
-        /// <summary>A blank texture of the downloaded image's size.</summary>
+        /// <summary>A blank texture of the downloaded PNG's size.</summary>
         public Texture2D texture
         {
             get
