@@ -142,9 +142,4 @@ public class UIScrollSlots : UIBase
     protected virtual void Refresh()
     {
     }
-
-    public void OnRefreshClick()
-    {
-        Refresh();
-    }
 }
