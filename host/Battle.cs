@@ -58,19 +58,18 @@ namespace Host
             smash.GetComponent<Bullet>().explosionOnDamage = false;
             smash.GetComponent<SelfDeactivator>().duration = 0.4f;
 
-            foreach (string[] row in Prefabs.Rows("Data/Card"))
+            foreach (CardData card in CalriRio.DatabaseManager.GetDatas<CardData>())
             {
-                GameObject tower = Resources.Load<GameObject>(Constants.WEAPON_PREFAB_LOCATION + row[4]);
+                GameObject tower = Resources.Load<GameObject>(card.prefabName);
                 if (null == tower)
                 {
                     continue;
                 }
-                float range = float.Parse(row[13], System.Globalization.CultureInfo.InvariantCulture);
                 if (tower.GetComponent<Ballista>() != null)
                 {
                     BallistaParts(tower, bolt);
                 }
-                else if (row[5] == "Block")
+                else if (card.group == CardData.Group.Block)
                 {
                     // A block is built like a tower and is a top surface (and four side ones) for the next one.
                     tower.AddComponent<Weapon>();
@@ -80,23 +79,23 @@ namespace Host
                 }
                 else if (tower.GetComponent<Rockfall>() != null)
                 {
-                    TurretParts(tower, row[5] == "Hammer" ? smash : rock, range, row[5] == "Hammer" ? 6f : 5f);
+                    TurretParts(tower, card.group == CardData.Group.Hammer ? smash : rock, card.range, card.group == CardData.Group.Hammer ? 6f : 5f);
                 }
                 else if (tower.GetComponent<BeamWeapon>() != null)
                 {
-                    BeamParts(tower, row[4]);
+                    BeamParts(tower, tower.name);
                 }
                 else if (tower.GetComponent<WeaponWithDamage>() != null)
                 {
-                    HolderParts(tower, row[5], range);
+                    HolderParts(tower, card.group.ToString(), card.range);
                 }
-                else if (row[5] == "Wall")
+                else if (card.group == CardData.Group.Wall)
                 {
                     // Enemies stop at a wall and attack it until it falls (its weapon only lets it be built).
                     tower.AddComponent<Weapon>();
                     tower.GetComponent<Tower>().isWall = true;
                 }
-                if (row[8] == "TopBlock")
+                if (card.placement == CardData.PlacementType.TopBlock)
                 {
                     Scenes.New("GroundChecker", tower.transform, typeof(MeshRenderer), typeof(WeaponGroundPlaceableChecker)).transform.localPosition = Vector3.up * 0.1f;
                 }

@@ -1,16 +1,19 @@
 using System;
 using System.Collections.Generic;
+using CalriRio;
 using UnityEngine;
 
 namespace Host
 {
     /// <summary>
     /// The prefabs the game loads through Resources: the enemies of Data/Enemy (Enemy/ + prefabName),
-    /// the towers of Data/Card (prefabName), the spells (Spells/ + name) and the pickups, each a
-    /// GameObject with the game's components.
+    /// the towers of Data/Card (prefabName), the spells (Spells/ + name), the gadgets of Data/Gadget
+    /// (Gadgets/ + prefabName) and the pickups, each a GameObject with the game's components.
     /// </summary>
     public static class Prefabs
     {
+        const int BulletLayer = 10;
+
         static readonly Dictionary<string, Type> Enemies = new Dictionary<string, Type>
         {
             { "LittleChicka", typeof(EnemyChicka) }, { "FastChicka", typeof(EnemyChicka) }, { "Chicka", typeof(EnemyChicka) },
@@ -32,6 +35,17 @@ namespace Host
             { "Bomb", typeof(WeaponWithDamage) },
         };
 
+        /// <summary>The script of each gadget's scene object: it places itself at the house or on the map.</summary>
+        static readonly Dictionary<GadgetType, Type> Gadgets = new Dictionary<GadgetType, Type>
+        {
+            { GadgetType.FloatingLand2x, typeof(FloatingLandsX2) }, { GadgetType.FloatingLand4x, typeof(FloatingLandsX4) },
+            { GadgetType.FloatingLandLine, typeof(FloatingLandsLine) }, { GadgetType.FloatingLandLine2x, typeof(FloatingLandsLinex2) },
+            { GadgetType.ShipLure, typeof(ShipLure) }, { GadgetType.WoodenFence, typeof(Fence) }, { GadgetType.StoneFence, typeof(Fence) },
+            { GadgetType.SpikeFence, typeof(Fence) }, { GadgetType.TeslaWindow, typeof(HouseWeaponAddOn) },
+            { GadgetType.CannonRoof, typeof(HouseWeaponAddOn) }, { GadgetType.BallistaRoof, typeof(HouseWeaponAddOn) },
+            { GadgetType.SpellCaster, typeof(Gadget) },
+        };
+
         /// <summary>Prefabs the Main scene refers to (not loaded by path; registered under Scene/).</summary>
         public static GameObject spawnPoint, house;
 
@@ -40,31 +54,49 @@ namespace Host
             spawnPoint = Asset("Scene/SpawnPoint", typeof(EnemySpawnPoint));
             house = Asset("Scene/House", typeof(Rigidbody), typeof(BoxCollider), typeof(House));
 
-            foreach (string[] row in Rows("Data/Enemy"))
+            foreach (EnemyData data in DatabaseManager.GetDatas<EnemyData>())
             {
                 Type enemy;
-                if (Enemies.TryGetValue(row[3], out enemy))
+                if (Enemies.TryGetValue(data.prefabName, out enemy))
                 {
-                    Asset("Enemy/" + row[3], typeof(Rigidbody), typeof(CapsuleCollider), enemy);
+                    Asset("Enemy/" + data.prefabName, typeof(Rigidbody), typeof(CapsuleCollider), enemy);
                 }
             }
 
-            foreach (string[] row in Rows("Data/Card"))
+            foreach (CardData card in DatabaseManager.GetDatas<CardData>())
             {
                 Type weapon;
                 List<Type> components = new List<Type> { typeof(Rigidbody), typeof(BoxCollider), typeof(Tower) };
-                if (TowerWeapons.TryGetValue(row[5], out weapon))
+                if (TowerWeapons.TryGetValue(card.group.ToString(), out weapon))
                 {
                     components.Add(weapon);
                 }
-                Asset(Constants.WEAPON_PREFAB_LOCATION + row[4], components.ToArray());
+                Asset(card.prefabName, components.ToArray());
+            }
+
+            foreach (GadgetData gadget in DatabaseManager.GetDatas<GadgetData>())
+            {
+                Type script;
+                if (Gadgets.TryGetValue(gadget.type, out script))
+                {
+                    Component c = Asset("Gadgets/" + gadget.prefabName, script).GetComponent(script);
+                    if (c is HouseWeaponAddOn || c is Gadget)
+                    {
+                        Scenes.Set(c, "_gadgetType", gadget.type);
+                    }
+                }
             }
 
             Battle.RegisterPrefabs();
-            Asset("Spells/Repair");
-            Asset("Spells/Lightning", typeof(Lightning));
-            Asset("Spells/Meteor", typeof(Meteor));
-            Asset("Spells/MeteorStorm", typeof(MeteorStorm));
+            // The repair heals at once; lightning and meteor strike with a bullet (its damage set on enable)
+            // where tapped and are gone after a second; the revive's meteor storm strikes round the house.
+            Asset("Spells/Repair", typeof(FortifyTowers));
+            GameObject lightning = Asset("Spells/Lightning", typeof(Lightning), typeof(SelfDeactivator));
+            SpellBullet(lightning.transform.Find("_sphereCollider").gameObject, 3f);
+            GameObject meteor = Asset("Spells/Meteor", typeof(Meteor), typeof(SelfDeactivator));
+            SpellBullet(Scenes.New("Bullet", meteor.transform.Find("_holderTF")), 5f);
+            GameObject storm = Asset("Spells/MeteorStorm", typeof(MeteorStorm));
+            SpellBullet(storm.transform.Find("_bulletGO").gameObject, 5f).damage = 300000;
             Asset("EndlessDropItem");
             Asset("GoldRushChestbox");
         }
@@ -97,18 +129,16 @@ namespace Host
             return go;
         }
 
-        /// <summary>The comma-separated rows of a data file in Resources, without the # header.</summary>
-        public static IEnumerable<string[]> Rows(string path)
+        /// <summary>Makes go a spell's bullet: a trigger sphere of the radius on the bullet layer, spent by no hit.</summary>
+        static Bullet SpellBullet(GameObject go, float radius)
         {
-            TextAsset text = Resources.Load<TextAsset>(path);
-            foreach (string line in text.text.Split('\n'))
-            {
-                string l = line.Trim();
-                if (l.Length > 0 && !l.StartsWith("#"))
-                {
-                    yield return l.Split(',');
-                }
-            }
+            go.layer = BulletLayer;
+            SphereCollider area = null != go.GetComponent<SphereCollider>() ? go.GetComponent<SphereCollider>() : go.AddComponent<SphereCollider>();
+            area.isTrigger = true;
+            area.radius = radius;
+            Bullet bullet = go.AddComponent<Bullet>();
+            bullet.explosionOnDamage = false;
+            return bullet;
         }
     }
 }

@@ -60,12 +60,6 @@ namespace Host
             root.GetComponentInChildren<UIGadgets>(true).transform.Find("_gadgetTableGO").gameObject.layer = LayerMask.NameToLayer("UI");
             TransformUtils.GetTransformByPath(CardPath).gameObject.layer = LayerMask.NameToLayer("UI");
 
-            // The spell caster the gadget tutorial leads to builds its gadget object when bought.
-            GameObject spellCaster = Prefab("SpellCaster");
-            Scenes.Set(spellCaster.AddComponent<Gadget>(), "_gadgetType", GadgetType.SpellCaster);
-            Resources.Register("Gadgets/SpellCaster", spellCaster);
-            spellCaster.SetActive(true);
-
             Scenes.Set(managers.GetComponentInChildren<TutorialManager>(true), "_tutorialPrefabs", new List<TutorialInstance>
             {
                 BallistaTutorial(),
