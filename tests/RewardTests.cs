@@ -4,6 +4,7 @@ using CalriRio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
@@ -13,32 +14,12 @@ namespace Tests
     /// </summary>
     public class RewardTests
     {
-        static int _logStart;
-
-        /// <summary>
-        /// Game.Launch with the static managers reloaded from the fresh save before the scenes load
-        /// (the game's own reload), then on until the first battle has started.
-        /// </summary>
+        /// <summary>Game.Launch, then on until the first battle (a fresh save's) has started.</summary>
         static void Launch()
         {
-            _logStart = Debug.logLines.Count;
-            Game.Fresh();
-            GameSaveManager.LoadPlayGameCenterGameSave();
-            Engine.RunFrames(3);
-            bool started = false;
-            UnityEngine.Events.UnityAction onStarted = () => started = true;
-            GameManager.gameStartedEvent += onStarted;
-            SceneManager.LoadScene("Loader");
-            bool ran = Engine.RunUntil(() => started, 600);
-            GameManager.gameStartedEvent -= onStarted;
-            Assert.True(ran);
+            Game.Launch();
+            Assert.True(Engine.RunUntil(() => GameManager.isInGame, 600));
             Engine.RunSeconds(1f);
-        }
-
-        /// <summary>The screen or part of type T in the scene, shown or not.</summary>
-        static T UI<T>() where T : UnityEngine.Object
-        {
-            return UnityEngine.Object.FindObjectOfType<T>();
         }
 
         /// <summary>Wins the running battle with three stars and waits for the ending screen.</summary>
@@ -63,11 +44,6 @@ namespace Tests
             Engine.RunSeconds(1f);
             ending.OnBackClick();
             Assert.True(Engine.RunUntil(() => StateManager.currentState == State.MainMenu, 300));
-        }
-
-        static void NoExceptions()
-        {
-            Assert.DoesNotContain(Debug.logLines.Skip(_logStart), line => line.StartsWith("[Exception]"));
         }
 
         [Fact]
@@ -103,7 +79,6 @@ namespace Tests
             PlayerPrefs.SetInt("Energy", 0);
             DateTimeUtils.SetPlayerPrefs("EnergyLastRefillDateTime", DateTimeUtils.Now().AddSeconds(-(2 * EnergyManager.REFILL_SECONDS + 10)));
             Assert.Equal(2, EnergyManager.energyCount);
-            Assert.Equal(2, EnergyManager.energyCount);
 
             DateTimeUtils.SetPlayerPrefs("EnergyLastRefillDateTime", DateTimeUtils.Now().AddHours(-10));
             Assert.Equal(EnergyManager.maxEnergy, EnergyManager.energyCount);
@@ -131,30 +106,62 @@ namespace Tests
             NoExceptions();
         }
 
+        /// <summary>Buys one of the consumable with what it costs, as its quick shop does.</summary>
+        static ConsumableItem Buy(ConsumableType type)
+        {
+            ShopData shop = ShopDatabase.GetDatasByItemType(ItemType.Consumable).First(d => d.name == type.ToString());
+            CurrencyManager.AddCurrency(shop.cost);
+            ShopManager.TryPurchase(new ShopItem(shop), null);
+            return ConsumableManager.GetConsumableItem(type);
+        }
+
+        static Enemy[] LiveEnemies()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Enemy>().Where(e => e.hp > 0).ToArray();
+        }
+
         [Fact]
         public void AConsumableBoughtIsUsedInBattleAndAnEmptyOneOffersTheShop()
         {
             Launch();
-            ShopData repairShop = ShopDatabase.GetDatasByItemType(ItemType.Consumable).First(d => d.name == "Repair");
-            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, repairShop.cost.amount));
-            ShopManager.TryPurchase(new ShopItem(repairShop), null);
-            ConsumableItem repair = ConsumableManager.GetConsumableItem(ConsumableType.Repair);
+            ConsumableItem repair = Buy(ConsumableType.Repair);
             Assert.Equal(1, repair.amount);
             Assert.Equal(0, CurrencyManager.gemCount);
 
             int used = 0;
             UnityEngine.Events.UnityAction<BaseItem> onUsed = item => used++;
             ConsumableManager.consumableUsedEvent += onUsed;
+            House.DealInstanceDamage(60);
+            int hp = House.instanceHp;
             UIConsumableSlot slot = UI<UIConsumables>().GetComponentsInChildren<UIConsumableSlot>(true).First(s => s.name == "Repair");
             slot.SendMessage("OnClick");
             Engine.RunFrames(2);
             Assert.Equal(0, repair.amount);
             Assert.Equal(1, used);
+            // The repair heals the house by a quarter of its hit points at once.
+            Assert.True(House.instanceHp >= hp + House.instanceMaxHp / 4);
+
+            // Lightning and meteor, aimed by a tap on an enemy, kill it.
+            foreach (ConsumableType spell in new[] { ConsumableType.Lightning, ConsumableType.Meteor })
+            {
+                Buy(spell);
+                Assert.True(Engine.RunUntil(() => LiveEnemies().Length > 0, 900));
+                Enemy target = LiveEnemies()[0];
+                int kills = EnemyCounter.killCount;
+                UI<UIConsumables>().GetComponentsInChildren<UIConsumableSlot>(true).First(s => s.name == spell.ToString()).SendMessage("OnClick");
+                Engine.RunFrames(2);
+                Input.SetMousePosition(Camera.main.WorldToScreenPoint(target.transform.position) / SettingManager.getResolutionRatio);
+                UnityEngine.Object.FindObjectOfType<UIClickDetection>().SendMessage("OnClick");
+                Engine.RunFrames(3);
+                Assert.True(target.hp <= 0, spell.ToString());
+                Assert.True(EnemyCounter.killCount > kills);
+            }
+            Assert.Equal(3, used);
 
             slot.SendMessage("OnClick");
             Engine.RunFrames(2);
             ConsumableManager.consumableUsedEvent -= onUsed;
-            Assert.Equal(1, used);
+            Assert.Equal(3, used);
             Assert.True(UIBase.IsUIShown<UIMessage>());
             NoExceptions();
         }
@@ -191,9 +198,11 @@ namespace Tests
         public void AReviveIsRefusedWhenShortOfGemsAndTakesThemOtherwise()
         {
             Launch();
-            ReviveManager.ShowAskRevive();
+            // The house falls once the enemies have reached it.
+            Assert.True(Engine.RunUntil(() => House.instanceHp < House.instanceMaxHp, 3000));
+            House.DealInstanceDamage(House.instanceHp);
             UIRevive revive = UI<UIRevive>();
-            Assert.True(revive.isShown);
+            Assert.True(Engine.RunUntil(() => revive.isShown, 300));
             int cost = ReviveManager.reviveGemCost.amount;
 
             revive.OnGemReviveClick();
@@ -207,6 +216,10 @@ namespace Tests
             Assert.Equal(0, CurrencyManager.gemCount);
             Assert.True(ReviveManager.reviveGemCost.amount > cost);
             Assert.True(GameManager.isInGame);
+            // The revived house's meteor storm kills the enemies round it.
+            Engine.RunFrames(3);
+            Assert.Empty(LiveEnemies());
+            Assert.True(EnemyCounter.killCount > 0);
             NoExceptions();
         }
 
@@ -241,6 +254,44 @@ namespace Tests
             Assert.Equal(0, CurrencyManager.coinCount);
             Assert.Same(gadget, GadgetManager.GetOwnedGadgetItemByType(GadgetType.GoldMaster));
             Assert.Equal(1, gadget.level);
+            NoExceptions();
+        }
+
+        /// <summary>Gives the gadget's price and buys it as the player does: its slot, the upgrade button, OK.</summary>
+        static void Buy(string gadget)
+        {
+            UI<UIGadgets>().GetComponentsInChildren<UIGadgetSlot>(true).First(s => s.name == "GadgetSlot" + gadget).OnClick();
+            GadgetItem item = GadgetManager.selectedGadget;
+            foreach (ResourceItem required in item.resourceRequiredList)
+            {
+                ResourceManager.Add(required.resourceType, required.amount);
+            }
+            CurrencyManager.AddCurrency(item.cost);
+            UI<UIGadgets>().OnPurchaseSelectedGadget();
+            UI<UIMessage>().OnConfirmClick();
+            Assert.True(item.isOwned, gadget);
+        }
+
+        [Fact]
+        public void AFenceBoughtStandsAtTheHouseThenAndAtTheNextLaunch()
+        {
+            Launch();
+            // The fence after its prerequisite; the energy boost (no scene object) after its own.
+            foreach (string gadget in new[] { "Trap Master", "Wooden Fence", "Gold Master", "Starting Coin", "Energy Boost" })
+            {
+                Buy(gadget);
+            }
+            Assert.Equal(House.instanceTF, UnityEngine.Object.FindObjectOfType<Fence>().transform.parent);
+            Assert.Equal(EnergyManager.BASE_MAX_ENERGY + 1, EnergyManager.maxEnergy);
+
+            // The next launch builds the owned gadgets again; a new process starts with no energy boost.
+            EnergyManager.SetMaxEnergyIncrement(0);
+            Engine.Reset();
+            SceneManager.LoadScene("Loader");
+            Assert.True(Engine.RunUntil(() => GameManager.isInGame, 600));
+            Engine.RunSeconds(1f);
+            Assert.Equal(House.instanceTF, UnityEngine.Object.FindObjectOfType<Fence>().transform.parent);
+            Assert.Equal(EnergyManager.BASE_MAX_ENERGY + 1, EnergyManager.maxEnergy);
             NoExceptions();
         }
 
