@@ -14,7 +14,7 @@ using System.Text;
 /// GET leaderboard/{gameId}/{playerId} (current leaderboard, its rewards, the player's score and
 /// any rank reward of an ended one); POST scores/{gameId}/{playerId} (score, highscore);
 /// GET scores/{gameId}/{playerId} and highscores/{gameId}/{playerId} (ranking and the player's row);
-/// POST redeem/{gameId}/{playerId} (code: the stand-in knows no codes).
+/// POST redeem/{gameId}/{playerId} (code: its items, once a player, from RedeemCodes.csv beside it).
 /// A leaderboard runs one UTC day; its id is the date as yyyymmdd.
 /// </summary>
 public static class GameServer
@@ -32,12 +32,16 @@ public static class GameServer
         new object[] { 100, "Coin", 200 }, new object[] { 300, "Coin", 500 }, new object[] { 600, "Gem", 10 }, new object[] { 1000, "Gem", 30 },
     };
 
+    // Redeem codes, a row an item: code,itemType,id,amount.
+    static readonly ILookup<string, string[]> REDEEM_CODES = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "GameServer", "RedeemCodes.csv")).Skip(1).Select(l => l.Split(',')).ToLookup(r => r[0]);
+
     static readonly object s_Lock = new object();
     static HttpListener s_Listener;
     static readonly Dictionary<int, string> s_Players = new Dictionary<int, string>();
     static readonly Dictionary<int, Dictionary<int, int>> s_Scores = new Dictionary<int, Dictionary<int, int>>();
     static readonly Dictionary<int, int> s_Highscores = new Dictionary<int, int>();
     static readonly HashSet<string> s_RankRewarded = new HashSet<string>();
+    static readonly HashSet<string> s_Redeemed = new HashSet<string>();
 
     /// <summary>Time the leaderboards run on; the wall clock unless a test sets another.</summary>
     public static Func<DateTime> utcNow = () => DateTime.UtcNow;
@@ -52,6 +56,7 @@ public static class GameServer
             s_Scores.Clear();
             s_Highscores.Clear();
             s_RankRewarded.Clear();
+            s_Redeemed.Clear();
         }
         s_Listener = new HttpListener();
         s_Listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
@@ -156,7 +161,8 @@ public static class GameServer
             case "highscores":
                 return post ? null : Ranking(s_Highscores, playerId);
             case "redeem":
-                return null;
+                if (!post || !REDEEM_CODES.Contains(form["code"]) || !s_Redeemed.Add(form["code"] + "/" + playerId)) return null;
+                return new Hashtable { { "items", new ArrayList(REDEEM_CODES[form["code"]].Select(r => new Hashtable { { "itemType", r[1] }, { "id", int.Parse(r[2]) }, { "amount", int.Parse(r[3]) } }).ToArray()) } };
         }
         return null;
     }
