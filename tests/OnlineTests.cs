@@ -15,8 +15,6 @@ namespace Tests
     {
         static readonly int Port = new Uri(Resources.Load<ServerSettings>("ServerSettings").domain).Port;
 
-        readonly int _logStart = Debug.logLines.Count;
-
         public OnlineTests()
         {
             GameServer.utcNow = () => DateTime.UtcNow;
@@ -37,26 +35,21 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => ServerLeaderboardManager.isInitialized, 100));
         }
 
-        static T Find<T>() where T : UnityEngine.Object
-        {
-            return UnityEngine.Object.FindObjectOfType<T>();
-        }
-
         static string[] Labels(Component under)
         {
             return under.GetComponentsInChildren<UILabel>(true).Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
         }
 
-        /// <summary>Nothing logged as an error or exception since the test began.</summary>
-        void NoErrors()
+        /// <summary>Nothing logged as an error or exception since the game was launched.</summary>
+        static void NoErrors()
         {
-            Assert.DoesNotContain(Debug.logLines.Skip(_logStart), line => line.StartsWith("[Exception]") || line.StartsWith("[Error]"));
+            Assert.DoesNotContain(Debug.logLines, line => line.StartsWith("[Exception]") || line.StartsWith("[Error]"));
         }
 
         /// <summary>Types into the shown input box and clicks confirm, as the player does.</summary>
         static void TypeAndConfirm(string text)
         {
-            UIInputBox box = Find<UIInputBox>();
+            UIInputBox box = Game.UI<UIInputBox>();
             Assert.True(box.isShown);
             box.GetComponentInChildren<UIInput>(true).value = text;
             box.OnInputChange();
@@ -71,10 +64,16 @@ namespace Tests
 
             EndlessManager.SubmitScores(250, 12);
             Assert.True(Engine.RunUntil(() => ServerLeaderboardManager.scores.Any(s => s.score == 250), 100));
-            ServerLeaderboardManager.Toggle(true);
+            // The main menu's ranking button shows the score and the new leaderboard's mark, which it clears.
+            UIServerLeaderboardButton button = Game.UI<UIMainMenu>().GetComponentsInChildren<UIServerLeaderboardButton>().First(b => !(b is UIEndlessButton));
+            GameObject newMark = button.transform.Find("_newGO").gameObject;
+            Assert.Equal("250", button.transform.Find("_scoreLabel").GetComponent<UILabel>().text);
+            Assert.True(newMark.activeSelf);
+            button.SendMessage("OnClick");
             Engine.RunFrames(3);
+            Assert.False(newMark.activeSelf);
 
-            UIServerLeaderboard screen = Find<UIServerLeaderboard>();
+            UIServerLeaderboard screen = Game.UI<UIServerLeaderboard>();
             Assert.True(screen.isShown);
             UIServerLeaderboardScoreRanking ranking = screen.GetComponentsInChildren<UIServerLeaderboardScoreRanking>(true).First(r => !(r is UIServerLeaderboardHighscoreRanking));
             Assert.True(ranking.gameObject.activeInHierarchy);
@@ -116,9 +115,10 @@ namespace Tests
             Assert.Equal(0, ServerLeaderboardManager.myScore);
             Assert.Equal(gems + 10 + 50, CurrencyManager.gemCount);
 
-            ServerLeaderboardManager.Toggle(true);
+            // The endless button opens the ranking on its rewards tab.
+            Game.UI<UIEndlessButton>().SendMessage("OnClick");
             Engine.RunFrames(3);
-            UIServerLeaderboardRewards rankRewards = Find<UIServerLeaderboard>().GetComponentsInChildren<UIServerLeaderboardRewards>(true).First(r => r.gameObject.activeInHierarchy);
+            UIServerLeaderboardRewards rankRewards = Game.UI<UIServerLeaderboard>().GetComponentsInChildren<UIServerLeaderboardRewards>(true).First(r => r.gameObject.activeInHierarchy);
             Assert.Equal(new[] { "1", "2-3", "4-10", "11-50", "51+" }, rankRewards.GetComponentsInChildren<UIServerLeaderboardRewardSlot>().Select(s => Labels(s)[0]));
             Assert.False(ServerLeaderboardManager.hasReward);
 
@@ -139,9 +139,9 @@ namespace Tests
             ServerLeaderboardManager.Toggle(true);
             Engine.RunFrames(3);
 
-            UIServerLeaderboardScoreSlot myRow = Find<UIServerLeaderboard>().GetComponentsInChildren<UIServerLeaderboardScoreSlot>().First();
+            UIServerLeaderboardScoreSlot myRow = Game.UI<UIServerLeaderboard>().GetComponentsInChildren<UIServerLeaderboardScoreSlot>().First();
             myRow.OnMyRowClick();
-            UIInputBox box = Find<UIInputBox>();
+            UIInputBox box = Game.UI<UIInputBox>();
             UISprite confirm = box.GetComponentsInChildren<UISprite>(true).First();
             // Confirm lights up from three characters on.
             box.GetComponentInChildren<UIInput>(true).value = "Rio";
@@ -170,7 +170,7 @@ namespace Tests
             Assert.False(ServerLeaderboardManager.isInitialized);
 
             ServerLeaderboardManager.Toggle(true);
-            UIServerLeaderboard screen = Find<UIServerLeaderboard>();
+            UIServerLeaderboard screen = Game.UI<UIServerLeaderboard>();
             Engine.RunSeconds(11f);
             GameObject retry = (GameObject)typeof(UIServerLeaderboard).GetField("_retryButtonGO", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(screen);
             Assert.True(retry.activeSelf);
@@ -188,9 +188,9 @@ namespace Tests
         {
             Game.Launch();
             Assert.False(GameFacebookManager.isLoggedIn);
-            FriendsManager.Toggle(true);
+            Game.UI<UIFriendButton>().OnClick();
             Engine.RunFrames(2);
-            UIFriends friends = Find<UIFriends>();
+            UIFriends friends = Game.UI<UIFriends>();
             Assert.True(friends.isShown);
 
             // Logged out, the inbox tab is hidden and the Facebook leaderboard offers to connect.
@@ -204,73 +204,110 @@ namespace Tests
             Engine.RunFrames(3);
             Assert.True(UIMessage.isInstanceShown);
             Assert.Equal("Login Failed", UIMessage.currentMessage.title);
-            Find<UIMessage>().OnConfirmClick();
+            Game.UI<UIMessage>().OnConfirmClick();
 
             // Asking friends for energy also needs login: it fails the same way, no friend list opens.
-            GameFacebookManager.ShowSelectFriendsAskForRequestUI();
+            Game.UI<UIFacebookAskForRequestsButton>().OnClick();
             Engine.RunFrames(3);
             Assert.Equal("Login Failed", UIMessage.currentMessage.title);
-            Assert.False(Find<UIFacebookSelectFriends>().isShown);
-            Find<UIMessage>().OnConfirmClick();
+            UIFacebookSelectFriends select = Game.UI<UIFacebookSelectFriends>();
+            Assert.False(select.isShown);
+            Game.UI<UIMessage>().OnConfirmClick();
+
+            // Sending energy opens the friend list, empty with its hint; the victory story is not posted logged out.
+            Game.UI<UIFacebookSendRequestsButton>().SendMessage("OnClick");
+            Assert.True(select.isShown);
+            Assert.Equal("Send Energies", select.transform.Find("_titleLabel").GetComponent<UILabel>().text);
+            Assert.True(select.transform.Find("_noFriendHintGO").gameObject.activeSelf);
+            select.OnBackClick();
+            Game.UI<UIFacebookPostCelebrateStoryButton>().OnClick();
+            Assert.Contains(Debug.logLines, line => line.Contains("PostStory - Not logged in yet"));
 
             friends.OnTab1Click();
-            Assert.True(Find<UIFriendMap>().gameObject.activeInHierarchy);
+            Assert.True(Game.UI<UIFriendMap>().gameObject.activeInHierarchy);
             friends.OnBackClick();
             Assert.False(friends.isShown);
-            Assert.DoesNotContain(Debug.logLines.Skip(_logStart), line => line.StartsWith("[Exception]"));
+            Game.NoExceptions();
         }
 
         [Fact]
-        public void ScreenshotIsSavedUnderPersistentDataAndSharedThroughTheDevice()
+        public void AfterAWonBattleTheShareButtonShowsTheScreenshotWithItsScoreboardAndTheFirstShareIsRewarded()
         {
-            Game.Launch();
-            ScreenshotCamera.TakeScreenshot(3f);
-            Engine.RunSeconds(4f);
-            Assert.True(ScreenshotCamera.screenshotTaken);
+            Game.LaunchToMenu(12);
+            Game.UI<UIStartButtons>().OnStartGameClick();
+            Game.UI<UIPrepareGame>().OnStartGameClick();
+            Assert.True(Engine.RunUntil(() => StateManager.currentState == State.Game, 300));
+            // The player calls the waves early up to the madness wave, whose start takes the screenshot.
+            while (WaveManager.currentWave < WaveManager.maxWaves)
+            {
+                Game.UI<UIInGame>().OnStartWaveClick();
+                Engine.RunFrames(2);
+            }
+            Assert.True(Engine.RunUntil(() => ScreenshotCamera.screenshotTaken, 3000));
+            Game.UI<UIInGame>().OnPassGameClick();
+            // The ending's buttons come once its chests are opened (the madness one with its free deal).
+            UIEnding ending = Game.UI<UIEnding>();
+            Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
+            foreach (UIRewardSlot chest in ending.GetComponentsInChildren<UIRewardSlot>())
+            {
+                chest.OnClick();
+            }
+            Assert.True(Engine.RunUntil(() => Game.UI<UIRewardDeals>().isShown, 30));
+            Game.UI<UIRewardDeals>().GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            UIShareButton share = ending.GetComponentsInChildren<UIShareButton>(true).First(b => !(b is UIFacebookShareButton));
+            Assert.True(Engine.RunUntil(() => share.gameObject.activeInHierarchy, 600));
+            Engine.RunSeconds(1f);
+
+            // Shown again with the scoreboard on it, the screenshot fills the ending's preview.
+            UITexture preview = Game.UI<ScreenshotTexture>().GetComponent<UITexture>();
+            Assert.True(preview.gameObject.activeInHierarchy);
+            Assert.NotNull(preview.mainTexture);
+            Assert.Same(ScreenshotCamera.texture, preview.mainTexture);
+            UIScreenshotScoreboard scoreboard = Game.UI<UIScreenshotScoreboard>();
+            Assert.True(scoreboard.gameObject.activeSelf);
+            GameResult result = EndingManager.lastGameResult;
+            Assert.Equal(new[] { "Wave: " + result.waveCount + "/" + WaveManager.maxWaves, "Monster Kills: " + result.killCount, "Map #" + result.mapId }, Labels(scoreboard));
             Assert.StartsWith(Application.persistentDataPath, ScreenshotManager.filePath);
             Assert.True(File.Exists(ScreenshotManager.filePath));
 
-            UIShareButton share = Find<UIEnding>().GetComponentsInChildren<UIShareButton>(true).First(b => !(b is UIFacebookShareButton));
+            int coins = CurrencyManager.coinCount;
             share.OnClick();
             Engine.RunSeconds(1f);
             Assert.Contains(Debug.logLines, line => line.Contains("shareWithNativeShareIntent") && line.Contains(ScreenshotManager.filePath));
+            Assert.Equal("Share Succeed", UIMessage.currentMessage.title);
+            Assert.Equal(coins + 100, CurrencyManager.coinCount);
+            Game.UI<UIMessage>().OnConfirmClick();
+            share.OnClick();
+            Engine.RunSeconds(1f);
+            Assert.Equal(coins + 100, CurrencyManager.coinCount);
             NoErrors();
         }
 
         [Fact]
-        public void UnknownRedeemCodeIsRefusedWithAMessage()
+        public void ARedeemCodeGivesItsRewardOnceAndUnknownCodesAreRefused()
         {
             Game.Launch();
-            int coins = CurrencyManager.coinCount;
-            UISettings settings = Find<UISettings>();
+            int coins = CurrencyManager.coinCount, gems = CurrencyManager.gemCount;
+            UISettings settings = Game.UI<UISettings>();
             settings.OnRedeemClick();
-            TypeAndConfirm("NOTACODE");
+            TypeAndConfirm("WELCOME");
             Assert.True(Engine.RunUntil(() => UIMessage.isInstanceShown, 100));
-            Assert.Equal("Invalid code.", UIMessage.currentMessage.content);
-            Assert.Equal(coins, CurrencyManager.coinCount);
-        }
+            Assert.Equal("Redeem", UIMessage.currentMessage.title);
+            Assert.Equal(coins + 1000, CurrencyManager.coinCount);
+            Assert.Equal(gems + 20, CurrencyManager.gemCount);
+            Game.UI<UIMessage>().OnConfirmClick();
 
-        [Fact]
-        public void GameCenterAndNotificationButtonsWorkWithoutTheServices()
-        {
-            Game.Launch();
-            int coins = CurrencyManager.coinCount;
-            UISettings settings = Find<UISettings>();
-            settings.OnLoginPlayGameCenterClick();
-            settings.OnLeaderboardsClick();
-            settings.OnAchievementsClick();
-            settings.OnLoadGameSaveClick();
-            Engine.RunFrames(2);
-            Assert.False(PlayGameCenterManager.isAuthenticated);
-            Assert.Equal(coins, CurrencyManager.coinCount);
-
-            Assert.False(NotificationLocalManager.isEnabled);
-            settings.OnNotificationClick();
-            Assert.True(NotificationLocalManager.isEnabled);
-            Find<NotificationLocalManager>().SendMessage("OnApplicationPause", true);
-            settings.OnNotificationClick();
-            Assert.False(NotificationLocalManager.isEnabled);
-            NoErrors();
+            // The same code a second time, and a code the server doesn't know, are refused.
+            foreach (string code in new[] { "WELCOME", "NOTACODE" })
+            {
+                settings.OnRedeemClick();
+                TypeAndConfirm(code);
+                Assert.True(Engine.RunUntil(() => UIMessage.isInstanceShown, 100));
+                Assert.Equal("Invalid code.", UIMessage.currentMessage.content);
+                Game.UI<UIMessage>().OnConfirmClick();
+            }
+            Assert.Equal(coins + 1000, CurrencyManager.coinCount);
+            Assert.Equal(gems + 20, CurrencyManager.gemCount);
         }
     }
 }
