@@ -18,7 +18,8 @@ namespace Host
             Scenes.Set(ending, "_slotPrefab", Slot(typeof(UIRewardSlot), "_buttonTimeoutActivate"));
             Scenes.Set(root.GetComponentInChildren<UIRewardDeals>(true), "_slotPrefab", Slot(typeof(UIRewardDealSlot), "_gemCollectCostLabel"));
             // The energy shop slot's icon is a sprite and a texture on one object.
-            UISprite icon = (UISprite)Field(typeof(UIEnergyShopSlot), "_iconSprite").GetValue(Slot(typeof(UIEnergyShopSlot), "_costLabel").GetComponent<UIEnergyShopSlot>());
+            UIEnergyShopSlot energySlot = Slot(typeof(UIEnergyShopSlot), "_costLabel").GetComponent<UIEnergyShopSlot>();
+            UISprite icon = (UISprite)Scenes.Field(energySlot, "_iconSprite").GetValue(energySlot);
             if (null == icon.GetComponent<UITexture>())
             {
                 icon.gameObject.AddComponent<UITexture>();
@@ -30,7 +31,7 @@ namespace Host
             UIMessage message = root.GetComponentInChildren<UIMessage>(true);
             foreach (string part in new[] { "_rewardCardSlot", "_rewardCoinLabel", "_rewardGemLabel" })
             {
-                Transform partTF = ((Component)Field(typeof(UIMessage), part).GetValue(message)).transform;
+                Transform partTF = ((Component)Scenes.Field(message, part).GetValue(message)).transform;
                 if (partTF.parent == message.transform)
                 {
                     partTF.SetParent(Scenes.New(part.TrimStart('_') + "Holder", message.transform).transform, false);
@@ -50,7 +51,7 @@ namespace Host
             Component slot = prefab.GetComponent(type);
             foreach (string part in parts)
             {
-                FieldInfo field = Field(type, part);
+                FieldInfo field = Scenes.Field(slot, part);
                 if (null != field.GetValue(slot))
                 {
                     continue;
@@ -59,11 +60,6 @@ namespace Host
                 Scenes.Set(slot, part, Scenes.New(part.TrimStart('_'), prefab.transform, partType).GetComponent(partType));
             }
             return prefab;
-        }
-
-        static FieldInfo Field(Type type, string name)
-        {
-            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
         }
 
         static Item Coin(int amount)

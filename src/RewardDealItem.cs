@@ -26,4 +26,8 @@ public class RewardDealItem : BaseItem {
 	public BaseItem rewardItem { get; protected set; }
 	public DealType dealType { get; protected set; }
 	public CurrencyItem cost { get; private set; }
+
+	public override string ToString() {
+		return string.Format("[RewardDealItem: rewardItem={0}, dealType={1}, cost={2}]", rewardItem, dealType, cost);
+	}
 }

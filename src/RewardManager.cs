@@ -225,15 +225,16 @@ public static class RewardManager
     }
 
     /// <summary>
-    /// Once no earned chest is left closed, the ending buttons and the double reward come back.
+    /// The ending buttons stay hidden while an earned chest is closed; once none is left, they and
+    /// the double reward come back.
     /// </summary>
     private static void CheckPending()
     {
+        if (pendingRewardToggledEvent != null) pendingRewardToggledEvent(_pendingRewardCount <= 0);
         if (_pendingRewardCount > 0)
         {
             return;
         }
-        if (pendingRewardToggledEvent != null) pendingRewardToggledEvent(true);
         if (_obtainedRewards.Count > 0 && AdsManager.isRewardedVideoAvailable && doubleRewardToggledEvent != null)
         {
             doubleRewardToggledEvent(true);

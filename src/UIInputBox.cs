@@ -34,6 +34,7 @@ public class UIInputBox : UIBase
 
 		InputBox.shownEvent += Show;
 		InputBox.forceHidEvent += ForceHide;
+		InputBox.inputTextSetEvent += SetInputText;
 		InputBox.confirmButtonToggledEvent += ToggleConfirmButton;
 	}
 
@@ -41,6 +42,7 @@ public class UIInputBox : UIBase
 	{
 		InputBox.shownEvent -= Show;
 		InputBox.forceHidEvent -= ForceHide;
+		InputBox.inputTextSetEvent -= SetInputText;
 		InputBox.confirmButtonToggledEvent -= ToggleConfirmButton;
 	}
 
@@ -110,6 +112,14 @@ public class UIInputBox : UIBase
 	{
 		_inputBox.allowHide = true;
 		Hide();
+	}
+
+	/// <summary>
+	/// The label that shows the box's input text, as Show sets it from inputText.
+	/// </summary>
+	private void SetInputText(string inputText)
+	{
+		_textLabel.text = inputText;
 	}
 
 	private void ToggleConfirmButton(bool doShow = true)

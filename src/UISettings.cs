@@ -68,6 +68,8 @@ public class UISettings : UIBase {
         SettingManager.graphicsQualityChangedEvent += ToggleQualitySettings;
         NotificationLocalManager.toggledEvent += ToggleNotification;
         SettingManager.videoAdsToggledEvent += ToggleVideoAds;
+        SettingManager.musicToggledEvent += ToggleMusic;
+        SettingManager.soundToggledEvent += ToggleSound;
 
         _versionLabel.text = "v"+Application.version;
 
@@ -98,6 +100,8 @@ public class UISettings : UIBase {
         ToggleQualitySettings(SettingManager.currentGraphicsSetting);
         ToggleNotification(NotificationLocalManager.isEnabled);
         ToggleVideoAds(AdsManager.isRewardedVideoEnabled);
+        ToggleMusic(SettingManager.isMusicEnabled);
+        ToggleSound(SettingManager.isSoundEnabled);
 
         // This defaults to false, so the button stays hidden when no remote value is available.
         if (RemoteSettings.GetBool("redeem_button", false))
@@ -114,6 +118,8 @@ public class UISettings : UIBase {
         SettingManager.graphicsQualityChangedEvent -= ToggleQualitySettings;
         NotificationLocalManager.toggledEvent -= ToggleNotification;
         SettingManager.videoAdsToggledEvent -= ToggleVideoAds;
+        SettingManager.musicToggledEvent -= ToggleMusic;
+        SettingManager.soundToggledEvent -= ToggleSound;
     }
 
     protected override void Toggle(bool isShown = true)
@@ -196,6 +202,7 @@ public class UISettings : UIBase {
     // Button click handler: Restore purchase
     public void OnRestorePurchaseClick()
     {
+        BillingManager.RestorePurchases();
     }
 
     // Button click handler: Video ads On/Off

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using CalriRio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,7 +57,7 @@ namespace Tests
             // With a second map unlocked the game waits at the main menu.
             Engine.RunSeconds(3f);
             Assert.Equal(State.MainMenu, StateManager.currentState);
-            Assert.DoesNotContain(Debug.logLines, line => line.StartsWith("[Exception]"));
+            Game.NoExceptions();
         }
 
         [Fact]
@@ -94,7 +95,7 @@ namespace Tests
         {
             Game.Launch();
             Assert.True(Engine.RunUntil(() => StateManager.currentState == State.Game, 300));
-            UIInGame inGame = Object.FindObjectOfType<UIInGame>();
+            UIInGame inGame = Game.UI<UIInGame>();
             Assert.True(inGame.isShown);
 
             List<State> raised = new List<State>();
@@ -126,7 +127,7 @@ namespace Tests
         public void AMessageShowsItsTitleAndContentAndItsConfirmButtonRunsTheCallbackAndCloses()
         {
             Game.Launch();
-            UIMessage box = Object.FindObjectOfType<UIMessage>();
+            UIMessage box = Game.UI<UIMessage>();
             int confirmed = 0;
             new Message { title = "Permission", content = "We need storage.", confirmCallback = () => confirmed++ }.Show();
             Engine.RunFrames(2);
@@ -152,7 +153,7 @@ namespace Tests
             new Message { title = "First", confirmCallback = () => calls.Add("first confirmed"), cancelCallback = () => calls.Add("first cancelled") }.Show();
             SceneManager.LoadScene("Loader");
             Assert.True(Engine.RunUntil(() => UIMessage.isInstanceShown, 600));
-            UIMessage box = Object.FindObjectOfType<UIMessage>();
+            UIMessage box = Game.UI<UIMessage>();
             Assert.Equal("First", Label(box, "_normalTitleLabel"));
 
             new Message { title = "Second", confirmCallback = () => calls.Add("second confirmed") }.Show();
@@ -176,7 +177,7 @@ namespace Tests
             Game.Launch();
             // The card machine shows the drawn card this way.
             CardUIManager.ShowCardInfo(new CardItem(CardDatabase.GetData(1), 1), true, false);
-            UICardDetails card = Object.FindObjectOfType<UICardDetails>();
+            UICardDetails card = Game.UI<UICardDetails>();
             Transform back = card.transform.Find("_cardBackGO");
             Transform stat = card.transform.Find("Stat0");
             Vector3 rest = card.transform.localPosition + Vector3.up * 190f;
@@ -202,7 +203,7 @@ namespace Tests
 
             // The reveal ends a quarter second after the last stat; then back closes the panel.
             Engine.RunSeconds(0.5f);
-            Object.FindObjectOfType<UICardInfo>().OnBackClick();
+            Game.UI<UICardInfo>().OnBackClick();
             Assert.False(UICardInfo.isShowing);
         }
 
@@ -212,8 +213,8 @@ namespace Tests
             Game.Launch();
             CardUIManager.ShowCardInfo(new CardItem(CardDatabase.GetData(5), 1), true, false);
             Engine.RunSeconds(0.1f);
-            UICardDetails card = Object.FindObjectOfType<UICardDetails>();
-            UICardInfo info = Object.FindObjectOfType<UICardInfo>();
+            UICardDetails card = Game.UI<UICardDetails>();
+            UICardInfo info = Game.UI<UICardInfo>();
 
             info.OnBackClick();
             Assert.True(UICardInfo.isShowing);
@@ -233,7 +234,7 @@ namespace Tests
         public void SoundMusicAndGraphicsSetFromTheSettingsAreKeptAfterARelaunch()
         {
             Game.Launch();
-            UIMenuSettings menu = Object.FindObjectOfType<UIMenuSettings>();
+            UIMenuSettings menu = Game.UI<UIMenuSettings>();
             menu.OnSfxClick();
             menu.OnMusicClick();
             Assert.True(menu.transform.Find("_sfxCrossGO").gameObject.activeSelf);
@@ -242,30 +243,85 @@ namespace Tests
             Assert.Null(SoundManager.PlaySFX(new AudioClip { name = "Click" }));
 
             menu.OnSettingsClick();
-            UISettings settings = Object.FindObjectOfType<UISettings>();
+            UISettings settings = Game.UI<UISettings>();
             Assert.True(settings.isShown);
+            Assert.Equal("Off", Label(settings, "_soundToggleLabel"));
+            Assert.Equal("Off", Label(settings, "_musicToggleLabel"));
             settings.OnGraphicsQualityClick();
             Assert.Equal("Low", Label(settings, "_graphicsToggleLabel"));
             Assert.Equal(Mathf.RoundToInt(Screen.width * 0.5f), Camera.main.targetTexture.width);
 
             Relaunch();
-            menu = Object.FindObjectOfType<UIMenuSettings>();
+            menu = Game.UI<UIMenuSettings>();
             Assert.True(menu.transform.Find("_sfxCrossGO").gameObject.activeSelf);
             Assert.True(menu.transform.Find("_musicCrossGO").gameObject.activeSelf);
             Assert.True(GameObject.Find("SoundManager").GetComponent<AudioSource>().mute);
-            Assert.Equal("Low", Label(Object.FindObjectOfType<UISettings>(), "_graphicsToggleLabel"));
+            Assert.Equal("Low", Label(Game.UI<UISettings>(), "_graphicsToggleLabel"));
+            Assert.Equal("Off", Label(Game.UI<UISettings>(), "_musicToggleLabel"));
             Assert.Equal(Mathf.RoundToInt(Screen.width * 0.5f), Camera.main.targetTexture.width);
 
             // Turned back on, sound plays again.
-            Object.FindObjectOfType<UIMenuSettings>().OnSfxClick();
+            Game.UI<UIMenuSettings>().OnSfxClick();
             Assert.NotNull(SoundManager.PlaySFX(new AudioClip { name = "Click" }));
+            Assert.Equal("On", Label(Game.UI<UISettings>(), "_soundToggleLabel"));
+        }
+
+        [Fact]
+        public void RestorePurchasesGivesWhatTheStoreStillHoldsOnce()
+        {
+            // The store answers only this launch's billing, as in a new process.
+            typeof(Prime31.GoogleIABManager).GetField("queryInventorySucceededEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Game.Launch();
+            const string bagOfGems = "com.dorsalio.3dtd.gems3";
+            UISettings settings = Game.UI<UISettings>();
+            settings.OnRestorePurchaseClick();
+            Engine.RunFrames(3);
+            Assert.Equal(0, CurrencyManager.gemCount);
+
+            // Bought before: restored as its purchase is, gems and no ads, and only once.
+            Prime31.GoogleIAB.TestHoldPurchase(bagOfGems);
+            settings.OnRestorePurchaseClick();
+            Engine.RunFrames(3);
+            Assert.Equal(ShopDatabase.GetDataByProductId(bagOfGems).amount, CurrencyManager.gemCount);
+            Assert.True(AdsManager.removedAd);
+            Assert.Equal("Purchase Succeed", UIMessage.currentMessage.title);
+            settings.OnRestorePurchaseClick();
+            Engine.RunFrames(3);
+            Assert.Equal(ShopDatabase.GetDataByProductId(bagOfGems).amount, CurrencyManager.gemCount);
+            Game.NoExceptions();
+        }
+
+        [Fact]
+        public void TheWaveTextShowsOnALabelForItsTime()
+        {
+            Game.Launch();
+            // A fresh save starts the first battle at once; its wave text stays ten seconds.
+            Transform camera = GameObject.Find("UI Root").GetComponentInChildren<UICamera>().transform;
+            Assert.True(Engine.RunUntil(() => Array.Exists(camera.GetComponentsInChildren<UILabel>(), l => l.text == "Wave: 1"), 600));
+            UILabel wave = Array.Find(camera.GetComponentsInChildren<UILabel>(), l => l.text == "Wave: 1");
+            Assert.True(wave.transform.localPosition.y > 0f);
+            Engine.RunSeconds(9.5f);
+            Assert.False(null == wave);
+            Engine.RunSeconds(1f);
+            Assert.True(null == wave);
+            Game.NoExceptions();
+        }
+
+        [Fact]
+        public void TheRewardRollToolPrintsEachDealsReward()
+        {
+            Game.Fresh();
+            GameObject tool = new GameObject("RewardManagerTest", typeof(RewardManagerTest));
+            Host.Scenes.Set(tool.GetComponent<RewardManagerTest>(), "_numSessions", 1);
+            tool.SendMessage("RunTest");
+            Assert.Equal(3, Debug.logLines.FindAll(line => line.Contains("[RewardDealItem: rewardItem=[CardItem")).Count);
         }
 
         [Fact]
         public void GraphicsQualityStepsStopAtTheEndsAndTheToggleWrapsAround()
         {
             Game.Launch();
-            UISettings settings = Object.FindObjectOfType<UISettings>();
+            UISettings settings = Game.UI<UISettings>();
             Assert.Equal("High", Label(settings, "_graphicsToggleLabel"));
 
             settings.OnHigherGraphicsQualityClick();
@@ -290,7 +346,7 @@ namespace Tests
         {
             Game.Launch();
             SettingManager.ToggleUI(true);
-            UISettings settings = Object.FindObjectOfType<UISettings>();
+            UISettings settings = Game.UI<UISettings>();
             GameObject languages = settings.transform.Find("_languageGO").gameObject;
             GameObject main = settings.transform.Find("_settingsGO").gameObject;
 

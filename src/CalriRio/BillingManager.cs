@@ -198,6 +198,14 @@ namespace CalriRio
 			if (Singleton<BillingManager>.s_InstanceExists) Singleton<BillingManager>.s_Instance.Init();
 	    }
 
+		/// <summary>
+		/// Queries the store again: a purchase it still holds comes back through purchaseRestoredEvent.
+		/// </summary>
+	    public static void RestorePurchases()
+	    {
+			if (Singleton<BillingManager>.s_InstanceExists) GoogleIAB.queryInventory(Singleton<BillingManager>.s_Instance._productIds);
+	    }
+
         #region Store Events
         private void OnBillingSupported()
         {

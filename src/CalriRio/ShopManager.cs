@@ -67,6 +67,7 @@ namespace CalriRio {
             }
 
             BillingManager.promotedIAPTriggeredEvent += CheckPromotedIAP;
+            BillingManager.purchaseRestoredEvent += CheckPromotedIAP;
         }
 
         public static void UpdateEquipSlots(ItemType slotType) {
@@ -174,8 +175,8 @@ namespace CalriRio {
         }
 
         /// <summary>
-        /// Handles a purchase started from the store page rather than TryPurchase. The item is
-        /// rebuilt from the product id before the reward is granted.
+        /// Handles a purchase started from the store page, or restored by the store, rather than
+        /// TryPurchase. The item is rebuilt from the product id before the reward is granted.
         /// </summary>
         static void CheckPromotedIAP(string produceId) {
             Debug.LogFormat("ShopManager:CheckPromotedIAP({0})", produceId);
