@@ -181,9 +181,16 @@ namespace Tests
             Assert.Equal(1, EndingManager.lastGameResult.mapId);
             Assert.True(EndingManager.lastGameResult.starCount >= 1);
 
-            // OK on the ending panel goes back to the menu, with map 2 unlocked and current.
-            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UIEnding>() != null, 300));
-            Object.FindObjectOfType<UIEnding>().OnBackClick();
+            // OK on the ending panel, once its earned chests are opened, goes back to the menu, with
+            // map 2 unlocked and current.
+            UIEnding ending = Object.FindObjectOfType<UIEnding>();
+            Assert.True(Engine.RunUntil(() => ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
+            foreach (UIRewardSlot chest in ending.GetComponentsInChildren<UIRewardSlot>())
+            {
+                chest.OnClick();
+            }
+            Object.FindObjectOfType<UIRewardDeals>().GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            ending.OnBackClick();
             Assert.True(Engine.RunUntil(() => StateManager.currentState == State.MainMenu, 300));
             Assert.True(HometownManager.IsMapUnlocked(2));
             Assert.Equal(2, HometownManager.currentMapId);
