@@ -5,7 +5,6 @@ using System.Reflection;
 using CalriRio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Tests
