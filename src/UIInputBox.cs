@@ -115,7 +115,7 @@ public class UIInputBox : UIBase
 	}
 
 	/// <summary>
-	/// The label that shows the box's input text, as Show sets it from inputText.
+	/// Shows new input text on the label that Show fills from inputText.
 	/// </summary>
 	private void SetInputText(string inputText)
 	{
