@@ -154,6 +154,10 @@ namespace Tests
             TypeAndConfirm("Rio the Defender!");
             Assert.Contains("Rio the Defe", Labels(myRow));
             Assert.True(Engine.RunUntil(() => ServerPlayerManager.playerName == "Rio the Defe", 100));
+            // Opened again, an emptied field shows the prompt in place of the name.
+            myRow.OnMyRowClick();
+            box.OnInputChange();
+            Assert.Equal("Enter Your Name", box.transform.Find("_textLabel").GetComponent<UILabel>().text);
 
             ServerLeaderboardManager.GetScores();
             Assert.True(Engine.RunUntil(() => ServerLeaderboardManager.scores[0].name == "Rio the Defe", 100));

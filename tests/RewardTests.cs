@@ -150,6 +150,9 @@ namespace Tests
             Launch();
             UIEnding ending = WinBattle();
             UIRewardSlot[] chests = ending.GetComponentsInChildren<UIRewardSlot>();
+            // OK waits until every earned chest is opened.
+            GameObject ok = ending.transform.Find("_okButtonGO").gameObject;
+            Assert.False(ok.activeSelf);
 
             // A first victory on map 1: two coins, a gem, and a card deal picked from the madness chest.
             chests[0].OnClick();
@@ -164,6 +167,7 @@ namespace Tests
             freeDeal.OnClick();
             Assert.False(deals.isShown);
             Assert.Equal(cardCount + 1, CardManager.totalCards);
+            Assert.True(ok.activeSelf);
 
             Engine.RunSeconds(1f);
             ending.OnBackClick();
