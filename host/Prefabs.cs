@@ -65,8 +65,8 @@ namespace Host
             Asset("Spells/Lightning", typeof(Lightning));
             Asset("Spells/Meteor", typeof(Meteor));
             Asset("Spells/MeteorStorm", typeof(MeteorStorm));
-            Asset("EndlessDropItem");
-            Asset("GoldRushChestbox");
+            Asset("EndlessDropItem", typeof(SelfDeactivator));
+            Asset("GoldRushChestbox", typeof(GoldRushDrop));
         }
 
         static readonly Dictionary<Type, GameObject> Slots = new Dictionary<Type, GameObject>();

@@ -9,40 +9,10 @@ namespace Tests
 {
     public class WorldTests
     {
-        /// <summary>A fresh save whose first maps are cleared (3 stars each), loaded as a restored save, then the game started to the main menu.</summary>
-        static void LaunchWithMaps(int maps)
-        {
-            Game.Fresh();
-            // What a new process starts with: no dungeon chosen, no battle running.
-            DungeonManager.ClearDungeon();
-            GameManager.isInGame = false;
-            Dictionary<int, int> stars = new Dictionary<int, int>();
-            for (int i = 1; i <= maps; i++)
-            {
-                stars.Add(i, 3);
-            }
-            GameSaveManager.SetIntDictionary("mapStarsDict", stars);
-            GameSaveManager.LoadPlayGameCenterGameSave();
-            SceneManager.LoadScene("Loader");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Main" && !SceneManager.GetSceneByName("Loader").isLoaded, 300));
-            Engine.RunFrames(30);
-            Assert.Equal(State.MainMenu, StateManager.currentState);
-        }
-
-        static T Screen<T>() where T : Component
-        {
-            return GameObject.Find("UI Root").GetComponentInChildren<T>(true);
-        }
-
         /// <summary>A screen's serialized part (label, button...).</summary>
         static T Part<T>(object screen, string field)
         {
             return (T)screen.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(screen);
-        }
-
-        static void AssertNoException()
-        {
-            Assert.DoesNotContain(Debug.logLines, line => line.StartsWith("[Exception]"));
         }
 
         [Fact]
@@ -51,18 +21,18 @@ namespace Tests
             GameServer.Start(new System.Uri(Resources.Load<ServerSettings>("ServerSettings").domain).Port);
             try
             {
-                LaunchWithMaps(5);
-                Screen<UIMainMenu>().OnEventEndlessClick();
+                Game.LaunchToMenu(6);
+                Game.UI<UIMainMenu>().OnEventEndlessClick();
                 Assert.True(Engine.RunUntil(() => WorldManager.currentWorldType == WorldType.Endless, 300));
                 Engine.RunFrames(30);
 
-                Screen<UIStartButtons>().OnStartGameClick();
+                Game.UI<UIStartButtons>().OnStartGameClick();
                 Assert.Equal(State.PreGame, StateManager.currentState);
-                Screen<UIPrepareGame>().OnStartGameClick();
+                Game.UI<UIPrepareGame>().OnStartGameClick();
                 Assert.True(Engine.RunUntil(() => StateManager.currentState == State.Game, 300));
                 Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Enemy>().Length > 0, 900));
                 Assert.Equal(int.MaxValue, WaveManager.maxWaves);
-                AssertNoException();
+                Game.NoExceptions();
             }
             finally
             {
@@ -84,7 +54,7 @@ namespace Tests
             }
             Object.FindObjectOfType<UIClickDetection>().SendMessage("OnClick");
             Engine.RunFrames(2);
-            UICardInGameSlot slot = Object.FindObjectsOfType<UICardRushSlot>().First(s => s.GetComponentInParent<UIRushDeck>() == null && s.cardItem.cardData.name == cardName);
+            UICardInGameSlot slot = Object.FindObjectsOfType<UICardInGameSlot>().First(s => s.GetComponentInParent<UIRushDeck>() == null && s.cardItem.cardData.name == cardName);
             slot.OnClick();
             Engine.RunFrames(2);
             slot.OnClick();
@@ -92,10 +62,10 @@ namespace Tests
         }
 
         [Fact]
-        public void GoldRushButtonEntersGoldRushAndTwoBuiltTowersStartTheWave()
+        public void GoldRushButtonEntersGoldRushAndTwoBuiltTowersStartTheWaveWhoseChestPaysCoins()
         {
-            LaunchWithMaps(40);
-            Screen<UIMainMenu>().OnGoldRushClick();
+            Game.LaunchToMenu(41);
+            Game.UI<UIMainMenu>().OnGoldRushClick();
             Assert.Equal(WorldType.GoldRush, WorldManager.currentWorldType);
             Engine.RunFrames(30);
             Assert.Equal(State.Game, StateManager.currentState);
@@ -105,17 +75,23 @@ namespace Tests
             Assert.Equal(2, Tower.count);
             Assert.Equal(0, GoldRushManager.requiredTowerCount);
 
-            Screen<UIStartButtons>().OnGoldRushStartClick();
+            Game.UI<UIStartButtons>().OnGoldRushStartClick();
             Assert.True(GoldRushManager.isRunning);
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Enemy>().Length > 0, 900));
-            AssertNoException();
+
+            // The wave's last enemy carries the chest, which opens when the wave is cleared: wave 1 pays 1 coin.
+            int coins = CurrencyManager.coinCount;
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<GoldRushDrop>() != null, 30 * 60));
+            Assert.True(Engine.RunUntil(() => !GoldRushManager.isRunning, 30 * 120));
+            Assert.Equal(coins + 1, CurrencyManager.coinCount);
+            Game.NoExceptions();
         }
             /// <summary>From the shown map, the start button then the prepare screen's start, as the player taps them; runs until enemies walk.</summary>
         static void StartBattle()
         {
-            Screen<UIStartButtons>().OnStartGameClick();
+            Game.UI<UIStartButtons>().OnStartGameClick();
             Assert.Equal(State.PreGame, StateManager.currentState);
-            Screen<UIPrepareGame>().OnStartGameClick();
+            Game.UI<UIPrepareGame>().OnStartGameClick();
             Assert.True(Engine.RunUntil(() => StateManager.currentState == State.Game, 300));
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Enemy>().Length > 0, 900));
         }
@@ -123,8 +99,8 @@ namespace Tests
         [Fact]
         public void DungeonButtonThenADungeonBuildsItsMapAndItsBattleRuns()
         {
-            LaunchWithMaps(15);
-            Screen<UIMainMenu>().OnDungeonClick();
+            Game.LaunchToMenu(16);
+            Game.UI<UIMainMenu>().OnDungeonClick();
             Assert.Equal(State.Dungeon, StateManager.currentState);
 
             // The dungeon screen's choice.
@@ -135,20 +111,20 @@ namespace Tests
 
             StartBattle();
             Assert.Equal(30, WaveManager.maxWaves);
-            AssertNoException();
+            Game.NoExceptions();
         }
 
         [Fact]
-        public void WhaleIsBoughtInTheWorldScreenThenEnteredAndItsCampaignBattleRuns()
+        public void WhaleIsBoughtInTheWorldScreenThenEnteredAndItsCampaignBattleWonOnTowersBuiltOnIt()
         {
-            LaunchWithMaps(5);
+            Game.LaunchToMenu(6);
             CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, 100));
             ResourceManager.Add(ResourceType.Wood, 50);
             ResourceManager.Add(ResourceType.Stone, 30);
             ResourceManager.Add(ResourceType.Metal, 10);
             int gems = CurrencyManager.gemCount;
-            UIWorld page = Screen<UIWorld>();
-            Screen<UIMainMenu>().OnWorldsClick();
+            UIWorld page = Game.UI<UIWorld>();
+            Game.UI<UIMainMenu>().OnWorldsClick();
             Assert.Equal(State.WorldSelection, StateManager.currentState);
             page.OnNextWorldClick();
             Assert.Equal(WorldType.Whale, WorldManager.currentWorldType);
@@ -160,12 +136,12 @@ namespace Tests
             Assert.Equal("New World", UIMessage.currentMessage.title);
             Assert.Equal("50 Wood\n30 Stone\n10 Metal\n100 Gems", UIMessage.currentMessage.content);
             Assert.Equal(gems, CurrencyManager.gemCount);
-            Screen<UIMessage>().OnConfirmClick();
+            Game.UI<UIMessage>().OnConfirmClick();
             Assert.True(WorldManager.isWorldUnlocked);
             Assert.Equal(gems - 100, CurrencyManager.gemCount);
             Assert.Equal(0, ResourceManager.GetResourceAmount(ResourceType.Wood));
 
-            Screen<UIWorld>().OnSelectWorldClick();
+            Game.UI<UIWorld>().OnSelectWorldClick();
             Assert.Equal(State.MainMenu, StateManager.currentState);
             Engine.RunFrames(30);
             Assert.Equal(WorldType.Whale, WorldManager.currentWorldType);
@@ -174,20 +150,28 @@ namespace Tests
             StartBattle();
             Assert.Equal(25, WaveManager.maxWaves);
 
-            // A won battle (the bonus wave's star) moves the campaign on and saves it.
+            // Towers on the whale's build spots; the waves count up to the bonus wave, whose star wins
+            // the battle: the player leaves it then, and the campaign moves on and is saved.
             int map = WorldManager.currentMapId;
-            WorldManager.SetCurrentMapStarCount(1);
-            GameManager.EndGame();
+            BuildTower("Ballista");
+            BuildTower("Ballista");
+            Assert.Equal(2, Tower.count);
+            Game.NoExceptions();
+            Assert.True(Engine.RunUntil(() => WorldManager.currentWorldStarCount >= 1, 30 * 600));
+            Assert.Equal(25, (int)WaveManager.currentWave);
+            Assert.True(GameManager.isInGame);
+            Game.UI<UIInGame>().OnExitClick();
+            Game.UI<UIMessage>().OnConfirmClick();
             Engine.RunFrames(30);
+            Assert.True(EndingManager.lastGameResult.isVictory);
             Assert.Equal(map + 1, WorldManager.currentMapId);
             Assert.Equal(map + 1, GameSaveManager.GetInt("whaleWorldCurrentMapId"));
-            AssertNoException();
         }
             [Fact]
         public void LockedWorldsAreRefused()
         {
-            LaunchWithMaps(10);
-            UIMainMenu menu = Screen<UIMainMenu>();
+            Game.LaunchToMenu(11);
+            UIMainMenu menu = Game.UI<UIMainMenu>();
             menu.OnGoldRushClick();
             Assert.True(UIMessage.isInstanceShown);
             Assert.Equal(WorldType.Hometown, WorldManager.currentWorldType);
@@ -201,12 +185,12 @@ namespace Tests
             int gems = CurrencyManager.gemCount;
             Assert.True(gems < 100);
             menu.OnWorldsClick();
-            UIWorld page = Screen<UIWorld>();
+            UIWorld page = Game.UI<UIWorld>();
             page.OnNextWorldClick();
             Assert.False(Part<GameObject>(page, "_goButtonGO").activeSelf);
             Assert.True(Part<GameObject>(page, "_buyButtonGO").activeSelf);
             page.OnBuyWorldClick();
-            Screen<UIMessage>().OnConfirmClick();
+            Game.UI<UIMessage>().OnConfirmClick();
             Assert.Equal(MessageFormat.QuickShop, UIMessage.currentMessage.format);
             Assert.False(WorldManager.isWorldUnlocked);
             Assert.Equal(gems, CurrencyManager.gemCount);
@@ -216,9 +200,9 @@ namespace Tests
         [Fact]
         public void WorldScreenPagesFromHometownToWhaleAndNoFurtherThenBack()
         {
-            LaunchWithMaps(5);
-            Screen<UIMainMenu>().OnWorldsClick();
-            UIWorld page = Screen<UIWorld>();
+            Game.LaunchToMenu(6);
+            Game.UI<UIMainMenu>().OnWorldsClick();
+            UIWorld page = Game.UI<UIWorld>();
             page.OnNextWorldClick();
             page.OnNextWorldClick();
             Assert.Equal(WorldType.Whale, WorldManager.currentWorldType);
@@ -237,7 +221,7 @@ namespace Tests
         [Fact]
         public void WithoutArSupportTheArMenuIsRemovedAndTheArWorldNeverEntered()
         {
-            LaunchWithMaps(10);
+            Game.LaunchToMenu(11);
             Assert.Null(Object.FindObjectOfType<UIARMenu>());
             Assert.Null(Object.FindObjectOfType<ARKitManager>());
             Assert.False(ARKitManager.isOn);
