@@ -43,12 +43,17 @@ namespace Host
             return new WorldController[] { hometown, whale, goldRush, endless, dungeon, ar };
         }
 
-        /// <summary>The world screen's parts: the slots of its rewards and of its required resources.</summary>
+        /// <summary>
+        /// The world screen's parts (the slots of its rewards and of its required resources); the dungeon
+        /// screen with its slots, and the detail of the dungeon entered.
+        /// </summary>
         public static void BuildUI(Transform root)
         {
             UIWorld page = root.GetComponentInChildren<UIWorld>(true);
             Scenes.Set(page, "_cardPrefabGO", Prefabs.Slot(typeof(UICardSlot)));
             Scenes.Set(page, "_resourcePrefabGO", Prefabs.Slot(typeof(UISmallResourceRequirementSlot)));
+            Scenes.Set(Scenes.New("UIDungeon", root, typeof(UIDungeon)).GetComponent<UIDungeon>(), "_slotPrefab", Prefabs.Slot(typeof(UIDungeonSlot)));
+            Scenes.New("UIDungeonDetail", root, typeof(UIDungeonDetail));
         }
 
         static T Controller<T>(WorldType type, Transform world, Habitat habitat, WeatherType weather, System.Type generator) where T : WorldController

@@ -16,9 +16,7 @@ public class DungeonWorldController : WorldController
 
 	public override void ChangeMap(int i, float percentage = 1)
 	{
-		// The argument is not used. The seed comes from a fresh random id, so each call builds a
-		// new layout.
-		mapId = RandomUtils.Range(0, 1000);
+		mapId = i;
 
 		ObjectsGenerator.DespawnAllLots();
 		Tower.DespawnAll(true);

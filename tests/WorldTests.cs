@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using CalriRio;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -39,7 +37,8 @@ namespace Tests
                 GameServer.Stop();
             }
         }
-            /// <summary>Builds the card's tower on a free top block of the map, as the player taps the block, then the card (in the tray that opens) twice.</summary>
+
+        /// <summary>Builds the card's tower on a free top block of the map, as the player taps the block, then the card (in the tray that opens) twice.</summary>
         static void BuildTower(string cardName)
         {
             foreach (ClickDetection block in Object.FindObjectsOfType<ClickDetection>().Where(b => b.placementType == CardData.PlacementType.TopBlock))
@@ -86,7 +85,8 @@ namespace Tests
             Assert.Equal(coins + 1, CurrencyManager.coinCount);
             Game.NoExceptions();
         }
-            /// <summary>From the shown map, the start button then the prepare screen's start, as the player taps them; runs until enemies walk.</summary>
+
+        /// <summary>From the shown map, the start button then the prepare screen's start, as the player taps them; runs until enemies walk.</summary>
         static void StartBattle()
         {
             Game.UI<UIStartButtons>().OnStartGameClick();
@@ -96,21 +96,69 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Enemy>().Length > 0, 900));
         }
 
+        /// <summary>The blocks of the map built, as one string.</summary>
+        static string Layout()
+        {
+            return string.Join(";", MapGeneratorController.landHolderTF.Cast<Transform>().Select(t => t.localPosition.ToString()));
+        }
+
         [Fact]
-        public void DungeonButtonThenADungeonBuildsItsMapAndItsBattleRuns()
+        public void DungeonScreenListsFloorsRefusesALockedOneAndFloorOneWonOpensFloorTwoOnAnotherMap()
         {
             Game.LaunchToMenu(16);
             Game.UI<UIMainMenu>().OnDungeonClick();
+            UIDungeon screen = Game.UI<UIDungeon>();
             Assert.Equal(State.Dungeon, StateManager.currentState);
+            Assert.True(screen.isShown);
+            UIDungeonSlot[] floors = screen.GetComponentsInChildren<UIDungeonSlot>();
+            Assert.Equal(5, floors.Length);
+            Assert.Equal("Floor 1", Part<UILabel>(floors[0], "_nameLabel").text);
+            Assert.False(Part<GameObject>(floors[0], "_lockGO").activeSelf);
+            Assert.True(Part<GameObject>(floors[1], "_lockGO").activeSelf);
 
-            // The dungeon screen's choice.
-            DungeonManager.EnterDungeon(new DungeonData(3));
+            // A locked floor is refused; Back returns to the menu.
+            floors[1].OnClick();
+            Assert.True(UIMessage.isInstanceShown);
+            Assert.Equal("Complete 1 dungeons to unlock.", UIMessage.currentMessage.content);
+            Assert.False(DungeonManager.isInDungeon);
+            Game.UI<UIMessage>().OnConfirmClick();
+            screen.OnBackClick();
+            Assert.Equal(State.MainMenu, StateManager.currentState);
+            Assert.False(screen.isShown);
+
+            // Floor 1: its detail shows over its map until the battle is prepared.
+            Game.UI<UIMainMenu>().OnDungeonClick();
+            floors[0].OnClick();
             Assert.Equal(WorldType.Dungeon, WorldManager.currentWorldType);
             Assert.Equal(State.MainMenu, StateManager.currentState);
+            Assert.False(screen.isShown);
+            Assert.True(Game.UI<UIDungeonDetail>().isShown);
+            Assert.Equal("Floor 1", Part<UILabel>(Game.UI<UIDungeonDetail>(), "_nameLabel").text);
             Engine.RunFrames(30);
-
+            Assert.Equal(874, WorldManager.currentMapId);
+            string firstLayout = Layout();
             StartBattle();
+            Assert.False(Game.UI<UIDungeonDetail>().isShown);
             Assert.Equal(30, WaveManager.maxWaves);
+
+            // Won (its 30 waves cleared: 3 stars), then left from the ending: home, and floor 2 open.
+            WorldManager.SetCurrentMapStarCount(3);
+            GameManager.EndGame();
+            Engine.RunSeconds(5);
+            Game.UI<UIEnding>().OnBackClick();
+            Engine.RunSeconds(3);
+            Assert.False(DungeonManager.isInDungeon);
+            Assert.Equal(WorldType.Hometown, WorldManager.currentWorldType);
+            Assert.Equal(1, DungeonManager.completedDungeonCount);
+
+            // Floor 2 builds another map.
+            Game.UI<UIMainMenu>().OnDungeonClick();
+            Assert.False(Part<GameObject>(floors[1], "_lockGO").activeSelf);
+            floors[1].OnClick();
+            Engine.RunFrames(30);
+            Assert.Equal(WorldType.Dungeon, WorldManager.currentWorldType);
+            Assert.Equal(312, WorldManager.currentMapId);
+            Assert.NotEqual(firstLayout, Layout());
             Game.NoExceptions();
         }
 
@@ -167,7 +215,8 @@ namespace Tests
             Assert.Equal(map + 1, WorldManager.currentMapId);
             Assert.Equal(map + 1, GameSaveManager.GetInt("whaleWorldCurrentMapId"));
         }
-            [Fact]
+
+        [Fact]
         public void LockedWorldsAreRefused()
         {
             Game.LaunchToMenu(11);

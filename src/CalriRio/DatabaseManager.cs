@@ -31,6 +31,7 @@ namespace CalriRio
 			Read(new BackgroundDatabase(), "Data/Background");
 			Read(new RewardDatabase(), "Data/Reward");
 			Read(new WorldDatabase(), "Data/World");
+			Read(new DungeonDatabase(), "Data/Dungeon");
 		}
 
 		private static void Read<T>(Database<T> database, string resourcePath) where T : Data, new()

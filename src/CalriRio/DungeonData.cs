@@ -1,15 +1,19 @@
 namespace CalriRio
 {
     /// <summary>
-    /// A dungeon: the map its battle is built from.
+    /// A dungeon floor of Data/Dungeon: its name and the map its battle is built from.
     /// </summary>
-    public class DungeonData
+    public class DungeonData : Data
     {
-        public int mapId;
+        public string name { get; private set; }
+        public int mapId { get; private set; }
 
-        public DungeonData(int mapId)
+        public override bool FeedData(string[] data)
         {
-            this.mapId = mapId;
+            id = DataUtils.GetInt(data[0]);
+            name = data[1];
+            mapId = DataUtils.GetInt(data[2]);
+            return true;
         }
     }
 }

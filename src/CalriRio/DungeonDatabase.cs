@@ -1,0 +1,6 @@
+namespace CalriRio
+{
+    public class DungeonDatabase : Database<DungeonData>
+    {
+    }
+}
