@@ -97,8 +97,8 @@ namespace Host
             SpellBullet(Scenes.New("Bullet", meteor.transform.Find("_holderTF")), 5f);
             GameObject storm = Asset("Spells/MeteorStorm", typeof(MeteorStorm));
             SpellBullet(storm.transform.Find("_bulletGO").gameObject, 5f).damage = 300000;
-            Asset("EndlessDropItem");
-            Asset("GoldRushChestbox");
+            Asset("EndlessDropItem", typeof(SelfDeactivator));
+            Asset("GoldRushChestbox", typeof(GoldRushDrop));
         }
 
         static readonly Dictionary<Type, GameObject> Slots = new Dictionary<Type, GameObject>();

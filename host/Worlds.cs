@@ -43,12 +43,17 @@ namespace Host
             return new WorldController[] { hometown, whale, goldRush, endless, dungeon, ar };
         }
 
-        /// <summary>The world screen's parts: the slots of its rewards and of its required resources.</summary>
+        /// <summary>
+        /// The world screen's parts (the slots of its rewards and of its required resources); the dungeon
+        /// screen with its slots, and the detail of the dungeon entered.
+        /// </summary>
         public static void BuildUI(Transform root)
         {
             UIWorld page = root.GetComponentInChildren<UIWorld>(true);
             Scenes.Set(page, "_cardPrefabGO", Prefabs.Slot(typeof(UICardSlot)));
             Scenes.Set(page, "_resourcePrefabGO", Prefabs.Slot(typeof(UISmallResourceRequirementSlot)));
+            Scenes.Set(Scenes.New("UIDungeon", root, typeof(UIDungeon)).GetComponent<UIDungeon>(), "_slotPrefab", Prefabs.Slot(typeof(UIDungeonSlot)));
+            Scenes.New("UIDungeonDetail", root, typeof(UIDungeonDetail));
         }
 
         static T Controller<T>(WorldType type, Transform world, Habitat habitat, WeatherType weather, System.Type generator) where T : WorldController
@@ -78,8 +83,18 @@ namespace Host
             {
                 _whalePrefab = new GameObject("Whale");
                 _whalePrefab.SetActive(false);
-                _whalePrefab.AddComponent<WhaleWaveManager>();
+                // Its waves are counted and announced, as the scene sets them (AirWaveManager).
+                WhaleWaveManager waves = _whalePrefab.AddComponent<WhaleWaveManager>();
+                Scenes.Set(waves, "_incrementWave", true);
+                Scenes.Set(waves, "_showWaveChangeEffect", true);
                 Scenes.New("House", _whalePrefab.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(House));
+                // The build spots on its back, around the house, on the ground layer (12) that taps hit.
+                for (int i = 0; i < 8; i++)
+                {
+                    GameObject spot = Scenes.New("BuildSpot" + i, _whalePrefab.transform, typeof(BoxCollider), typeof(TopTowerConstructor));
+                    spot.layer = 12;
+                    spot.transform.localPosition = Quaternion.Euler(0f, 45f * i, 0f) * new Vector3(0f, 0f, 2f);
+                }
                 Resources.Register("Scene/Whale", _whalePrefab);
                 _whalePrefab.SetActive(true);
             }
