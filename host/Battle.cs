@@ -127,10 +127,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The rockfall's and the hammer's turret: its RocketMaker throws the bullet from an aimer (a trigger
-        /// of the card's range, a little out from the wall) at the first enemy in range.
+        /// The rockfall's and the hammer's turret (and the roof gadgets'): its RocketMaker throws the bullet from
+        /// an aimer (a trigger of the card's range, a little out from the wall) at the first enemy in range.
         /// </summary>
-        static void TurretParts(GameObject tower, GameObject bullet, float range, float speed)
+        public static void TurretParts(GameObject tower, GameObject bullet, float range, float speed)
         {
             GameObject turret = Part(tower, "_turretTF");
             turret.layer = IgnoreRaycastLayer;

@@ -12,7 +12,7 @@ namespace Host
     /// </summary>
     public static class Prefabs
     {
-        const int BulletLayer = 10;
+        const int BulletLayer = 10, IgnoreRaycastLayer = 2;
 
         static readonly Dictionary<string, Type> Enemies = new Dictionary<string, Type>
         {
@@ -88,6 +88,18 @@ namespace Host
             }
 
             Battle.RegisterPrefabs();
+            // The roofs' turret fires the ballista's bolt at enemies near the house; the tesla window's beam zaps them.
+            foreach (string roof in new[] { "CannonRoof", "BallistaRoof" })
+            {
+                GameObject go = Resources.Load<GameObject>("Gadgets/" + roof);
+                go.AddComponent<RocketMaker>();
+                Battle.TurretParts(go, Resources.Load<GameObject>(Constants.BULLET_PREFAB_LOCATION + "Bolt"), 4f, 10f);
+            }
+            GameObject tesla = Resources.Load<GameObject>("Gadgets/TeslaWindow");
+            tesla.layer = IgnoreRaycastLayer;
+            tesla.AddComponent<SphereCollider>().isTrigger = true;
+            tesla.GetComponent<SphereCollider>().radius = 4f;
+            tesla.AddComponent<AutoBeam>();
             // The repair heals at once; lightning and meteor strike with a bullet (its damage set on enable)
             // where tapped and are gone after a second; the revive's meteor storm strikes round the house.
             Asset("Spells/Repair", typeof(FortifyTowers));

@@ -258,13 +258,19 @@ namespace Tests
         public void AFenceBoughtStandsAtTheHouseThenAndAtTheNextLaunch()
         {
             Launch();
-            // The fence after its prerequisite; the energy boost (no scene object) after its own.
-            foreach (string gadget in new[] { "Trap Master", "Wooden Fence", "Gold Master", "Starting Coin", "Energy Boost" })
+            // The fence after its prerequisite; the energy boost (no scene object) and the ballista roof after their own.
+            foreach (string gadget in new[] { "Trap Master", "Wooden Fence", "Gold Master", "Starting Coin", "Energy Boost", "Ballista Master", "Ballista Roof" })
             {
                 Buy(gadget);
             }
             Assert.Equal(House.instanceTF, UnityEngine.Object.FindObjectOfType<Fence>().transform.parent);
             Assert.Equal(EnergyManager.BASE_MAX_ENERGY + 1, EnergyManager.maxEnergy);
+            // With no tower built, the roof's ballista shoots the enemies that come near the house.
+            Func<Enemy, bool> hurt = e => e.hp < Mathf.RoundToInt(e.enemyData.maxHP * BuffManager.hpBuff);
+            Assert.True(Engine.RunUntil(() => LiveEnemies().Any(hurt), 3000));
+            Buy("Cannon Master");
+            Buy("Cannon Roof");
+            Buy("Tesla Window");
 
             // The next launch builds the owned gadgets again; a new process starts with no energy boost.
             EnergyManager.SetMaxEnergyIncrement(0);
@@ -274,6 +280,9 @@ namespace Tests
             Engine.RunSeconds(1f);
             Assert.Equal(House.instanceTF, UnityEngine.Object.FindObjectOfType<Fence>().transform.parent);
             Assert.Equal(EnergyManager.BASE_MAX_ENERGY + 1, EnergyManager.maxEnergy);
+            // The tesla window's beam zaps an enemy near the house.
+            AutoBeam tesla = UnityEngine.Object.FindObjectOfType<AutoBeam>();
+            Assert.True(Engine.RunUntil(() => LiveEnemies().Any(e => hurt(e) && Vector3.Distance(e.transform.position, tesla.beamEnd.position) < 0.1f), 3000));
             NoExceptions();
         }
 
