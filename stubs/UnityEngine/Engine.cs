@@ -14,7 +14,7 @@ namespace UnityEngine
         /// <summary>Unscaled length of one frame in seconds.</summary>
         public static float frameDuration = 1f / 30f;
 
-        internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy }
+        internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnGUI, OnApplicationQuit }
 
         const double kEpsilon = 1e-5;
         static readonly string[] s_MessageNames = Enum.GetNames(typeof(Message));
@@ -88,6 +88,7 @@ namespace UnityEngine
             ResumeCoroutines(IsNextFrameWait, true);
             RunInvokes();
             RunMessage(Message.LateUpdate);
+            RunMessage(Message.OnGUI);
             ResumeCoroutines(y => y is WaitForEndOfFrame, false);
             ProcessDestroys();
         }
@@ -379,7 +380,7 @@ namespace UnityEngine
 
         // ---- Messages ----
 
-        static void RunMessage(Message message)
+        internal static void RunMessage(Message message)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.m_Enabled && !mb.m_Destroyed && mb.m_GameObject.IsLive)
@@ -527,60 +528,50 @@ namespace UnityEngine
             return c;
         }
 
+        /// <summary>Runs the routine to its next yield. As in Unity, whatever it yields, it goes on no sooner than the next
+        /// frame, save after WaitForEndOfFrame or WaitForFixedUpdate (at that point) and when a child it waits on ends.</summary>
         static void Advance(Coroutine c)
         {
-            while (!c.m_Done)
-            {
-                bool more;
-                try
-                {
-                    more = c.m_Routine.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    more = false;
-                }
-                if (c.m_Done)
-                    return;
-                if (!more)
-                {
-                    Finish(c);
-                    return;
-                }
-                object y = c.m_Routine.Current;
-                c.m_Wait = y;
-                c.m_YieldFrame = Time.frameCount;
-                c.m_YieldTick = s_Tick;
-                if (y is WaitForSeconds w)
-                {
-                    c.m_ResumeTime = Time.s_Time + w.m_Seconds;
-                    return;
-                }
-                if (y is CustomYieldInstruction custom)
-                {
-                    if (KeepWaiting(custom))
-                        return;
-                    continue;
-                }
-                if (y is Coroutine child)
-                {
-                    if (child.m_Done)
-                        continue;
-                    return;
-                }
-                if (y is IEnumerator nested)
-                {
-                    Coroutine inner = new Coroutine();
-                    inner.m_Owner = c.m_Owner;
-                    inner.m_Routine = nested;
-                    s_Coroutines.Add(inner);
-                    c.m_Wait = inner;
-                    Advance(inner);
-                    if (inner.m_Done)
-                        continue;
-                }
+            if (c.m_Done)
                 return;
+            bool more;
+            try
+            {
+                more = c.m_Routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                more = false;
+            }
+            if (c.m_Done)
+                return;
+            if (!more)
+            {
+                Finish(c);
+                return;
+            }
+            object y = c.m_Routine.Current;
+            c.m_Wait = y;
+            c.m_YieldFrame = Time.frameCount;
+            c.m_YieldTick = s_Tick;
+            if (y is WaitForSeconds w)
+                c.m_ResumeTime = Time.s_Time + w.m_Seconds;
+            else if (y is CustomYieldInstruction custom)
+            {
+                // Asked at once, as Unity runs it as a nested routine: a wait counts from the yield; one
+                // already over is done, and the coroutine goes on next frame.
+                if (!KeepWaiting(custom))
+                    c.m_Wait = null;
+            }
+            else if (y is IEnumerator nested)
+            {
+                Coroutine inner = new Coroutine();
+                inner.m_Owner = c.m_Owner;
+                inner.m_Routine = nested;
+                s_Coroutines.Add(inner);
+                Advance(inner);
+                c.m_Wait = inner;
             }
         }
 

@@ -71,7 +71,7 @@ namespace UnityEngine
             {
                 if (m_WaitUntilTime < 0f)
                     m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime - 1e-5f;
+                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime;
                 if (!wait)
                     m_WaitUntilTime = -1f;
                 return wait;
