@@ -6,7 +6,8 @@ namespace Host
 {
     /// <summary>
     /// The start: plays the Unity player's part. Registers the scenes and prefabs, starts the game server's
-    /// stand-in where ServerSettings points, loads Loader and runs the frames for the seconds given (default 5); the engine's Debug prints the log.
+    /// stand-in where ServerSettings points, loads Loader, runs the frames for the seconds given (default 5) and
+    /// quits as the player does (OnApplicationQuit, the prefs saved); the engine's Debug prints the log.
     /// </summary>
     public static class Program
     {
@@ -17,6 +18,7 @@ namespace Host
             GameServer.Start(new System.Uri(Resources.Load<ServerSettings>("ServerSettings").domain).Port);
             SceneManager.LoadScene("Loader");
             Engine.RunSeconds(seconds);
+            Application.Quit();
             GameServer.Stop();
             return 0;
         }

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         public const string PersistentDataPathVariable = "UNITY_PERSISTENT_DATA_PATH";
 
-        /// <summary>Raised by Quit, before the prefs are saved.</summary>
+        /// <summary>Raised by Quit, after OnApplicationQuit is sent and before the prefs are saved.</summary>
         public static event Action quitting;
 
         public static bool isPlaying { get { return true; } }
@@ -40,6 +40,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("Application.Quit");
+            Engine.RunMessage(Engine.Message.OnApplicationQuit);
             Action handler = quitting;
             if (null != handler)
             {
