@@ -668,7 +668,7 @@ namespace UnityEngine
         const int kMaxFillDepth = 3;
 
         /// <summary>Gives null serialized fields what scene content would: blank engine objects, empty arrays
-        /// and lists, new [Serializable] instances (see ENGINE_CONTRACT.md).</summary>
+        /// and lists, new [Serializable] instances.</summary>
         internal static void FillBlankFields(object target, GameObject owner, int depth, bool objects)
         {
             if (depth > kMaxFillDepth)
