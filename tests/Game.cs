@@ -68,6 +68,19 @@ namespace Tests
             return GameObject.Find("UI Root").GetComponentInChildren<T>(true);
         }
 
+        /// <summary>Waits for the ending's three chests and opens them, taking the madness chest's free deal: then its buttons come.</summary>
+        public static void OpenChests(UIEnding ending)
+        {
+            Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
+            foreach (UIRewardSlot chest in ending.GetComponentsInChildren<UIRewardSlot>())
+            {
+                chest.OnClick();
+            }
+            UIRewardDeals deals = UI<UIRewardDeals>();
+            Assert.True(Engine.RunUntil(() => deals.isShown, 30));
+            deals.GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+        }
+
         /// <summary>Nothing logged as an exception since the log line given.</summary>
         public static void NoExceptions(int fromLine = 0)
         {

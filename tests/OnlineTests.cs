@@ -251,13 +251,7 @@ namespace Tests
             Game.UI<UIInGame>().OnPassGameClick();
             // The ending's buttons come once its chests are opened (the madness one with its free deal).
             UIEnding ending = Game.UI<UIEnding>();
-            Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
-            foreach (UIRewardSlot chest in ending.GetComponentsInChildren<UIRewardSlot>())
-            {
-                chest.OnClick();
-            }
-            Assert.True(Engine.RunUntil(() => Game.UI<UIRewardDeals>().isShown, 30));
-            Game.UI<UIRewardDeals>().GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            Game.OpenChests(ending);
             UIShareButton share = ending.GetComponentsInChildren<UIShareButton>(true).First(b => !(b is UIFacebookShareButton));
             Assert.True(Engine.RunUntil(() => share.gameObject.activeInHierarchy, 600));
             Engine.RunSeconds(1f);

@@ -31,16 +31,10 @@ namespace Tests
             return ending;
         }
 
-        /// <summary>Opens the three chests (the madness one with its free deal) and leaves the ending for the main menu.</summary>
+        /// <summary>Opens the chests and leaves the ending for the main menu.</summary>
         static void CollectAndLeave(UIEnding ending)
         {
-            UIRewardSlot[] chests = ending.GetComponentsInChildren<UIRewardSlot>();
-            chests[0].OnClick();
-            chests[1].OnClick();
-            chests[2].OnClick();
-            UIRewardDeals deals = UI<UIRewardDeals>();
-            Assert.True(Engine.RunUntil(() => deals.isShown, 30));
-            deals.GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            OpenChests(ending);
             Engine.RunSeconds(1f);
             ending.OnBackClick();
             Assert.True(Engine.RunUntil(() => StateManager.currentState == State.MainMenu, 300));
