@@ -241,39 +241,6 @@ namespace Host
             }
         }
 
-        /// <summary>
-        /// When a battle starts, drops the faces of the map's blocks that another block covers: no tap can
-        /// reach them, and far fewer colliders keep the physics stand-in quick.
-        /// </summary>
-        static void DropCoveredFaces()
-        {
-            Transform land = MapGeneratorController.landHolderTF;
-            if (null == land)
-            {
-                return;
-            }
-            System.Collections.Generic.HashSet<Vector3> cells = new System.Collections.Generic.HashSet<Vector3>();
-            foreach (Transform block in land)
-            {
-                cells.Add(Cell(block.localPosition));
-            }
-            foreach (Transform block in land)
-            {
-                foreach (ClickDetection face in block.GetComponentsInChildren<ClickDetection>())
-                {
-                    if (face.transform != block && cells.Contains(Cell(block.localPosition + face.transform.localRotation * Vector3.up)))
-                    {
-                        UnityEngine.Object.Destroy(face.gameObject);
-                    }
-                }
-            }
-        }
-
-        static Vector3 Cell(Vector3 position)
-        {
-            return new Vector3(Mathf.Round(position.x * 2f), Mathf.Round(position.y * 2f), Mathf.Round(position.z * 2f));
-        }
-
         /// <summary>The blank child the engine made for a serialized field of a component added to owner.</summary>
         static GameObject Part(GameObject owner, string field)
         {
@@ -290,9 +257,6 @@ namespace Host
                 env.blockPathPrefab = _blockPath;
                 env.blockPathCornerPrefab = _blockPath;
             }
-
-            GameManager.gameStartedEvent -= DropCoveredFaces;
-            GameManager.gameStartedEvent += DropCoveredFaces;
 
             // NGUI sends OnClick to this full-screen collider for a tap on the play field.
             Scenes.New("UIClickDetection", null, typeof(BoxCollider), typeof(UIClickDetection));

@@ -37,6 +37,28 @@ namespace UnityEngine
             }
         }
 
+        // The world pose, taken once in a pass of the physics step (Physics.s_Pass; at each use outside one).
+        internal int m_Pass;
+        // Its Rigidbody at the last physics step.
+        internal Rigidbody m_Body;
+        Vector3 m_Position, m_Scale;
+        Quaternion m_Rotation;
+
+        void Pose(out Vector3 position, out Quaternion rotation, out Vector3 scale)
+        {
+            if (0 == Physics.s_Pass || m_Pass != Physics.s_Pass)
+            {
+                Transform t = transform;
+                m_Position = t.position;
+                m_Rotation = t.rotation;
+                m_Scale = t.lossyScale;
+                m_Pass = Physics.s_Pass;
+            }
+            position = m_Position;
+            rotation = m_Rotation;
+            scale = m_Scale;
+        }
+
         // Shape: a sphere (SphereCollider) or a box in local space (the others).
         internal virtual bool IsSphere { get { return false; } }
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
@@ -49,7 +71,9 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 s = transform.lossyScale;
+                Vector3 p, s;
+                Quaternion r;
+                Pose(out p, out r, out s);
                 return LocalRadius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
             }
         }
@@ -70,20 +94,26 @@ namespace UnityEngine
 
         internal Vector3 ToWorld(Vector3 local)
         {
-            Transform t = transform;
-            return t.position + t.rotation * Vector3.Scale(local, t.lossyScale);
+            Vector3 p, s;
+            Quaternion r;
+            Pose(out p, out r, out s);
+            return p + r * Vector3.Scale(local, s);
         }
 
         internal Vector3 ToLocal(Vector3 world)
         {
-            Transform t = transform;
-            return Vector3.Scale(Quaternion.Inverse(t.rotation) * (world - t.position), Inverse(t.lossyScale));
+            Vector3 p, s;
+            Quaternion r;
+            Pose(out p, out r, out s);
+            return Vector3.Scale(Quaternion.Inverse(r) * (world - p), Inverse(s));
         }
 
         internal Vector3 ToLocalDirection(Vector3 world)
         {
-            Transform t = transform;
-            return Vector3.Scale(Quaternion.Inverse(t.rotation) * world, Inverse(t.lossyScale));
+            Vector3 p, s;
+            Quaternion r;
+            Pose(out p, out r, out s);
+            return Vector3.Scale(Quaternion.Inverse(r) * world, Inverse(s));
         }
 
         static Vector3 Inverse(Vector3 s)

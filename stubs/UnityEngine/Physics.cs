@@ -14,6 +14,10 @@ namespace UnityEngine
 
         const float ContactOffset = 0.01f;
 
+        // The pass of the step in which the colliders' world poses are taken once (0 outside it).
+        internal static int s_Pass;
+        static int s_Passes;
+
         // Pairs touching at the last step: true for a trigger pair, false for a collision pair.
         static Dictionary<(Collider, Collider), bool> s_Pairs = new Dictionary<(Collider, Collider), bool>();
 
@@ -76,13 +80,15 @@ namespace UnityEngine
                 }
             }
 
+            s_Pass = ++s_Passes;
             List<Collider> all = Live();
             int n = all.Count;
             Rigidbody[] bodies = new Rigidbody[n];
             Bounds[] box = new Bounds[n], near = new Bounds[n];
             for (int i = 0; i < n; i++)
             {
-                bodies[i] = all[i].attachedRigidbody;
+                // A live collider's parents are all active: its body is looked up without checking each again.
+                bodies[i] = all[i].m_Body = all[i].gameObject.GetComponentInParent<Rigidbody>(true);
                 // Bounds taken once a step, and widened by the contact offset, so far pairs are skipped cheaply.
                 box[i] = near[i] = all[i].bounds;
                 near[i].Expand(ContactOffset * 2f);
@@ -131,6 +137,7 @@ namespace UnityEngine
                         {
                             if (null != bodies[k] && ((aMoves && bodies[k] == bodies[i]) || (bMoves && bodies[k] == bodies[j])))
                             {
+                                all[k].m_Pass = 0;
                                 box[k] = near[k] = all[k].bounds;
                                 near[k].Expand(ContactOffset * 2f);
                             }
@@ -141,6 +148,7 @@ namespace UnityEngine
                 }
             }
 
+            s_Pass = 0;
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (null != rb)
@@ -189,7 +197,7 @@ namespace UnityEngine
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
             object arg = trigger ? (object)other : new Collision(self, other);
             GameObject go = self.gameObject;
-            Rigidbody rb = self.attachedRigidbody;
+            Rigidbody rb = self.m_Body;
             try
             {
                 go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
