@@ -12,7 +12,7 @@ namespace Host
     {
         const int GroundLayer = 12, EnemyLayer = 9, BulletLayer = 10, IgnoreRaycastLayer = 2;
 
-        static GameObject _blockTop, _blockSide, _blockPath;
+        static GameObject _blockTop, _blockSide, _blockPath, _balloon;
 
         /// <summary>Called once from Prefabs.Register, after the towers of Data/Card are registered.</summary>
         public static void RegisterPrefabs()
@@ -27,6 +27,10 @@ namespace Host
             _blockPath = Prefabs.Asset("Scene/BlockPath");
             Transform pathTop = Block("Scene/BlockPathTop", CardData.PlacementType.Path).transform;
             pathTop.SetParent(_blockPath.transform, false);
+
+            // The helper balloon's chest: on the ground layer, so the play field's tap reaches it.
+            _balloon = Prefabs.Asset("Scene/HelperBalloon", typeof(SphereCollider), typeof(HelperBalloon));
+            _balloon.layer = GroundLayer;
 
             // The ballista's bolt: a trigger on the bullet layer, flying straight, gone after 2 s.
             GameObject bolt = Prefabs.Asset(Constants.BULLET_PREFAB_LOCATION + "Bolt", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(SelfDeactivator));
@@ -247,7 +251,7 @@ namespace Host
             return owner.transform.Find(field).gameObject;
         }
 
-        /// <summary>Called from Scenes.BuildMain after the world: the blocks of each habitat, the tap catcher and the build indicators.</summary>
+        /// <summary>Called from Scenes.BuildMain after the world: the blocks of each habitat, the helper balloon and its path over the map, the tap catcher and the build indicators.</summary>
         public static void BuildScene()
         {
             foreach (WorldMapController env in UnityEngine.Object.FindObjectsOfType<WorldMapController>())
@@ -257,6 +261,18 @@ namespace Host
                 env.blockPathPrefab = _blockPath;
                 env.blockPathCornerPrefab = _blockPath;
             }
+
+            Scenes.Set(UnityEngine.Object.FindObjectOfType<InGameHelperManager>(), "_balloonPrefabGO", _balloon);
+            // The balloon flies in over the map's far side, across it and out.
+            EnvironmentManager environment = UnityEngine.Object.FindObjectOfType<EnvironmentManager>();
+            System.Collections.Generic.List<Transform> balloonPath = new System.Collections.Generic.List<Transform>();
+            foreach (Vector3 point in new[] { new Vector3(-12f, 9f, 10f), new Vector3(0f, 9f, 0f), new Vector3(12f, 9f, -10f) })
+            {
+                Transform stop = Scenes.New("BalloonPath", environment.transform).transform;
+                stop.position = point;
+                balloonPath.Add(stop);
+            }
+            Scenes.Set(environment, "_balloonPathTFList", balloonPath);
 
             // NGUI sends OnClick to this full-screen collider for a tap on the play field.
             Scenes.New("UIClickDetection", null, typeof(BoxCollider), typeof(UIClickDetection));

@@ -11,14 +11,15 @@ namespace Host
     /// start, another tower at wave 2 if short of two, the speed button at wave 3); map 2 the
     /// meteor at wave 1. From map 5 with 25 gems the card machine (card shop, advance machine, the
     /// card dragged out); at map 10 the spell caster gadget (side bar, technology, its slot, buy,
-    /// OK). The static tutorial map's own content (StaticMapTutorial, land hints with
-    /// TutorialLandClick, PanCameraTutorial, TutorialDeckSlotEnabler) needs an authored map and is
-    /// not here.
+    /// OK). The first tap of the ballista tutorial goes to a land hint (TutorialLandClick) over the
+    /// top block beside map 1's road. The static tutorial map's own content (StaticMapTutorial,
+    /// PanCameraTutorial, TutorialDeckSlotEnabler) needs an authored map and is not here.
     /// </summary>
     public static class Tutorials
     {
         const string SpeedButtonPath = "UI Root/UIInGame/_panelGO/GameSpeedButton";
         const string FieldPath = "UIClickDetection";
+        const string RoadSidePath = "Managers/TutorialManager/BallistaTutorial/RoadSideBlock";
         const string BallistaCardPath = "UI Root/UITowerControl/_grid/CardButtons0";
         const string MeteorPath = "UI Root/UIConsumables/_grid/Meteor";
         const string CardShopButtonPath = "UI Root/UIMainMenu/_panelGO/CardShopButton";
@@ -59,6 +60,8 @@ namespace Host
             Button(Prefabs.Slot(typeof(UIGadgetSlot)));
             root.GetComponentInChildren<UIGadgets>(true).transform.Find("_gadgetTableGO").gameObject.layer = LayerMask.NameToLayer("UI");
             TransformUtils.GetTransformByPath(CardPath).gameObject.layer = LayerMask.NameToLayer("UI");
+            // The machine's card waits above it, where a draw drops it from (its hint sees it pulled out below).
+            TransformUtils.GetTransformByPath(CardPath).localPosition = new Vector3(-18f, 390f, 58f);
 
             // The spell caster the gadget tutorial leads to builds its gadget object when bought.
             GameObject spellCaster = Prefab("SpellCaster");
@@ -120,13 +123,13 @@ namespace Host
             panelGO.gameObject.SetActive(false);
         }
 
-        /// <summary>Map 1 at game start, the player's first battle: an intro, then a ballista built by hand (field, card, card again), then a word of praise.</summary>
+        /// <summary>Map 1 at game start, the player's first battle: an intro, then a ballista built by hand (the block beside the road, card, card again), then a word of praise.</summary>
         static TutorialInstance BallistaTutorial()
         {
             GameObject go = Prefab("BallistaTutorial");
             MapAndWave(go.AddComponent<BallistaTutorialValidator>(), 1, 0);
             Panel(go, "The chickens are coming for your house! Build towers to hold them off.");
-            BuildSteps(go, "Tap a spot beside the road.");
+            BuildSteps(go, LandClick(go, "Tap a spot beside the road."));
             Panel(go, "Well done! Ballistas shoot every chicken in range.");
             return Register(go);
         }
@@ -138,7 +141,7 @@ namespace Host
             BuildTowerValidation validator = go.AddComponent<BuildTowerValidation>();
             MapAndWave(validator, 1, 2);
             Scenes.Set(validator, "triggerCount", 2);
-            BuildSteps(go, "More chickens are coming. Build another tower!");
+            BuildSteps(go, Click(go, FieldPath, "More chickens are coming. Build another tower!"));
             return Register(go);
         }
 
@@ -203,12 +206,30 @@ namespace Host
             validator._wave = wave;
         }
 
-        /// <summary>A tap on the field (its card tray opens), then on the ballista card twice (preview, then build).</summary>
-        static void BuildSteps(GameObject go, string text)
+        /// <summary>The first tap (on the field or a block: its card tray opens), then on the ballista card twice (preview, then build).</summary>
+        static void BuildSteps(GameObject go, TutorialHighlight first)
         {
-            Click(go, FieldPath, text).showBackgroundMask = false;
+            first.showBackgroundMask = false;
             Click(go, BallistaCardPath, "Tap the Ballista card.");
             Click(go, BallistaCardPath, "Tap it again to build it.");
+        }
+
+        /// <summary>
+        /// The hand on the top block beside map 1's road (the map is generated from its id, so the block
+        /// is always there): the land hint over it completes the step (a Call) when a tap hits it.
+        /// </summary>
+        static TutorialHighlight LandClick(GameObject go, string text)
+        {
+            GameObject land = Scenes.New("RoadSideBlock", go.transform, typeof(BoxCollider), typeof(TutorialLandClick));
+            land.transform.localPosition = new Vector3(-3f, 4f, -2.5f);
+            // Its top face: a tap that first meets another block does not reach it.
+            land.GetComponent<BoxCollider>().size = new Vector3(1f, 0.02f, 1f);
+            land.GetComponent<BoxCollider>().center = Vector3.up * 0.5f;
+            TutorialHighlight tap = go.AddComponent<TutorialHighlight>();
+            tap.targetPath = RoadSidePath;
+            tap.text = text;
+            tap.completeTrigger = TutorialTrigger.Call;
+            return tap;
         }
 
         /// <summary>A text without a hand, hidden after 2 s.</summary>

@@ -12,14 +12,14 @@ namespace Tests
     {
         const int GroundMask = 1 << 12;
 
-        static Transform UI(string path)
-        {
-            return GameObject.Find("UI Root").transform.Find(path);
-        }
-
         static Transform SpeedButton
         {
-            get { return UI("UIInGame/_panelGO/GameSpeedButton"); }
+            get { return Game.UI<UIInGame>().transform.Find("_panelGO/GameSpeedButton"); }
+        }
+
+        static Transform BallistaCard
+        {
+            get { return Game.UI<UITowerControl>().transform.Find("_grid/CardButtons0"); }
         }
 
         static UILabel Text
@@ -39,23 +39,12 @@ namespace Tests
             typeof(DailyLoginManager).GetField("_isEnabled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
-        /// <summary>A fresh save where the given tutorials are already done, launched into the first battle.</summary>
-        static void LaunchToBattle(params string[] done)
+        /// <summary>A fresh save launched as a new player's: the first battle starts at once, with the ballista tutorial.</summary>
+        static void LaunchToBattle()
         {
             NewSession();
-            Game.Fresh();
-            HometownManager.ReloadWorldItem();
-            foreach (string tutorial in done)
-            {
-                PlayerPrefs.SetInt("TutorialCompleted_" + tutorial, 1);
-            }
-            bool started = false;
-            UnityEngine.Events.UnityAction onStarted = () => started = true;
-            GameManager.gameStartedEvent += onStarted;
-            SceneManager.LoadScene("Loader");
-            bool ran = Engine.RunUntil(() => started, 900);
-            GameManager.gameStartedEvent -= onStarted;
-            Assert.True(ran);
+            Game.Launch();
+            Assert.True(Engine.RunUntil(() => TutorialManager.isRunningATutorial, 900));
         }
 
         /// <summary>Runs until the step shows this text and its click listener waits on the target.</summary>
@@ -64,38 +53,59 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => Text.text.StartsWith(text) && null != target.GetComponent<TutorialCall>(), 2400));
         }
 
-        /// <summary>A top block of the field that a tap at its top reaches first.</summary>
-        static ClickDetection FreeTopBlock()
+        /// <summary>A top block of the field (other than except) that a tap at its top reaches first.</summary>
+        static ClickDetection FreeTopBlock(ClickDetection except = null)
         {
             return Object.FindObjectsOfType<ClickDetection>().First(b =>
             {
                 RaycastHit hit;
                 Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(b.transform.position + Vector3.up * 0.49f));
-                return b.placementType == CardData.PlacementType.TopBlock && b.IsLandAvailable()
+                return b.placementType == CardData.PlacementType.TopBlock && b.IsLandAvailable() && b != except
                     && Physics.Raycast(ray, out hit, 1000f, GroundMask) && hit.transform == b.transform;
             });
         }
 
-        /// <summary>The player taps the block, as NGUI sends OnClick to the field's tap catcher.</summary>
-        static void Tap(ClickDetection block)
+        /// <summary>The player taps the point: the mouse button comes up there and NGUI sends OnClick to the field's tap catcher.</summary>
+        static void Tap(Vector3 point)
         {
-            Input.SetMousePosition(Camera.main.WorldToScreenPoint(block.transform.position + Vector3.up * 0.49f) / SettingManager.getResolutionRatio);
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(point) / SettingManager.getResolutionRatio);
+            Input.SetKey(KeyCode.Mouse0, true);
+            Input.SetKey(KeyCode.Mouse0, false);
             Object.FindObjectOfType<UIClickDetection>().SendMessage("OnClick");
+            Engine.RunFrames(2);
         }
 
-        /// <summary>The three build steps: the field (a free top block), the ballista card, the card again.</summary>
-        static ClickDetection BuildAsShown(string firstText)
+        static void Tap(ClickDetection block)
         {
-            ClickDetection block = FreeTopBlock();
-            RunToStep(firstText, Object.FindObjectOfType<UIClickDetection>().transform);
-            Tap(block);
-            Transform card = UI("UITowerControl/_grid/CardButtons0");
-            RunToStep("Tap the Ballista card", card);
-            card.SendMessage("OnClick");
-            RunToStep("Tap it again", card);
-            card.SendMessage("OnClick");
+            Tap(block.transform.position + Vector3.up * 0.49f);
+        }
+
+        /// <summary>The last two build steps: the ballista card, the card again.</summary>
+        static void BuildAsShown()
+        {
+            RunToStep("Tap the Ballista card", BallistaCard);
+            BallistaCard.SendMessage("OnClick");
+            RunToStep("Tap it again", BallistaCard);
+            BallistaCard.SendMessage("OnClick");
             Engine.RunFrames(2);
-            return block;
+        }
+
+        /// <summary>The top block beside the road, under the ballista tutorial's land hint.</summary>
+        static ClickDetection RoadSideBlock()
+        {
+            Vector3 hint = GameObject.Find("Managers/TutorialManager/BallistaTutorial/RoadSideBlock").transform.position;
+            return Object.FindObjectsOfType<ClickDetection>().First(b => b.transform.position == hint);
+        }
+
+        /// <summary>The ballista tutorial played as shown: the block beside the road, the card twice; the ballista stands there.</summary>
+        static void PlayBallistaTutorial()
+        {
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Tap a spot"), 600));
+            ClickDetection block = RoadSideBlock();
+            Tap(block);
+            BuildAsShown();
+            Assert.Equal(1, block.currentTowerGO.GetComponent<Tower>().cardId);
+            Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
         }
 
         /// <summary>From the ending of a left map: its OK button, back to the main menu.</summary>
@@ -117,7 +127,18 @@ namespace Tests
             Assert.StartsWith("The chickens are coming", Text.text);
             Assert.False(panel.handTextureTF.gameObject.activeInHierarchy);
 
-            ClickDetection block = BuildAsShown("Tap a spot");
+            // The hand points at the block beside the road: a tap on the sky or on another block does not pass the step.
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Tap a spot"), 600));
+            ClickDetection block = RoadSideBlock();
+            Assert.True(panel.handTextureTF.gameObject.activeInHierarchy);
+            Tap(Camera.main.transform.position + Camera.main.transform.up * 50f + Camera.main.transform.forward * 60f);
+            Engine.RunSeconds(1f);
+            Assert.StartsWith("Tap a spot", Text.text);
+            Tap(FreeTopBlock(block));
+            Engine.RunSeconds(1f);
+            Assert.StartsWith("Tap a spot", Text.text);
+            Tap(block);
+            BuildAsShown();
             Assert.Equal(1, block.currentTowerGO.GetComponent<Tower>().cardId);
             Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Well done"), 120));
             Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
@@ -141,14 +162,17 @@ namespace Tests
         [Fact]
         public void LaterWavesOfMapOneRunTheBuildTowerThenTheSpeedTutorial()
         {
-            LaunchToBattle("BallistaTutorial");
-            Engine.RunSeconds(3f);
-            Assert.False(TutorialManager.isRunningATutorial);
+            LaunchToBattle();
+            PlayBallistaTutorial();
 
-            // Wave 2 with no tower yet: another tower, built as shown.
+            // Wave 2 with one tower: another, built as shown.
             Assert.True(Engine.RunUntil(() => TutorialManager.isRunningATutorial, 3000));
             Assert.Equal(2, (int)WaveManager.currentWave - 1);
-            Assert.NotNull(BuildAsShown("More chickens are coming").currentTowerGO);
+            ClickDetection block = FreeTopBlock();
+            RunToStep("More chickens are coming", Object.FindObjectOfType<UIClickDetection>().transform);
+            Tap(block);
+            BuildAsShown();
+            Assert.NotNull(block.currentTowerGO);
             Assert.True(Engine.RunUntil(() => !TutorialManager.isRunningATutorial, 600));
             Assert.True(Done("BuildTowerTutorial"));
 
@@ -174,17 +198,13 @@ namespace Tests
         [Fact]
         public void TwoTowersBeforeWaveTwoAndAChangedSpeedSkipTheirTutorials()
         {
-            LaunchToBattle("BallistaTutorial");
-            Engine.RunSeconds(3f);
-            foreach (int i in new[] { 0, 1 })
-            {
-                Tap(FreeTopBlock());
-                Transform card = UI("UITowerControl/_grid/CardButtons0");
-                card.SendMessage("OnClick");
-                Engine.RunFrames(3);
-                card.SendMessage("OnClick");
-                Engine.RunFrames(2);
-            }
+            LaunchToBattle();
+            PlayBallistaTutorial();
+            Tap(FreeTopBlock());
+            BallistaCard.SendMessage("OnClick");
+            Engine.RunFrames(3);
+            BallistaCard.SendMessage("OnClick");
+            Engine.RunFrames(2);
             Assert.Equal(2, TowerConstructor.builtTowerCount);
             Object.FindObjectOfType<UIInGame>().OnFastForwardClick();
 
@@ -198,7 +218,7 @@ namespace Tests
         public void ExitingTheMapAbortsTheTutorialAndTheNextGameRunsItAgain()
         {
             LaunchToBattle();
-            RunToStep("Tap a spot", Object.FindObjectOfType<UIClickDetection>().transform);
+            Assert.True(Engine.RunUntil(() => Text.text.StartsWith("Tap a spot"), 600));
 
             Object.FindObjectOfType<UIInGame>().OnExitClick();
             Object.FindObjectOfType<UIMessage>().OnConfirmClick();
@@ -215,9 +235,50 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterALostMapAHelperBalloonBringsCardsAndTheVideoOfferIsTakenForLater()
+        {
+            // The first battle left (lost): the next game on map 1 sends a balloon part way.
+            LaunchToBattle();
+            PlayBallistaTutorial();
+            Object.FindObjectOfType<UIInGame>().OnExitClick();
+            Object.FindObjectOfType<UIMessage>().OnConfirmClick();
+            BackToMenu();
+            GameManager.StartGame(true);
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<HelperBalloon>() != null, 9000));
+
+            // Over the map the player taps it: the chest opens with two offers and the battle pauses.
+            HelperBalloon balloon = Object.FindObjectOfType<HelperBalloon>();
+            Assert.True(Engine.RunUntil(() => balloon.transform.position.magnitude < 15f, 900));
+            Tap(balloon.transform.position);
+            UInGameHelper helper = Game.UI<UInGameHelper>();
+            Assert.True(Engine.RunUntil(() => helper.isShown, 300));
+            UIInGameHelperSlot[] offers = helper.GetComponentsInChildren<UIInGameHelperSlot>();
+            Assert.Equal(2, offers.Length);
+            Assert.Equal(0f, Time.timeScale);
+
+            // No rewarded video is ready, so the second offer is paid by one: watch now shows nothing and
+            // gives nothing; watch later gives the five cards at once and owes the video.
+            offers[1].OnClick();
+            UIVideoAdsConfirm confirm = Game.UI<UIVideoAdsConfirm>();
+            Assert.True(confirm.isShown);
+            confirm.OnWatchNowClick();
+            Assert.False(confirm.isShown);
+            Assert.False(InGameHelperManager.didUseInGameHelp);
+            offers[1].OnClick();
+            confirm.OnWatchLaterClick();
+            Assert.Equal(DealType.VideoReward, InGameHelperManager.lastUsedInGameHelperItem.dealType);
+            Assert.Equal(5, InGameHelperManager.lastUsedInGameHelperItem.amount);
+            Assert.Equal(1, AdsManager.watchRewardedVideoLaterCount);
+            Assert.NotNull(Game.UI<UITowerControl>().transform.Find("_grid/ExtraCardButtons"));
+            Assert.False(helper.isShown);
+            Assert.Equal(1f, Time.timeScale);
+            Game.NoExceptions();
+        }
+
+        [Fact]
         public void MapTwoGivesAMeteorAndShowsHowToDropIt()
         {
-            LaunchToBattle("BallistaTutorial");
+            LaunchToBattle();
             Object.FindObjectOfType<UIInGame>().OnExitClick();
             Object.FindObjectOfType<UIMessage>().OnConfirmClick();
             BackToMenu();
@@ -225,7 +286,7 @@ namespace Tests
             HometownManager.CheckUnlockNextMap();
             GameManager.StartGame(true);
 
-            Transform meteor = UI("UIConsumables/_grid/Meteor");
+            Transform meteor = Game.UI<UIConsumables>().transform.Find("_grid/Meteor");
             RunToStep("Here is a meteor", meteor);
             Assert.Equal(2, HometownManager.currentMapId);
             ConsumableItem item = ConsumableManager.GetConsumableItem(ConsumableType.Meteor);
@@ -345,7 +406,7 @@ namespace Tests
         {
             Game.Launch();
             NewAlmanacSession();
-            Transform newEnemy = UI("UINewEnemy");
+            Transform newEnemy = Game.UI<UINewEnemy>().transform;
             Transform mini = newEnemy.Find("_miniPanelGO");
             mini.gameObject.SetActive(false);
 
@@ -365,7 +426,7 @@ namespace Tests
             Object.FindObjectOfType<UIInGame>().OnExitClick();
             Object.FindObjectOfType<UIMessage>().OnConfirmClick();
             BackToMenu();
-            UI("UIPrepareGame").GetComponent<UIPrepareGame>().OnShowAlmanacClick();
+            Game.UI<UIPrepareGame>().OnShowAlmanacClick();
             Engine.RunFrames(2);
             UIEnemyAlmanacSlot[] slots = Object.FindObjectsOfType<UIEnemyAlmanacSlot>();
             Assert.True(slots.Length > 1);
