@@ -12,7 +12,7 @@ namespace Host
     {
         const int GroundLayer = 12, EnemyLayer = 9, BulletLayer = 10, IgnoreRaycastLayer = 2;
 
-        static GameObject _blockTop, _blockSide, _blockPath;
+        static GameObject _blockTop, _blockSide, _blockPath, _balloon;
 
         /// <summary>Called once from Prefabs.Register, after the towers of Data/Card are registered.</summary>
         public static void RegisterPrefabs()
@@ -27,6 +27,10 @@ namespace Host
             _blockPath = Prefabs.Asset("Scene/BlockPath");
             Transform pathTop = Block("Scene/BlockPathTop", CardData.PlacementType.Path).transform;
             pathTop.SetParent(_blockPath.transform, false);
+
+            // The helper balloon's chest: on the ground layer, so the play field's tap reaches it.
+            _balloon = Prefabs.Asset("Scene/HelperBalloon", typeof(SphereCollider), typeof(HelperBalloon));
+            _balloon.layer = GroundLayer;
 
             // The ballista's bolt: a trigger on the bullet layer, flying straight, gone after 2 s.
             GameObject bolt = Prefabs.Asset(Constants.BULLET_PREFAB_LOCATION + "Bolt", typeof(Rigidbody), typeof(SphereCollider), typeof(Bullet), typeof(SelfDeactivator));
@@ -240,46 +244,13 @@ namespace Host
             }
         }
 
-        /// <summary>
-        /// When a battle starts, drops the faces of the map's blocks that another block covers: no tap can
-        /// reach them, and far fewer colliders keep the physics stand-in quick.
-        /// </summary>
-        static void DropCoveredFaces()
-        {
-            Transform land = MapGeneratorController.landHolderTF;
-            if (null == land)
-            {
-                return;
-            }
-            System.Collections.Generic.HashSet<Vector3> cells = new System.Collections.Generic.HashSet<Vector3>();
-            foreach (Transform block in land)
-            {
-                cells.Add(Cell(block.localPosition));
-            }
-            foreach (Transform block in land)
-            {
-                foreach (ClickDetection face in block.GetComponentsInChildren<ClickDetection>())
-                {
-                    if (face.transform != block && cells.Contains(Cell(block.localPosition + face.transform.localRotation * Vector3.up)))
-                    {
-                        UnityEngine.Object.Destroy(face.gameObject);
-                    }
-                }
-            }
-        }
-
-        static Vector3 Cell(Vector3 position)
-        {
-            return new Vector3(Mathf.Round(position.x * 2f), Mathf.Round(position.y * 2f), Mathf.Round(position.z * 2f));
-        }
-
         /// <summary>The blank child the engine made for a serialized field of a component added to owner.</summary>
         static GameObject Part(GameObject owner, string field)
         {
             return owner.transform.Find(field).gameObject;
         }
 
-        /// <summary>Called from Scenes.BuildMain after the world: the blocks of each habitat, the tap catcher and the build indicators.</summary>
+        /// <summary>Called from Scenes.BuildMain after the world: the blocks of each habitat, the helper balloon and its path over the map, the tap catcher and the build indicators.</summary>
         public static void BuildScene()
         {
             foreach (WorldMapController env in UnityEngine.Object.FindObjectsOfType<WorldMapController>())
@@ -290,8 +261,17 @@ namespace Host
                 env.blockPathCornerPrefab = _blockPath;
             }
 
-            GameManager.gameStartedEvent -= DropCoveredFaces;
-            GameManager.gameStartedEvent += DropCoveredFaces;
+            Scenes.Set(UnityEngine.Object.FindObjectOfType<InGameHelperManager>(), "_balloonPrefabGO", _balloon);
+            // The balloon flies in over the map's far side, across it and out.
+            EnvironmentManager environment = UnityEngine.Object.FindObjectOfType<EnvironmentManager>();
+            System.Collections.Generic.List<Transform> balloonPath = new System.Collections.Generic.List<Transform>();
+            foreach (Vector3 point in new[] { new Vector3(-12f, 9f, 10f), new Vector3(0f, 9f, 0f), new Vector3(12f, 9f, -10f) })
+            {
+                Transform stop = Scenes.New("BalloonPath", environment.transform).transform;
+                stop.position = point;
+                balloonPath.Add(stop);
+            }
+            Scenes.Set(environment, "_balloonPathTFList", balloonPath);
 
             // NGUI sends OnClick to this full-screen collider for a tap on the play field.
             Scenes.New("UIClickDetection", null, typeof(BoxCollider), typeof(UIClickDetection));
