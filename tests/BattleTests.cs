@@ -184,12 +184,7 @@ namespace Tests
             // OK on the ending panel, once its earned chests are opened, goes back to the menu, with
             // map 2 unlocked and current.
             UIEnding ending = Object.FindObjectOfType<UIEnding>();
-            Assert.True(Engine.RunUntil(() => ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
-            foreach (UIRewardSlot chest in ending.GetComponentsInChildren<UIRewardSlot>())
-            {
-                chest.OnClick();
-            }
-            Object.FindObjectOfType<UIRewardDeals>().GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            Game.OpenChests(ending);
             ending.OnBackClick();
             Assert.True(Engine.RunUntil(() => StateManager.currentState == State.MainMenu, 300));
             Assert.True(HometownManager.IsMapUnlocked(2));
