@@ -68,7 +68,10 @@ namespace Tests
             return GameObject.Find("UI Root").GetComponentInChildren<T>(true);
         }
 
-        /// <summary>Waits for the ending's three chests and opens them, taking the madness chest's free deal: then its buttons come.</summary>
+        /// <summary>
+        /// Waits for the ending's three chests and opens the earned ones, taking the madness chest's free
+        /// deal if it was earned: then the ending's buttons come.
+        /// </summary>
         public static void OpenChests(UIEnding ending)
         {
             Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
@@ -77,8 +80,11 @@ namespace Tests
                 chest.OnClick();
             }
             UIRewardDeals deals = UI<UIRewardDeals>();
-            Assert.True(Engine.RunUntil(() => deals.isShown, 30));
-            deals.GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            if (Engine.RunUntil(() => deals.isShown, 30))
+            {
+                deals.GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
+            }
+            Assert.True(Engine.RunUntil(() => ending.transform.Find("_okButtonGO").gameObject.activeSelf, 300));
         }
 
         /// <summary>Nothing logged as an exception since the log line given.</summary>
