@@ -54,12 +54,21 @@ namespace Host
             spawnPoint = Asset("Scene/SpawnPoint", typeof(EnemySpawnPoint));
             house = Asset("Scene/House", typeof(Rigidbody), typeof(BoxCollider), typeof(House));
 
+            // The flying attackers' shot: a trigger flying straight that hurts the tower it hits, gone after 2 s.
+            GameObject shot = Asset(Constants.BULLET_PREFAB_LOCATION + "EnemyBullet", typeof(Rigidbody), typeof(SphereCollider), typeof(EnemyBullet), typeof(SelfDeactivator));
+            shot.GetComponent<Rigidbody>().useGravity = false;
+            shot.GetComponent<SphereCollider>().isTrigger = true;
+            shot.GetComponent<SelfDeactivator>().duration = 2f;
             foreach (EnemyData data in DatabaseManager.GetDatas<EnemyData>())
             {
                 Type enemy;
                 if (Enemies.TryGetValue(data.prefabName, out enemy))
                 {
-                    Asset("Enemy/" + data.prefabName, typeof(Rigidbody), typeof(CapsuleCollider), enemy);
+                    EnemyFlyingAttack attacker = Asset("Enemy/" + data.prefabName, typeof(Rigidbody), typeof(CapsuleCollider), enemy).GetComponent<EnemyFlyingAttack>();
+                    if (null != attacker)
+                    {
+                        AttackerParts(attacker, shot.transform);
+                    }
                 }
             }
 
@@ -99,6 +108,32 @@ namespace Host
             SpellBullet(storm.transform.Find("_bulletGO").gameObject, 5f).damage = 300000;
             Asset("EndlessDropItem", typeof(SelfDeactivator));
             Asset("GoldRushChestbox", typeof(GoldRushDrop));
+        }
+
+        /// <summary>
+        /// A flying attacker's parts: the RocketMaker on its turret, shooting the shot where the turret looks
+        /// when it attacks (the zeppelin's volley), and, but for the zeppelin, the tower detector: a trigger
+        /// with its own kinematic body, so only the detector hears of what enters it.
+        /// </summary>
+        static void AttackerParts(EnemyFlyingAttack attacker, Transform shot)
+        {
+            Transform turret = attacker.transform.Find("_turretTF");
+            RocketMaker rocketMaker = turret.gameObject.AddComponent<RocketMaker>();
+            turret.Find("_bulletAimTF").localPosition = Vector3.forward;
+            Scenes.Set(rocketMaker, "_bulletPrefab", shot);
+            Scenes.Set(rocketMaker, "_bulletSpeed", 5f);
+            Scenes.Set(rocketMaker, "_firingRate", 0f);
+            Scenes.Set(attacker, "_rocketMaker", rocketMaker);
+            if (attacker is EnemyZeppelin)
+            {
+                Scenes.Set(attacker, "_rocketMakers", new[] { rocketMaker });
+                return;
+            }
+            GameObject detector = Scenes.New("TowerDetector", attacker.transform, typeof(Rigidbody), typeof(SphereCollider), typeof(EnemyTowerDetector));
+            detector.GetComponent<Rigidbody>().isKinematic = true;
+            detector.GetComponent<SphereCollider>().isTrigger = true;
+            detector.GetComponent<SphereCollider>().radius = 2f;
+            Scenes.Set(attacker, "_towerDector", detector.GetComponent<EnemyTowerDetector>());
         }
 
         static readonly Dictionary<Type, GameObject> Slots = new Dictionary<Type, GameObject>();

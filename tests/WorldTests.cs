@@ -198,22 +198,27 @@ namespace Tests
             StartBattle();
             Assert.Equal(25, WaveManager.maxWaves);
 
-            // Towers on the whale's build spots; the waves count up to the bonus wave, whose star wins
-            // the battle: the player leaves it then, and the campaign moves on and is saved.
+            // Towers on the whale's build spots. The dragon (the boss of map 0's wave 12) and the flying
+            // attackers fly to the house; an attacker stops to shoot each tower it passes (nothing else hurts a
+            // tower here) till it falls, then flies on. Idle on the madness wave, the battle ends, won with its
+            // stars: the campaign moves on and is saved.
             int map = WorldManager.currentMapId;
             BuildTower("Ballista");
             BuildTower("Ballista");
             Assert.Equal(2, Tower.count);
-            Game.NoExceptions();
-            Assert.True(Engine.RunUntil(() => WorldManager.currentWorldStarCount >= 1, 30 * 600));
+            Assert.True(Engine.RunUntil(() => Tower.towerList.Any(t => t.hp < 100), 30 * 600));
+            Assert.Contains(Object.FindObjectsOfType<EnemyFlyingAttack>(), e => !(e is EnemyDragon));
+            Assert.True(Engine.RunUntil(() => Tower.count == 0, 30 * 120));
+            EnemyFlyingAttack[] attackers = Object.FindObjectsOfType<EnemyFlyingAttack>();
+            Assert.Contains(attackers, e => e is EnemyDragon);
+            Assert.True(Engine.RunUntil(() => attackers.All(e => Vector3.Distance(e.transform.position, House.position) < 2f), 30 * 60));
+            Assert.True(Engine.RunUntil(() => !GameManager.isInGame, 30 * 300));
             Assert.Equal(25, (int)WaveManager.currentWave);
-            Assert.True(GameManager.isInGame);
-            Game.UI<UIInGame>().OnExitClick();
-            Game.UI<UIMessage>().OnConfirmClick();
             Engine.RunFrames(30);
             Assert.True(EndingManager.lastGameResult.isVictory);
             Assert.Equal(map + 1, WorldManager.currentMapId);
             Assert.Equal(map + 1, GameSaveManager.GetInt("whaleWorldCurrentMapId"));
+            Game.NoExceptions();
         }
 
         [Fact]
