@@ -53,6 +53,8 @@ namespace Host
         {
             spawnPoint = Asset("Scene/SpawnPoint", typeof(EnemySpawnPoint));
             house = Asset("Scene/House", typeof(Rigidbody), typeof(BoxCollider), typeof(House));
+            // The house layer, which the enemies' bullets and tower detectors look for beside the towers'.
+            house.layer = 11;
 
             // The flying attackers' shot: a trigger flying straight that hurts the tower it hits, gone after 2 s.
             GameObject shot = Asset(Constants.BULLET_PREFAB_LOCATION + "EnemyBullet", typeof(Rigidbody), typeof(SphereCollider), typeof(EnemyBullet), typeof(SelfDeactivator));

@@ -87,7 +87,7 @@ namespace Host
                 WhaleWaveManager waves = _whalePrefab.AddComponent<WhaleWaveManager>();
                 Scenes.Set(waves, "_incrementWave", true);
                 Scenes.Set(waves, "_showWaveChangeEffect", true);
-                Scenes.New("House", _whalePrefab.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(House));
+                Scenes.New("House", _whalePrefab.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(House)).layer = Prefabs.house.layer;
                 // The build spots on its back, around the house, on the ground layer (12) that taps hit.
                 for (int i = 0; i < 8; i++)
                 {

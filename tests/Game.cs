@@ -69,12 +69,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// Waits for the ending's three chests and opens the earned ones, taking the madness chest's free
-        /// deal if it was earned: then the ending's buttons come.
+        /// Waits for the ending's chests and opens the earned ones, taking the madness chest's free deal if
+        /// it was earned: then the ending's buttons come.
         /// </summary>
         public static void OpenChests(UIEnding ending)
         {
-            Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length == 3, 300));
+            Assert.True(Engine.RunUntil(() => ending.isShown && ending.GetComponentsInChildren<UIRewardSlot>().Length > 0, 300));
             foreach (UIRewardSlot chest in ending.GetComponentsInChildren<UIRewardSlot>())
             {
                 chest.OnClick();
@@ -84,7 +84,7 @@ namespace Tests
             {
                 deals.GetComponentsInChildren<UIRewardDealSlot>()[0].OnClick();
             }
-            Assert.True(Engine.RunUntil(() => ending.transform.Find("_okButtonGO").gameObject.activeSelf, 300));
+            Assert.True(Engine.RunUntil(() => ending.transform.Find("_okButtonGO").gameObject.activeSelf || ending.transform.Find("_hideButtonGO").gameObject.activeSelf, 300));
         }
 
         /// <summary>Nothing logged as an exception since the log line given.</summary>

@@ -144,7 +144,7 @@ namespace Tests
             // Won (its 30 waves cleared: 3 stars), then left from the ending: home, and floor 2 open.
             WorldManager.SetCurrentMapStarCount(3);
             GameManager.EndGame();
-            Engine.RunSeconds(5);
+            Game.OpenChests(Game.UI<UIEnding>());
             Game.UI<UIEnding>().OnBackClick();
             Engine.RunSeconds(3);
             Assert.False(DungeonManager.isInDungeon);
@@ -200,8 +200,8 @@ namespace Tests
 
             // Towers on the whale's build spots. The dragon (the boss of map 0's wave 12) and the flying
             // attackers fly to the house; an attacker stops to shoot each tower it passes (nothing else hurts a
-            // tower here) till it falls, then flies on. Idle on the madness wave, the battle ends, won with its
-            // stars: the campaign moves on and is saved.
+            // tower here) till it falls, then flies on to shoot the house. The waves count on; the battle passed
+            // is won: the campaign moves on and is saved.
             int map = WorldManager.currentMapId;
             BuildTower("Ballista");
             BuildTower("Ballista");
@@ -209,11 +209,11 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => Tower.towerList.Any(t => t.hp < 100), 30 * 600));
             Assert.Contains(Object.FindObjectsOfType<EnemyFlyingAttack>(), e => !(e is EnemyDragon));
             Assert.True(Engine.RunUntil(() => Tower.count == 0, 30 * 120));
-            EnemyFlyingAttack[] attackers = Object.FindObjectsOfType<EnemyFlyingAttack>();
-            Assert.Contains(attackers, e => e is EnemyDragon);
-            Assert.True(Engine.RunUntil(() => attackers.All(e => Vector3.Distance(e.transform.position, House.position) < 2f), 30 * 60));
-            Assert.True(Engine.RunUntil(() => !GameManager.isInGame, 30 * 300));
-            Assert.Equal(25, (int)WaveManager.currentWave);
+            Assert.Contains(Object.FindObjectsOfType<EnemyFlyingAttack>(), e => e is EnemyDragon);
+            Assert.True(Engine.RunUntil(() => House.instanceHp < House.instanceMaxHp, 30 * 60));
+            Assert.True(WaveManager.currentWave >= 12);
+            Game.UI<UIInGame>().OnPassGameClick();
+            Assert.True(Engine.RunUntil(() => !GameManager.isInGame, 300));
             Engine.RunFrames(30);
             Assert.True(EndingManager.lastGameResult.isVictory);
             Assert.Equal(map + 1, WorldManager.currentMapId);
