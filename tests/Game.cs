@@ -32,6 +32,8 @@ namespace Tests
             // The deck is read once a run, by CardManager's static constructor: read it from the fresh save.
             ((System.Collections.IDictionary)typeof(CardManager).GetField("_deckCardsDict", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             typeof(CardManager).GetMethod("LoadDeck", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            // The gadgets' scene objects are kept statically across the game's reloads: a new process has none.
+            ((System.Collections.IDictionary)typeof(GadgetManager).GetField("_equippedGadgetItemDict", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             DungeonManager.ClearDungeon();
             Host.Scenes.Register();
         }
