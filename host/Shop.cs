@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using CalriRio;
 using UnityEngine;
 
@@ -45,7 +44,7 @@ namespace Host
             // UI scale (2 / 720 a unit), so 2 world units a second cross the slot in under a second.
             UICardMachine machine = root.GetComponentInChildren<UICardMachine>(true);
             machine.transform.localScale = Vector3.one * (2f / 720f);
-            ((Transform)typeof(UICardMachine).GetField("_cardTF", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine)).localRotation = Quaternion.Euler(0f, 0f, 90f);
+            ((Transform)Scenes.Field(machine, "_cardTF").GetValue(machine)).localRotation = Quaternion.Euler(0f, 0f, 90f);
 
             UIUpgrade upgrade = root.GetComponentInChildren<UIUpgrade>(true);
             List<UIUpgradeStatPopup> popups = new List<UIUpgradeStatPopup>();
