@@ -10,7 +10,7 @@ namespace Host
     /// </summary>
     public static class Battle
     {
-        const int GroundLayer = 12, EnemyLayer = 9, BulletLayer = 10, IgnoreRaycastLayer = 2;
+        public const int GroundLayer = 12, EnemyLayer = 9, BulletLayer = 10, IgnoreRaycastLayer = 2, HouseLayer = 11;
 
         static GameObject _blockTop, _blockSide, _blockPath, _balloon;
 

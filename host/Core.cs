@@ -6,11 +6,11 @@ namespace Host
     /// <summary>
     /// The parts of the Main scene that the core screens need: the card detail that the card info
     /// panel reveals (its exp bar, counter, stars and stat rows), the main menu's sound and music
-    /// buttons, the settings' sub-panels closed, and the label prefab that FloatingText shows.
+    /// buttons, and the settings' sub-panels closed.
     /// </summary>
     public static class Core
     {
-        static GameObject _detailPrefab, _floatingTextPrefab;
+        static GameObject _detailPrefab;
 
         public static void Build(Transform root)
         {
@@ -21,11 +21,6 @@ namespace Host
             UISettings settings = root.GetComponentInChildren<UISettings>(true);
             settings.transform.Find("_languageGO").gameObject.SetActive(false);
             settings.transform.Find("_creditsGO").gameObject.SetActive(false);
-
-            if (null == _floatingTextPrefab)
-            {
-                _floatingTextPrefab = Prefabs.Asset("FloatingText", typeof(UILabel));
-            }
         }
 
         /// <summary>The card detail prefab (Scene/UICardDetails) with its parts, made once.</summary>

@@ -12,8 +12,6 @@ namespace Host
     /// </summary>
     public static class Prefabs
     {
-        const int BulletLayer = 10, IgnoreRaycastLayer = 2;
-
         static readonly Dictionary<string, Type> Enemies = new Dictionary<string, Type>
         {
             { "LittleChicka", typeof(EnemyChicka) }, { "FastChicka", typeof(EnemyChicka) }, { "Chicka", typeof(EnemyChicka) },
@@ -54,7 +52,7 @@ namespace Host
             spawnPoint = Asset("Scene/SpawnPoint", typeof(EnemySpawnPoint));
             house = Asset("Scene/House", typeof(Rigidbody), typeof(BoxCollider), typeof(House));
             // The house layer, which the enemies' bullets and tower detectors look for beside the towers'.
-            house.layer = 11;
+            house.layer = Battle.HouseLayer;
 
             // The flying attackers' shot: a trigger flying straight that hurts the tower it hits, gone after 2 s.
             GameObject shot = Asset(Constants.BULLET_PREFAB_LOCATION + "EnemyBullet", typeof(Rigidbody), typeof(SphereCollider), typeof(EnemyBullet), typeof(SelfDeactivator));
@@ -107,7 +105,7 @@ namespace Host
                 Battle.TurretParts(go, Resources.Load<GameObject>(Constants.BULLET_PREFAB_LOCATION + "Bolt"), 4f, 10f);
             }
             GameObject tesla = Resources.Load<GameObject>("Gadgets/TeslaWindow");
-            tesla.layer = IgnoreRaycastLayer;
+            tesla.layer = Battle.IgnoreRaycastLayer;
             tesla.AddComponent<SphereCollider>().isTrigger = true;
             tesla.GetComponent<SphereCollider>().radius = 4f;
             tesla.AddComponent<AutoBeam>();
@@ -122,6 +120,8 @@ namespace Host
             SpellBullet(storm.transform.Find("_bulletGO").gameObject, 5f).damage = 300000;
             Asset("EndlessDropItem", typeof(SelfDeactivator));
             Asset("GoldRushChestbox", typeof(GoldRushDrop));
+            // The label FloatingText shows its text on.
+            Asset("FloatingText", typeof(UILabel));
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Host
         /// <summary>Makes go a spell's bullet: a trigger sphere of the radius on the bullet layer, spent by no hit.</summary>
         static Bullet SpellBullet(GameObject go, float radius)
         {
-            go.layer = BulletLayer;
+            go.layer = Battle.BulletLayer;
             SphereCollider area = null != go.GetComponent<SphereCollider>() ? go.GetComponent<SphereCollider>() : go.AddComponent<SphereCollider>();
             area.isTrigger = true;
             area.radius = radius;

@@ -87,12 +87,12 @@ namespace Host
                 WhaleWaveManager waves = _whalePrefab.AddComponent<WhaleWaveManager>();
                 Scenes.Set(waves, "_incrementWave", true);
                 Scenes.Set(waves, "_showWaveChangeEffect", true);
-                Scenes.New("House", _whalePrefab.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(House)).layer = Prefabs.house.layer;
-                // The build spots on its back, around the house, on the ground layer (12) that taps hit.
+                Scenes.New("House", _whalePrefab.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(House)).layer = Battle.HouseLayer;
+                // The build spots on its back, around the house, on the ground layer that taps hit.
                 for (int i = 0; i < 8; i++)
                 {
                     GameObject spot = Scenes.New("BuildSpot" + i, _whalePrefab.transform, typeof(BoxCollider), typeof(TopTowerConstructor));
-                    spot.layer = 12;
+                    spot.layer = Battle.GroundLayer;
                     spot.transform.localPosition = Quaternion.Euler(0f, 45f * i, 0f) * new Vector3(0f, 0f, 2f);
                 }
                 Resources.Register("Scene/Whale", _whalePrefab);

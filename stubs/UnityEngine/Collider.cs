@@ -44,7 +44,7 @@ namespace UnityEngine
         Vector3 m_Position, m_Scale;
         Quaternion m_Rotation;
 
-        void Pose(out Vector3 position, out Quaternion rotation, out Vector3 scale)
+        void Pose()
         {
             if (0 == Physics.s_Pass || m_Pass != Physics.s_Pass)
             {
@@ -54,9 +54,6 @@ namespace UnityEngine
                 m_Scale = t.lossyScale;
                 m_Pass = Physics.s_Pass;
             }
-            position = m_Position;
-            rotation = m_Rotation;
-            scale = m_Scale;
         }
 
         // Shape: a sphere (SphereCollider) or a box in local space (the others).
@@ -71,10 +68,8 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 p, s;
-                Quaternion r;
-                Pose(out p, out r, out s);
-                return LocalRadius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                Pose();
+                return LocalRadius * Mathf.Max(Mathf.Abs(m_Scale.x), Mathf.Max(Mathf.Abs(m_Scale.y), Mathf.Abs(m_Scale.z)));
             }
         }
 
@@ -94,26 +89,20 @@ namespace UnityEngine
 
         internal Vector3 ToWorld(Vector3 local)
         {
-            Vector3 p, s;
-            Quaternion r;
-            Pose(out p, out r, out s);
-            return p + r * Vector3.Scale(local, s);
+            Pose();
+            return m_Position + m_Rotation * Vector3.Scale(local, m_Scale);
         }
 
         internal Vector3 ToLocal(Vector3 world)
         {
-            Vector3 p, s;
-            Quaternion r;
-            Pose(out p, out r, out s);
-            return Vector3.Scale(Quaternion.Inverse(r) * (world - p), Inverse(s));
+            Pose();
+            return Vector3.Scale(Quaternion.Inverse(m_Rotation) * (world - m_Position), Inverse(m_Scale));
         }
 
         internal Vector3 ToLocalDirection(Vector3 world)
         {
-            Vector3 p, s;
-            Quaternion r;
-            Pose(out p, out r, out s);
-            return Vector3.Scale(Quaternion.Inverse(r) * world, Inverse(s));
+            Pose();
+            return Vector3.Scale(Quaternion.Inverse(m_Rotation) * world, Inverse(m_Scale));
         }
 
         static Vector3 Inverse(Vector3 s)
