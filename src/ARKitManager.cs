@@ -170,6 +170,11 @@ public class ARKitManager : Singleton<ARKitManager>
     
     void OnDisable()
     {
+        UnityARSessionNativeInterface.ARAnchorAddedEvent -= AddAnchor;
+        UnityARSessionNativeInterface.ARAnchorUpdatedEvent -= UpdateAnchor;
+        UnityARSessionNativeInterface.ARAnchorRemovedEvent -= RemoveAnchor;
+
+        GameManager.gameStartedEvent -= HideAllPlanes;
         
     }
 
