@@ -194,7 +194,7 @@ namespace Host
             {
                 holder.layer = BulletLayer;
                 holder.AddComponent<BoxCollider>().isTrigger = true;
-                holder.AddComponent<FireTrap>().GetComponent<Bullet>().explosionOnDamage = false;
+                Scenes.Set(holder.AddComponent<FireTrap>().GetComponent<Bullet>(), "_invulunerable", true);
             }
             else if (group == "Spinner")
             {
@@ -202,7 +202,7 @@ namespace Host
                 SphereCollider blades = holder.AddComponent<SphereCollider>();
                 blades.isTrigger = true;
                 blades.radius = range;
-                holder.AddComponent<DamageOverTime>().explosionOnDamage = false;
+                Scenes.Set(holder.AddComponent<DamageOverTime>(), "_invulunerable", true);
             }
             else
             {
@@ -216,7 +216,7 @@ namespace Host
                 area.radius = range;
                 Bullet bullet = blast.AddComponent<Bullet>();
                 bullet.attackType = AttackType.Explosion;
-                bullet.explosionOnDamage = false;
+                Scenes.Set(bullet, "_invulunerable", true);
                 DespawnTowerOnEnable despawn = blast.AddComponent<DespawnTowerOnEnable>();
                 despawn._tower = tower.GetComponent<Tower>();
                 despawn._duration = 0.5f;

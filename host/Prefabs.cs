@@ -186,7 +186,7 @@ namespace Host
             area.isTrigger = true;
             area.radius = radius;
             Bullet bullet = go.AddComponent<Bullet>();
-            bullet.explosionOnDamage = false;
+            Scenes.Set(bullet, "_invulunerable", true);
             return bullet;
         }
     }

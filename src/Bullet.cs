@@ -56,7 +56,7 @@ public class Bullet : MonoBehaviour, IWeaponDamage<int>
         {
             // Hit points are clamped at 0, so overkill damage never leaves a negative value.
             _hp = 0;
-            if (explosionOnDamage)
+            if (!explosionOnDamage)
                 Explode();
         }
 
