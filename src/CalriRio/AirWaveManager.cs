@@ -70,9 +70,11 @@ namespace CalriRio {
             var wait = new WaitForSeconds(_waveDuration / ewData.enemyCount);
             // Each group picks its own spawn point, so groups can come from different sides.
             SetSpawnPosition();
+            var spawnPosition = _spawnPosition;
 
             for (int i = 0; i < ewData.enemyCount; i++) {
                 yield return wait;
+                _spawnPosition = spawnPosition;
                 SpawnEnemy(ewData.enemyData);
             }
         }
@@ -103,7 +105,7 @@ namespace CalriRio {
 
             for (int wave = 5; wave <= WaveManager.maxWaves; wave += 5) {
                 var difficulty = DifficultyOverTime.GetDifficulty(HometownManager.currentMapId - 40, wave / 2);
-                var ewDataList = AirEnemyChooser.GetEnemyWaveDataList(difficulty, ((int)WaveManager.currentWave - 1) % 3 + 1);
+                var ewDataList = AirEnemyChooser.GetEnemyWaveDataList(difficulty, (wave - 1) % 3 + 1);
                 foreach (var ewData in ewDataList) {
                     var eData = ewData.enemyData;
                     if (!dataList.Contains(eData)) {
