@@ -211,7 +211,10 @@ namespace CalriRio
 
                     // Each replayed call re-checks login and permission. PostScore and PostStory
                     // are replayed with loginIfNeeded false, so they cannot prompt again.
-                    switch (_nextAction)
+                    // Cleared before the switch, so a replayed call may queue itself again.
+                    NextAction action = _nextAction;
+                    _nextAction = NextAction.None;
+                    switch (action)
                     {
                         case NextAction.PostScore:
                             PostScore(_tmpScore);
@@ -230,8 +233,6 @@ namespace CalriRio
                             break;
                     }
 
-                    // Cleared after the switch, so a queued action runs at most once.
-                    _nextAction = NextAction.None;
                 }
             }
 		}
@@ -368,6 +369,12 @@ namespace CalriRio
                 yield return null;
             }
 
+            if (!www.isDone || !string.IsNullOrEmpty(www.error))
+            {
+                Debug.LogErrorFormat("GameFacebookManager:FetchProfileImageCoroutine - Failed on: imageUrl={0}, error={1}", imageUrl, www.error);
+                yield break;
+            }
+
             string filePath = System.IO.Path.Combine(Application.persistentDataPath, string.Format("profile_pic_{0}.jpg", fbId));
             // Re-encodes the image as JPG and overwrites any earlier file for this id.
             System.IO.File.WriteAllBytes(filePath, www.texture.EncodeToJPG());
@@ -467,6 +474,7 @@ namespace CalriRio
 
                 if (indexesToDeletes.Count > 0)
                 {
+                    indexesToDeletes.Reverse();
                     foreach (int index in indexesToDeletes)
                     {
                         GameFacebookState.DeleteFriend(GameFacebookState.friendPlayers[index].id);
