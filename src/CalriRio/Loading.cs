@@ -26,6 +26,12 @@ namespace CalriRio
 			_lastShownTime = Time.unscaledTime;
 			_timeoutAction = timeoutAction;
 			
+			if (_timeoutCoroutine != null)
+			{
+				TimeManager.Stop(_timeoutCoroutine);
+				_timeoutCoroutine = null;
+			}
+			
 			if (timeoutTime > 0)
 			{
 				_timeoutCoroutine = TimeoutCoroutine(timeoutTime);
