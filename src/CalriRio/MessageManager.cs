@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace CalriRio
 {
@@ -7,6 +8,9 @@ namespace CalriRio
 		// pending message, to account for the missing UI base
 		// for instance created when loading game from first scene
 		private static Message _peningMessage;
+
+		// messages waiting for a scheduled retry, in the order they were shown
+		private static readonly Queue<Message> _retryMessages = new Queue<Message>();
 
 		public static event UnityEngine.Events.UnityAction<Message> shownEvent;
 		public static event UnityEngine.Events.UnityAction cancelLastMessageEvent;
@@ -22,6 +26,7 @@ namespace CalriRio
 			if (!UIMessage.instanceExists)
 			{
 				_peningMessage = message;
+				_retryMessages.Enqueue(message);
 
 				// try a callback after live UI base is created
 				TimeManager.InvokeRealtime(ShowPendingMessage, 1);
@@ -40,9 +45,14 @@ namespace CalriRio
 
 		private static void ShowPendingMessage ()
 		{
-			if (_peningMessage != null)
+			if (_retryMessages.Count > 0)
 			{
-				Show(_peningMessage);
+				Message message = _retryMessages.Dequeue();
+				if (_peningMessage == message)
+				{
+					_peningMessage = null;
+				}
+				Show(message);
 			}
 		}
 
