@@ -72,6 +72,7 @@ namespace CalriRio
 
             // Reads the camera's target texture; with no target texture, active is null and the
             // screen is read. The origin is the lower-left corner in pixels.
+            yield return new WaitForEndOfFrame();
             RenderTexture.active = Camera.main.targetTexture;
             var texture = new Texture2D(width, height, TextureFormat.RGB24, false);
 
@@ -138,7 +139,7 @@ namespace CalriRio
             
             // The screenshot is written at the end of the frame, so the file does not exist yet
             // here.
-            Application.CaptureScreenshot(fileName);                     
+            Application.CaptureScreenshot(Application.isMobilePlatform ? fileName : filePath);                     
 
             if (onCompleted!=null)
             {

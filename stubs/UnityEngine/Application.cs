@@ -16,6 +16,7 @@ namespace UnityEngine
         public static string productName { get { return "Program"; } }
         public static string companyName { get { return "CalriRio"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isMobilePlatform { get { return false; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; } = -1;
 
@@ -48,7 +49,7 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Nothing is drawn, so the screenshot is a blank PNG of the screen's size, written under persistentDataPath.</summary>
+        /// <summary>Nothing is drawn, so the screenshot is a blank PNG of the screen's size; a relative name is written under persistentDataPath.</summary>
         public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 1); }
 
         public static void CaptureScreenshot(string filename, int superSize)
