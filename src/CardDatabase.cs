@@ -15,6 +15,7 @@ public class CardDatabase : Database<CardData>
     /// </summary>
     static private Dictionary<int, List<CardData>> _rankedDataDict = new Dictionary<int, List<CardData>>();
     static private Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
+    static private int _seedCounter = 0;
 
 	/// <summary>
 	/// Groups all loaded cards by rank. The dictionary is not cleared first, so a second read
@@ -94,7 +95,7 @@ public class CardDatabase : Database<CardData>
     }
 
     /// <summary>
-    /// With useSeed, Unity's global random state is reseeded from the clock ticks truncated to int,
+    /// With useSeed, Unity's global random state is reseeded from the clock ticks truncated to int plus a call counter,
     /// which affects every other user of UnityEngine.Random. Range with int bounds excludes the
     /// upper one, so the index is 0 to count minus 1. Returns null when no card has this rarity.
     /// </summary>
@@ -115,7 +116,7 @@ public class CardDatabase : Database<CardData>
         {
             if (useSeed)
             {
-                UnityEngine.Random.InitState((int)DateTime.Now.Ticks);
+                UnityEngine.Random.InitState((int)DateTime.Now.Ticks + _seedCounter++);
             }
 
             int index = UnityEngine.Random.Range(0, counter);
@@ -143,7 +144,7 @@ public class CardDatabase : Database<CardData>
         {
             if (useSeed)
             {
-                UnityEngine.Random.InitState((int)DateTime.Now.Ticks);
+                UnityEngine.Random.InitState((int)DateTime.Now.Ticks + _seedCounter++);
             }
 
             int index = UnityEngine.Random.Range(0, counter);
