@@ -65,9 +65,18 @@ public static class CardManager
 
     private static void ReloadCard()
     {
+        var deckCardIds = GetDeckCardIds();
         _unlockedCardsDict.Clear();
         _lockedCardsDict.Clear();
+        _deckCardsDict.Clear();
         LoadCard();
+        foreach (var deckCardId in deckCardIds)
+        {
+            if (!_deckCardsDict.ContainsKey(deckCardId))
+            {
+                AddToDeck(deckCardId, false);
+            }
+        }
     }
 
     private static void LoadCard()
@@ -234,6 +243,11 @@ public static class CardManager
         }
 
         _unlockedCardsDict.Remove(cardId);
+
+        if (_deckCardsDict.ContainsKey(cardId))
+        {
+            RemoveFromDeck(cardId, true);
+        }
 
         if (!_lockedCardsDict.ContainsKey(cardId))
         {
