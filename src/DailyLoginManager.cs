@@ -45,7 +45,7 @@ public class DailyLoginManager : Singleton<DailyLoginManager>
 		{
 			if (s_InstanceExists)
 			{
-				if (_isInFirstCycle)
+				if (s_Instance.differentFirstCycle && _isInFirstCycle)
 				{
 					return s_Instance.firstCycleItems;
 				}
