@@ -265,6 +265,10 @@ public class Enemy : MonoBehaviour
                 yield return wait;
             }
         }
+        if (hp <= 0)
+        {
+            yield break;
+        }
         // Also reached when enemyData is null. The enemy then carries on along its path.
         _state = EnemyState.Walking;
         MoveNext();
@@ -302,6 +306,7 @@ public class Enemy : MonoBehaviour
         {
             // At the last waypoint the enemy stays and hits the house until either side reaches 0
             // hp.
+            _state = EnemyState.Attacking;
             StartCoroutine(AttackHomeCoroutine());
         }
         else
