@@ -24,7 +24,7 @@ public class EnemyDespawner : MonoBehaviour
                 
                 // Dealing full hp with AttackType.None kills it.
                 enemy.DealtDamage(enemy.hp, AttackType.None); // despawn
-                if (_damageHouse)
+                if (_damageHouse && enemy.enemyData != null)
                 {
                     // House damage is attackPower times the damage buff, truncated: 10 × 1.5 = 15.
                     House.DealInstanceDamage((int)(enemy.enemyData.attackPower * CalriRio.BuffManager.damageBuff));
