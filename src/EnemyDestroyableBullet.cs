@@ -24,6 +24,7 @@ public class EnemyDestroyableBullet : EnemyChickaSuicidal
         Init(ed);
         _enemyBullet.SetDamage(Mathf.RoundToInt(enemyData.attackPower * BuffManager.damageBuff));
         // Subscribed on every enable, so dealing bullet damage makes this enemy die.
+        _enemyBullet.damageDealtEvent -= DoDying;
         _enemyBullet.damageDealtEvent += DoDying;
     }
 }
