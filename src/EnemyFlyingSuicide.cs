@@ -11,6 +11,7 @@ public class EnemyFlyingSuicide : EnemyFlying
         if( _enemyBullet != null )
         {
             // A hit by its own bullet kills this enemy as well.
+            _enemyBullet.damageDealtEvent -= Suicide;
             _enemyBullet.damageDealtEvent += Suicide;
         }
     }
