@@ -20,6 +20,7 @@ public class EnemySpawnPointManager : CalriRio.Singleton<EnemySpawnPointManager>
 		base.Awake();
 		spawnPointList.Clear();
 		currentActiveSpawnPointCount = 0;
+		_currentIndex = 0;
 	}
 	#endregion MonoBehaviour
 
