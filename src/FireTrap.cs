@@ -36,6 +36,8 @@ public class FireTrap : MonoBehaviour {
 		yield return new WaitForSeconds(_triggerTrapInterval);
 
 		ToggleTrapParticleSystem();
+		// Let OnTriggerStay refill the list before the first hit.
+		yield return new WaitForFixedUpdate();
 
 		// With length 2 and rate 2 the interval is 1 s. The loop hits at 0, 1 and 2 because the
 		// test is <=, so there are 3 hits.
