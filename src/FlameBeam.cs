@@ -18,6 +18,7 @@ public class FlameBeam : MonoBehaviour
     private float _maxFireTime = 20f;
     [SerializeField]
     private float _cooldownTime = 8f;
+    private float _abaddonTime = -1f;
 
     void Awake()
     {
@@ -48,12 +49,11 @@ public class FlameBeam : MonoBehaviour
             Cooldown();
             Fire();
         }
-        else { _fireTime = 0f; }
     }
 
     void Fire()
     {
-        while (_enemy != null && _fireTime < _maxFireTime)
+        if (_enemy != null && _fireTime < _maxFireTime)
         {
             for (int i = 0; i < _enemy.Count; i++)
             {
@@ -73,11 +73,15 @@ public class FlameBeam : MonoBehaviour
 
     void Cooldown()
     {
-        float _abaddonTime = Time.time + _cooldownTime;
+        if( _abaddonTime < 0f )
+        {
+            _abaddonTime = Time.time + _cooldownTime;
+        }
 
         if( Time.time > _abaddonTime )
         {
             _fireTime = 0f;
+            _abaddonTime = -1f;
         }
 
     }
