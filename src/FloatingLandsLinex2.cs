@@ -18,7 +18,6 @@ public class FloatingLandsLinex2 : FloatingLandsX2 {
                 float x = -Mathf.CeilToInt(scale.x / 2);
                 var position = new Vector3(x - xOffset, _height, z - zOffset);
                 GadgetGenerator.SpawnGadget(tf, position);
-                GadgetGenerator.SpawnGadget(tf, position);
                 position.x = Mathf.Abs(position.x + 1);
                 GadgetGenerator.SpawnGadget(tf, position);
             }
