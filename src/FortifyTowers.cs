@@ -40,7 +40,7 @@ public class FortifyTowers : MonoBehaviour {
             
             // heal
             healAmount = Mathf.CeilToInt(tower.maxHp * healingPercentage);
-            tower.Heal(healAmount);
+            if(tower != House.instance) tower.Heal(healAmount);
 
             // vfx
             ObjectsGenerator.SpawnLots(vfxParticles, towers[i].transform.position);

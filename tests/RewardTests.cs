@@ -110,8 +110,10 @@ namespace Tests
             Engine.RunFrames(2);
             Assert.Equal(0, repair.amount);
             Assert.Equal(1, used);
-            // The repair heals the house by a quarter of its hit points at once.
+            // The repair heals the house by a quarter of its hit points at once, and only once: the
+            // towers' round that follows leaves the house alone.
             Assert.True(House.instanceHp >= hp + House.instanceMaxHp / 4);
+            Assert.True(House.instanceHp < hp + House.instanceMaxHp / 2);
 
             // Lightning and meteor, aimed by a tap on an enemy, kill it.
             foreach (ConsumableType spell in new[] { ConsumableType.Lightning, ConsumableType.Meteor })
