@@ -170,7 +170,7 @@ public static class GameFacebookState {
             for (int i = 0, count = friendPlayers.Count; i < count; i++) {
                 var gfi = friendPlayers[i];
                 if (gfi.id == id) {
-                    gfi.score = (int)(HometownManager.unlockedMapCount * UnityEngine.Random.Range(0.5f, 1.5f));
+                    gfi.score = (int)score;
                     WriteFriendPlayers();
                     return;
                 }
