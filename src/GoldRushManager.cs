@@ -133,6 +133,7 @@ public static class GoldRushManager
 		if (isNew)
 		{
 			lastDate = nowDate;
+			_waveNum = 1;
 			DateTimeUtils.SetPlayerPrefs(PREF_MAP_SEED_DATE_TIME, lastDate);
 		}
 		
