@@ -60,11 +60,11 @@ public class InGameHelperManager : Singleton<InGameHelperManager> {
             _waveNumSpawnBalloon.Clear();
             _waveNumSpawnBalloon.Add(2);
         } else {
+            _waveNumSpawnBalloon.Clear();
             if (_gameHelperTracker == null || 
                 _gameHelperTracker.worldType != WorldManager.currentWorldType || 
                 _gameHelperTracker.mapId != WorldManager.currentMapId) return;
 
-            _waveNumSpawnBalloon.Clear();
             // Spreads the balloons evenly across the match. For example, 30 waves with failCount 2
             // gives an interval of 10, so balloons appear at waves 10 and 20.
             var interval = Mathf.CeilToInt(WaveManager.maxWaves / (_gameHelperTracker.failCount + 1));
