@@ -108,7 +108,7 @@ public class LazerBeam : MonoBehaviour, IWeaponDamage<int>
     void OnTriggerExit( Collider other )
     {
         // Only the locked enemy leaving clears the lock.
-        if( _enemy == other.GetComponent< Enemy >() ) // specific enemy exit laser
+        if( _enemy == other.GetComponentInParent< Enemy >() ) // specific enemy exit laser
         {
             _enemy = null;
             ResetDamage();
