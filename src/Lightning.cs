@@ -12,7 +12,8 @@ public class Lightning : MonoBehaviour {
 	////// UNITY METHODS //////
 	private void OnEnable() {
 		// toggle off lightning
-		ToggleLightningBolts(_lightningGOList.Count, false);
+		var hideBolts = ToggleLightningBolts(_lightningGOList.Count, false);
+		while(hideBolts.MoveNext()) {}
 
 		// get lightning mastery bonus
 		var lightningMasteryGadget = GadgetManager.GetOwnedGadgetItemByType(GadgetType.LightningMastery);
