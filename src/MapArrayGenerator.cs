@@ -47,12 +47,12 @@ public class MapArrayGenerator
 
 	/// <summary>
 	/// Direction indices are 0 = x-1, 1 = y+1, 2 = x+1 and 3 = y-1, the same as in
-	/// getNextPositionBasedOnDirection. Out-of-grid directions keep a score of 0. Repeating
+	/// getNextPositionBasedOnDirection. Out-of-grid directions keep the lowest int score. Repeating
 	/// lastDirection adds a random 0 to 2.
 	/// </summary>
 	int[] getHeuristics(Vector2 pos, int lastDirection)
 	{
-		int[] heuristics = new int[4]{0,0,0,0};
+		int[] heuristics = new int[4]{int.MinValue,int.MinValue,int.MinValue,int.MinValue};
 
 		Vector2 left = new Vector2 (pos.x - 1, pos.y);
 		Vector2 up = new Vector2 (pos.x, pos.y + 1);
@@ -61,28 +61,28 @@ public class MapArrayGenerator
 
 		if (pos.x - 1 >= 0) 
 		{
-			heuristics[0] += getHeuristicForPositionBasedOnNumSurroundings(left);
+			heuristics[0] = getHeuristicForPositionBasedOnNumSurroundings(left);
 			if(lastDirection == 0)
 				heuristics[0] += Random.Range(0, 3);
 		}
 
 		if (pos.y + 1 < MAX_COLS) 
 		{
-			heuristics[1] += getHeuristicForPositionBasedOnNumSurroundings(up);
+			heuristics[1] = getHeuristicForPositionBasedOnNumSurroundings(up);
 			if(lastDirection == 1)
 				heuristics[1] += Random.Range(0, 3);
 		}
 
 		if (pos.x + 1 < MAX_ROWS) 
 		{
-			heuristics[2] += getHeuristicForPositionBasedOnNumSurroundings(right);
+			heuristics[2] = getHeuristicForPositionBasedOnNumSurroundings(right);
 			if(lastDirection == 2)
 				heuristics[2] += Random.Range(0, 3);
 		}
 
 		if (pos.y - 1 >= 0)
 		{
-			heuristics[3] += getHeuristicForPositionBasedOnNumSurroundings(down);
+			heuristics[3] = getHeuristicForPositionBasedOnNumSurroundings(down);
 			if(lastDirection == 3)
 				heuristics[3] += Random.Range(0, 3);		
 		}
@@ -241,7 +241,7 @@ public class MapArrayGenerator
 		{
 			if (arr[i] > arr[max])
 			{
-				indexesEquals.Remove(max);
+				indexesEquals.Clear();
 				max = i;
 				indexesEquals.Add(i);
 			}
