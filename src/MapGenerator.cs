@@ -598,7 +598,7 @@ public abstract class MapGenerator : MonoBehaviour
                     // generator's grid gives the direction instead, and the house rotation is set
                     // from it. Forward, back, left and right are checked in that order, and the
                     // first match wins.
-                    if (z < _length && im[x, z + 1] == "S")
+                    if (z + 1 < _length && im[x, z + 1] == "S")
                     {
                         nextRotation = pathPiece + PathPoint.forward;
                         _houseGO.transform.localEulerAngles = Vector3.zero;
@@ -613,7 +613,7 @@ public abstract class MapGenerator : MonoBehaviour
                         nextRotation = pathPiece + PathPoint.left;
                         _houseGO.transform.localEulerAngles = Vector3.up * 270;
                     }
-                    else if (x < _width && im[x + 1, z] == "S")
+                    else if (x + 1 < _width && im[x + 1, z] == "S")
                     {
                         nextRotation = pathPiece + PathPoint.right;
                         _houseGO.transform.localEulerAngles = Vector3.up * 90;
