@@ -90,7 +90,7 @@ public class MapGeneratorSpiral : MapGenerator
 
                     if (_currentMapIndex % 17 == 12)
                     {
-                        if (x > _skipColumnIndex || z > _skipColumnIndex)
+                        if (_skipColumnIndex > 0 && (x > _skipColumnIndex || z > _skipColumnIndex))
                         {
                             SetTerrain(x, z, 0);
                             continue;
