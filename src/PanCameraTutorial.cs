@@ -7,7 +7,8 @@ public class PanCameraTutorial : MonoBehaviour {
 	
 	/////// UNITY METHODS ///////
 	private void Awake() {
-		gameObject.SetActive(false);
+		_mainCamTF = Camera.main.transform;
+		if(_mainCamTF.position.y > _targetHeight) gameObject.SetActive(false);
 	}
 	
 	private void Start() {
