@@ -60,6 +60,7 @@ public class Prop : MonoBehaviour
 
     protected virtual void OnDisable()
     {
+        _despawnCoroutine = null;
         if (activePropList.Contains(this))
         {
             activePropList.Remove(this);
