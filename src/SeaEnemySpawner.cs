@@ -116,12 +116,13 @@ public class SeaEnemySpawner : CalriRio.Singleton<SeaEnemySpawner>
 				int posIdx = GetRandomPositionIndex();
 				Vector3 pos = GetSpawnPosition(posIdx);
 
+                EnemyData spawnData = _normalEnemyData;
                 if (s_InstanceExists)
                 {
-                    _normalEnemyData = EnemyDatabase.GetData(s_Instance._bossEnemyId);
+                    spawnData = EnemyDatabase.GetData(s_Instance._bossEnemyId);
                 }
 
-				EnemyGenerator.Spawn(_normalEnemyData, pos, -1, posIdx);
+				EnemyGenerator.Spawn(spawnData, pos, -1, posIdx);
 			}
 		}
 		else 
