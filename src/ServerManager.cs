@@ -175,7 +175,7 @@ public class ServerManager : MonoBehaviour {
 		}
 
 		UTF8Encoding encoding = new UTF8Encoding();
-		string json = postJson.ToString();
+		string json = MiniJSON.jsonEncode(postJson);
 
 		if (json.Contains("[gameId]")) {
 			json = json.Replace("[gameId]", _gameId.ToString());
