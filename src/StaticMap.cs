@@ -60,7 +60,7 @@ public class StaticMap : MonoBehaviour
 	/// </summary>
 	void OnEnable()
 	{
-		EnemySpawnPointManager.SetSpawnPointPosition(startPoint.position);
+		EnemySpawnPointManager.SetSpawnPointPosition(startPos);
 		activeStaticMap = this;
 
 		GameManager.postGameEndedEvent += Reset;
