@@ -392,7 +392,10 @@ public class Tower : MonoBehaviour {
 
 			var tf = this.transform;
 			// Stores the parent's path, which loading resolves with GameObject.Find. A tower
-			// without a parent throws here.
+			// without a parent is left out of the save.
+			if(tf.parent == null) {
+				return string.Empty;
+			}
 			towerInfo.path = tf.parent.GetPath('/');
 
 			if(tf != null) {
