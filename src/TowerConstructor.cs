@@ -267,11 +267,12 @@ public class TowerConstructor : CalriRio.Singleton<TowerConstructor>
 
     public static void ClearPreview()
     {
-        // Only active previews are despawned, and the reference is kept.
+        // Only active previews are despawned, and the reference is dropped.
         if (_previewTowerGO != null && _previewTowerGO.activeSelf)
         {
             TowerGenerator.Despawn(_previewTowerGO.transform);
         }
+        _previewTowerGO = null;
 
         if (_currentIndecatorGO != null)
         {
