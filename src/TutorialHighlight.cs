@@ -244,6 +244,16 @@ public class TutorialHighlight : TutorialShowPanel
     {
         if (!showBackgroundMask)
         {
+            if (!doNotResetHighlightedObjectOnComplete)
+            {
+                foreach (var c in _disableColliders)
+                {
+                    if (c != null)
+                    {
+                        c.enabled = true;
+                    }
+                }
+            }
             return;
         }
 
