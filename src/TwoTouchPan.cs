@@ -145,10 +145,10 @@ public class TwoTouchPan : Singleton<TwoTouchPan> {
 
 		// X-axis
 		float cameraPositionX = _horizontalTF.localPosition.x;
-		float x = delta.x;
+		float x = delta.x * _horizontalPanSensitivity;
 
 		float checkX = cameraPositionX + x;
-		// Trims the step so position plus step lands on the range edge. The step is trimmed before
+		// Trims the step so position plus step lands on the range edge. The step is trimmed after
 		// sensitivity is applied.
 		if(checkX < _horizontalPositionRange.x) {
 			x = _horizontalPositionRange.x - cameraPositionX;
@@ -157,11 +157,11 @@ public class TwoTouchPan : Singleton<TwoTouchPan> {
 			x = _horizontalPositionRange.y - cameraPositionX;
 		}
 
-		_horizontalTF.Translate(x * _horizontalPanSensitivity, 0, 0);
+		_horizontalTF.Translate(x, 0, 0);
 
 		// Y-axis
 		float cameraPositionY = _verticalTF.localPosition.y;
-		float y = delta.y;
+		float y = delta.y * _verticalPanSensitivity;
 
 		float checkY = cameraPositionY + y;
 		if(checkY < _verticalPositionRange.x) {
@@ -171,7 +171,7 @@ public class TwoTouchPan : Singleton<TwoTouchPan> {
 			y = _verticalPositionRange.y - cameraPositionY;
 		}
 
-		_verticalTF.Translate(0, y * _verticalPanSensitivity, 0);
+		_verticalTF.Translate(0, y, 0);
 	}
 
 	private void Reset() {
