@@ -170,8 +170,10 @@ public class UICardDetails : UIBaseSlot
 		Toggle(true);
 
 		// The bar starts from the amount held before this card: owning 12 with this item worth 3
-		// starts at 9 and counts to 12. If the card is not unlocked, both values stay as the
-		// previous Init left them.
+		// starts at 9 and counts to 12. If the card is not unlocked, both values start at zero.
+		_totalAmount = 0;
+		_currentAmount = 0;
+
 		if (CardManager.IsCardIdUnlocked(cardData.id))
 		{
             CalriRio.CardItem unlockedCardItem = CardManager.GetUnlockedCardItem(cardData.id);
