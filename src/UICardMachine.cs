@@ -204,7 +204,7 @@ public class UICardMachine : UIBase
         }
 
         // If still drawing, ignore
-        if (_drawingCardItemList.Count > 1)
+        if (_drawingCardItemList.Count > 1 && _drawingCardItemList[0] != cardItem)
         {
             return;
         }
