@@ -9,6 +9,10 @@ public class UIEnemyDisplayer : MonoBehaviour {
 	void Start() {
 		HometownManager.mapChangedEvent += ReplaceNewEnemy;
     }
+
+	void OnDestroy() {
+		HometownManager.mapChangedEvent -= ReplaceNewEnemy;
+	}
 	#endregion
 
 	#region main
