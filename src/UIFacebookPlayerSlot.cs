@@ -16,6 +16,7 @@ public class UIFacebookPlayerSlot : UISelectableSlot {
     /// starts polling again.
     /// </summary>
     void OnEnable() {
+        _waitAndSetProfileImageCoroutine = null;
         if (_profileImageTexture.mainTexture == null) {
             StartWaitAndSetProfileImageCoroutine();
         }
