@@ -77,7 +77,7 @@ public class UIFacebookRequests : UIScrollSelectableSlots {
                     EnergyManager.AddEnergy(1);
                     break;
                 case FacebookGameRequestActionType.AskEnergy:
-                    toAskIds.Add(requestSlot.request.fromInfo.id);
+                    if (requestSlot.request.fromInfo != null) toAskIds.Add(requestSlot.request.fromInfo.id);
                     break;
             }
             GameFacebookManager.DeleteGameRequest(requestSlot.request);
