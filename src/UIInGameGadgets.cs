@@ -24,15 +24,15 @@ public class UIInGameGadgets : UIGroupedBaseSlots
         for (int i = 0; i < itemCount; i++)
         {
             BaseItem item = items[i];
-            // Null entries are skipped. Existing slots are reused by item index, and extra ones
+            // Null entries are skipped. Existing slots are reused in order of shown items, and extra ones
             // are created when the list runs out.
             if(item == null)
                 continue;
             
             UIBaseSlot slot = null;
-            if(i < _itemSlots.Count)
+            if(showedSlots < _itemSlots.Count)
             {
-                slot = _itemSlots[i];
+                slot = _itemSlots[showedSlots];
             }
             else
             {
