@@ -128,7 +128,7 @@ public class UIInputBox : UIBase
 	}
 
 	/// <summary>
-	/// A value containing a newline is only trimmed at its ends on this click; the confirm callback
+	/// A value containing a newline only has its newlines removed on this click; the confirm callback
 	/// runs on a later click.
 	/// </summary>
 	public void OnConfirmClick()
@@ -136,7 +136,7 @@ public class UIInputBox : UIBase
 		// trim for illegal characters
 		if (_textInput.value.Contains("\n"))
 		{
-			_textInput.value = _textInput.value.Trim('\n');
+			_textInput.value = _textInput.value.Replace("\n", string.Empty);
 		}
 		else
 		{

@@ -161,6 +161,10 @@ namespace Tests
 
             ServerLeaderboardManager.GetScores();
             Assert.True(Engine.RunUntil(() => ServerLeaderboardManager.scores[0].name == "Rio the Defe", 100));
+            // A name typed with a line break: the first confirm takes the break out, the next renames.
+            TypeAndConfirm("Rio\nDee");
+            box.OnConfirmClick();
+            Assert.True(Engine.RunUntil(() => ServerPlayerManager.playerName == "RioDee", 100));
             NoErrors();
         }
 
