@@ -129,7 +129,7 @@ public class UIRewardSlot : UIBaseSlot
 	private void OpenDealChest(BaseItem dealItem)
     {
 		// The event goes to every slot. Only the slot whose deal list contains the item opens.
-		if (!_victoryRewardItem.hasDeal)
+		if (_victoryRewardItem == null || !_victoryRewardItem.hasDeal)
 			return;
 
         if (!(dealItem is RewardDealItem))
