@@ -95,7 +95,7 @@ public class UISmallResourceRequirementSlot : UIBaseSlot
 		// stored amount.
 		if(_bItem != null)
 		{
-			var _resourceItem = (ResourceItem)_bItem;
+			var _resourceItem = _bItem as ResourceItem;
 			if (_resourceItem != null && resourceItem.resourceType == _resourceItem.resourceType)
 			{
 				SetAmount();
