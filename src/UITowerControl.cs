@@ -211,6 +211,10 @@ public class UITowerControl : UIGroupedBaseSlots {
 		for (int i = 0; i < _itemSlots.Count; i++) {
 			var itemSlot = (UICardInGameSlot)_itemSlots[i];
 			if (canBuild) {
+				if (itemSlot.cardItem == null) {
+					itemSlot.Toggle(false);
+					continue;
+				}
 				CardData data = itemSlot.cardItem.cardData;
 				CardData.PlacementType itemPlacementType = data.placement;
 
