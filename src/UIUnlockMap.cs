@@ -175,6 +175,7 @@ public class UIUnlockMap : UIBase {
 			yield return new WaitForSecondsRealtime(_fadeInterval);
 			_panel.alpha -= 0.1f;
 		}
+		Toggle(false);
 	}
 
 	protected override void Toggle(bool doShow = true) {
@@ -202,7 +203,7 @@ public class UIUnlockMap : UIBase {
 	private IEnumerator CheckAdsAvailableCoroutine() {
 		for (int i = 0; i < 15; i++) {
 			yield return new WaitForSecondsRealtime(1f);
-			if (AdsManager.IsRewardedVideoAvailable(AdTag.FreeCoins, AdTag.FreeGems)) {
+			if (AdsManager.IsRewardedVideoAvailable(AdTag.MapUnlock)) {
 				_watchVideoDisabledMaskGO.SetActive(false);
 				break;
 			}

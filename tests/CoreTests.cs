@@ -60,6 +60,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AMapBehindTheUnlockTimerIsOpenedWithGemsAndItsPanelGoes()
+        {
+            Game.LaunchToMenu(10);
+            HometownManager.CheckStarCount(3);
+            HometownManager.CheckUnlockNextMap();
+            Engine.RunFrames(2);
+            Assert.Equal(11, HometownManager.currentMapId);
+            UIUnlockMap panel = Game.UI<UIUnlockMap>();
+            Assert.True(panel.isShown);
+
+            CurrencyManager.AddCurrency(new CurrencyItem(ItemType.Gem, Constants.MAP_UNLOCK_GEMS));
+            panel.OnCurrencyUnlockMapClick();
+            Engine.RunSeconds(2f);
+            Assert.True(HometownManager.IsMapUnlocked(11));
+            Assert.Equal(0, CurrencyManager.gemCount);
+            Assert.False(panel.isShown);
+            Game.NoExceptions();
+        }
+
+        [Fact]
         public void TheDatabasesAreReadFromTheDataFilesWithTheirRanksEvolveChainsAndWorlds()
         {
             Game.Fresh();
