@@ -177,8 +177,7 @@ public class UIWorld : UIBase
 			if (i < count)
 			{
 				var reward = rewards[i];
-				// Only card rewards initialise a slot; other reward items still get their slot
-				// shown.
+				// Only card rewards initialise a slot; slots for other reward items are hidden.
 				if (reward.rewardItem is CardItem)
 				{
 					var cardItem = (CardItem)reward.rewardItem;
@@ -186,7 +185,7 @@ public class UIWorld : UIBase
 					slot.InitSlot(cardItem);	
 				}
 			}
-			slot.Toggle(i < count);
+			slot.Toggle(i < count && rewards[i].rewardItem is CardItem);
 		}
 		// NGUI lays the grid out again on its next update.
 		_rewardGrid.repositionNow = true;
