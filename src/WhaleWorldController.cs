@@ -39,9 +39,9 @@ public class WhaleWorldController : WorldController
 
 	private void Load()
 	{
-		// With no save, both ids read 0.
-		this.mapId = GameSaveManager.GetInt("whaleWorldCurrentMapId", 0);
-		this._highestMapId = GameSaveManager.GetInt("whaleWorldHighestMapId", 0);
+		// With no save, both ids read 1.
+		this.mapId = GameSaveManager.GetInt("whaleWorldCurrentMapId", 1);
+		this._highestMapId = GameSaveManager.GetInt("whaleWorldHighestMapId", 1);
 	}
 
 	protected override void ChangeMap(int i)
@@ -100,7 +100,7 @@ public class WhaleWorldController : WorldController
 	public override bool IsMapUnlocked(int mapId)
 	{
 		// This uses the current saved id, not the highest, so after a forfeit only map 1 is open.
-		return mapId <= GameSaveManager.GetInt("whaleWorldCurrentMapId", 0);
+		return mapId <= GameSaveManager.GetInt("whaleWorldCurrentMapId", 1);
 	}
 
 	public override void OnPreEndGame()

@@ -198,18 +198,18 @@ namespace Tests
             StartBattle();
             Assert.Equal(25, WaveManager.maxWaves);
 
-            // Towers on the whale's build spots. The dragon (the boss of map 0's wave 12) and the flying
-            // attackers fly to the house; an attacker stops to shoot each tower it passes (nothing else hurts a
+            // Towers on the whale's build spots, on the campaign's first map. The flying attackers fly to
+            // the house; an attacker stops to shoot each tower it passes (nothing else hurts a
             // tower here) till it falls, then flies on to shoot the house. The waves count on; the battle passed
             // is won: the campaign moves on and is saved.
             int map = WorldManager.currentMapId;
+            Assert.Equal(1, map);
             BuildTower("Ballista");
             BuildTower("Ballista");
             Assert.Equal(2, Tower.count);
             Assert.True(Engine.RunUntil(() => Tower.towerList.Any(t => t.hp < 100), 30 * 600));
             Assert.Contains(Object.FindObjectsOfType<EnemyFlyingAttack>(), e => !(e is EnemyDragon));
             Assert.True(Engine.RunUntil(() => Tower.count == 0, 30 * 120));
-            Assert.Contains(Object.FindObjectsOfType<EnemyFlyingAttack>(), e => e is EnemyDragon);
             Assert.True(Engine.RunUntil(() => House.instanceHp < House.instanceMaxHp, 30 * 60));
             Assert.True(WaveManager.currentWave >= 12);
             Game.UI<UIInGame>().OnPassGameClick();
