@@ -91,7 +91,7 @@ public class AutoBeam : MonoBehaviour, IWeaponDamage<int>
 
     void OnTriggerExit(Collider other)
     {
-        if (_targetEnemy == other.GetComponent<Enemy>())
+        if (_targetEnemy == other.GetComponentInParent<Enemy>())
         {
             _targetEnemy = null;
             ResetAutoBeamEndPosition();
