@@ -53,6 +53,7 @@ public class EnemyAssassin : EnemyChicka
 
         if (WaypointManager.IsLastWaypoint(_pathIndex, _currentWaypointIndex))
         {
+            _state = EnemyState.Attacking;
             StartCoroutine(AttackHomeCoroutine());
         }
         else
