@@ -14,6 +14,7 @@ namespace CalriRio
     {
         public static event UnityAction<CardItem, bool> drawnCardItemEvent;
         public static event UnityAction<bool> uiToggledEvent;
+        private static int _seedCounter = 0;
 
         /// <summary>
         /// Draws, unlocks and announces one card. Returns false and changes nothing when no card
@@ -50,9 +51,9 @@ namespace CalriRio
 
         public static CardData GetRandomCard(CardMachineType operatingType, bool forceSpecial = false)
         {
-            // Reseeds the shared UnityEngine.Random state from the clock's ticks, cast to int, on
-            // every call.
-            Random.InitState((int)DateTime.Now.Ticks);
+            // Reseeds the shared UnityEngine.Random state from the clock's ticks, cast to int, plus a
+            // call counter, on every call.
+            Random.InitState((int)DateTime.Now.Ticks + _seedCounter++);
 
             List<CardData> cardDatas = new List<CardData>();
             CardData cardData = null;
