@@ -26,6 +26,7 @@ public static class CardManager
     /// Kept in memory only. Nothing here saves it, so no card counts as new after a restart.
     /// </summary>
     private static List<int> _newCardIdList = new List<int>();
+    private static int _seedCounter = 0;
 
     public static int deckSize { get; private set; }
     public static int unlockedCardCount { get { return _unlockedCardsDict.Count; } }
@@ -303,7 +304,7 @@ public static class CardManager
             return null;
         }
 
-        UnityEngine.Random.InitState((int)DateTime.Now.Ticks);
+        UnityEngine.Random.InitState((int)DateTime.Now.Ticks + _seedCounter++);
 
         List<CardData> cardDataList = new List<CardData>();
         foreach (var kvPair in _lockedCardsDict)
