@@ -9,14 +9,9 @@ public class Constants
 
     static public readonly int[] STARTING_CARDS = new int[] { 1, 17 };
     static public readonly int[] EXP_REQUIREMENTS = new int[] { 5, 5, 5, 5, 5, 5 };
-    /// <summary>
-    /// Refers to consts declared further down, which works because consts are compile-time values.
-    /// The costs are 10, 100 and 500 coins, then 10, 25 and 50 gems; changing HOUSE_BASE_HP or
-    /// MADNESS_AR_COIN_REWARD_AMOUNT changes the second and third.
-    /// </summary>
     static public readonly List<CurrencyItem> EVOLUTION_COST = new List<CurrencyItem>() { new CurrencyItem(ItemType.Coin, 10),
-                                                                                          new CurrencyItem(ItemType.Coin, HOUSE_BASE_HP),
-                                                                                          new CurrencyItem(ItemType.Coin, MADNESS_AR_COIN_REWARD_AMOUNT),
+                                                                                          new CurrencyItem(ItemType.Coin, 100),
+                                                                                          new CurrencyItem(ItemType.Coin, 500),
                                                                                           new CurrencyItem(ItemType.Gem, 10),
                                                                                           new CurrencyItem(ItemType.Gem, 25),
                                                                                           new CurrencyItem(ItemType.Gem, 50)
@@ -25,17 +20,8 @@ public class Constants
     //Level Related
     public const int DEFAULT_COINS = 0;
     public const int DEFAULT_GEMS = 0;
-    /// <summary>
-    /// The fourth entry is UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID, which is 40, so the table reads 0,
-    /// 10, 20, 40, 80 and doubles from there. Moving the gold rush unlock map also moves this
-    /// requirement.
-    /// </summary>
-    static public readonly int[] LEVEL_EXP_REQUIREMENT = new int[] { 0, 10, 20, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID, 80, 160, 320, 640, 1280, 2560, 5120};
-    /// <summary>
-    /// Slot costs are 100 gems, taken from HOUSE_BASE_HP, then 200 gems; changing the house hp
-    /// changes the first price.
-    /// </summary>
-    static public readonly List<CurrencyItem> DECK_SLOT_COST = new List<CurrencyItem>() { new CurrencyItem(ItemType.Gem, HOUSE_BASE_HP),
+    static public readonly int[] LEVEL_EXP_REQUIREMENT = new int[] { 0, 10, 20, 40, 80, 160, 320, 640, 1280, 2560, 5120};
+    static public readonly List<CurrencyItem> DECK_SLOT_COST = new List<CurrencyItem>() { new CurrencyItem(ItemType.Gem, 100),
                                                                                           new CurrencyItem(ItemType.Gem, 200)
                                                                                         };
 
@@ -84,8 +70,8 @@ public class Constants
     public const int MAX_EQUIPPED_GADGETS = 2;
 
     //Gadget
-    static public readonly List<int> GADGET_UPGRADE_RESOURCE_COST_MULTIPLIER = new List<int>() { 1, 2, 5, 10, 15, 20, 30, 60, HOUSE_BASE_HP, 200 };
-    static public readonly List<int> GADGET_UPGRADE_COIN_COST_MULTIPLIER = new List<int>() { 1, 2, 5, 10, 15, 20, 30, 60, HOUSE_BASE_HP, 200 };
+    static public readonly List<int> GADGET_UPGRADE_RESOURCE_COST_MULTIPLIER = new List<int>() { 1, 2, 5, 10, 15, 20, 30, 60, 100, 200 };
+    static public readonly List<int> GADGET_UPGRADE_COIN_COST_MULTIPLIER = new List<int>() { 1, 2, 5, 10, 15, 20, 30, 60, 100, 200 };
 
     //Rewards
     public const int ENERGY_REGULAR_REWARD_AMOUNT = 5;
@@ -176,15 +162,8 @@ public class Constants
                                                                    };
 
     public const float MADNESS_CONSUMABLE_REWARD_DEAL_CONSTANT = 30f;
-    /// <summary>
-    /// 100 gems, taken from HOUSE_BASE_HP.
-    /// </summary>
-    static public readonly CurrencyItem PRIZE_CONSUMABLE_DEAL_COST = new CurrencyItem(ItemType.Gem, HOUSE_BASE_HP);
+    static public readonly CurrencyItem PRIZE_CONSUMABLE_DEAL_COST = new CurrencyItem(ItemType.Gem, 100);
 
-    /// <summary>
-    /// The VideoReward deal amounts reuse UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID, which is 40, so moving that
-    /// unlock map changes these rewards too.
-    /// </summary>
     static public readonly Dictionary<DealType, Dictionary<ResourceType, int>> MADNESS_RESOURCE_REWARD_DEAL_BASE_AMOUNT =
         new Dictionary<DealType, Dictionary<ResourceType, int>>() {
                                                                      { DealType.Regular, new Dictionary<ResourceType, int>() { { ResourceType.Wood, 5 },
@@ -197,9 +176,9 @@ public class Constants
                                                                                                                            { ResourceType.Metal, 20 },
                                                                                                                          }
                                                                      },
-                                                                     { DealType.VideoReward, new Dictionary<ResourceType, int>() { { ResourceType.Wood, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
-                                                                                                                            { ResourceType.Stone, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
-                                                                                                                            { ResourceType.Metal, UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID },
+                                                                     { DealType.VideoReward, new Dictionary<ResourceType, int>() { { ResourceType.Wood, 40 },
+                                                                                                                            { ResourceType.Stone, 40 },
+                                                                                                                            { ResourceType.Metal, 40 },
                                                                                                                           }
                                                                      }
                                                                    };
@@ -279,10 +258,6 @@ public class Constants
     public const int UNLOCK_SIDE_BAR_ON_MAP_ID = 5;
 	public const int UNLOCK_GADGET_AVAILABLE_MAP_ID = 10;
     public const int UNLOCK_DUNGEON_AVAILABLE_MAP_ID = 15;
-	/// <summary>
-	/// Also used as a plain number in LEVEL_EXP_REQUIREMENT and the Coin resource deal, so changing
-	/// it shifts those values as well.
-	/// </summary>
 	public const int UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID = 40;
 
     //SFX
