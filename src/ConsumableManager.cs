@@ -242,7 +242,7 @@ public static class ConsumableManager {
 
 	public static void ToggleUI(bool doShow) {
 		// Showing is refused until at least 10 maps are unlocked. Hiding always goes through.
-		if (doShow && HometownManager.unlockedMapCount < 10) {
+		if (doShow && HometownManager.unlockedMapCount < Constants.UNLOCK_CONSUMABLE_AT) {
 			return;
 		}
 

@@ -87,7 +87,7 @@ public static class EndingManager {
     /// is shown when there is no result, in a dungeon, in GoldRush, or on Random maps below 11.
     /// </summary>
     public static void CheckEndingInterstitial() {
-        if (lastGameResult == null || DungeonManager.isInDungeon || WorldManager.currentWorldType == WorldType.GoldRush || (WorldManager.currentWorldType == WorldType.Hometown && lastGameResult.mapId < 11)) {
+        if (lastGameResult == null || DungeonManager.isInDungeon || WorldManager.currentWorldType == WorldType.GoldRush || (WorldManager.currentWorldType == WorldType.Hometown && lastGameResult.mapId < Constants.INTERSTIAL_START_MAP_ID)) {
             return;
         }
         else {

@@ -11,7 +11,7 @@ public class GadgetTutorialValidation : TutorialValidator {
         if(GadgetManager.IsGadgetUnlocked(_spellCaster)) return false;
         // Only on map 10, in the hometown world at the main menu, with neither the daily-login nor
         // the card-machine dialog open.
-        return HometownManager.currentMapId == 10
+        return HometownManager.currentMapId == Constants.UNLOCK_GADGET_AVAILABLE_MAP_ID
         && WorldManager.currentWorldType == WorldType.Hometown
         && StateManager.Compare(State.MainMenu)
         && !UIBase.IsUIShown<UIDailyLogins>()

@@ -217,7 +217,7 @@ public static class HometownManager
         int mapId = (!flag) ? earliestUnclearedMap : (HometownManager.worldItem.unlockedMapCount + 1);
         if (flag)
         {
-            if (mapId >= 11)
+            if (mapId >= Constants.STARTING_LOCKED_MAP)
             {
                 if (HometownManager._unlockingMapItem == null && flag)
                 {

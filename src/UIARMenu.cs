@@ -32,7 +32,7 @@ public class UIARMenu : UIBase
     /// </summary>
     bool _isARModeUnlocked
     {
-        get { return HometownManager.unlockedMapCount > 5; }
+        get { return HometownManager.unlockedMapCount > Constants.UNLOCK_AR_MODE_AT_MAP; }
     }
 
     void Awake()
@@ -274,7 +274,7 @@ public class UIARMenu : UIBase
             new CalriRio.Message
             {
                 title = LocalizeUtils.Localize("Locked"),
-                content = LocalizeUtils.LocalizeFormat(TermCategory.Message, "Clear map #{0} to unlock.", 5)
+                content = LocalizeUtils.LocalizeFormat(TermCategory.Message, "Clear map #{0} to unlock.", Constants.UNLOCK_AR_MODE_AT_MAP)
             }
             .Show();
             return;

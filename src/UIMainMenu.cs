@@ -173,7 +173,7 @@ public class UIMainMenu : UIBase
             doShow = false;
         }
 
-        doShow = doShow && HometownManager.unlockedMapCount >= 5;
+        doShow = doShow && HometownManager.unlockedMapCount >= Constants.UNLOCK_SIDE_BAR_ON_MAP_ID;
 
         _sidePanelHolderGO.SetActive(doShow);
 
@@ -225,9 +225,9 @@ public class UIMainMenu : UIBase
 
             // These map ids must match the unlock checks in the click handlers: 10 technology, 15
             // dungeon, 40 gold rush.
-            _upgradeButtonSprite.color = GetButtonColor(10);
-            _dungeonButtonSprite.color = GetButtonColor(15);
-            _goldRushButtonSprite.color = GetButtonColor(40);
+            _upgradeButtonSprite.color = GetButtonColor(Constants.UNLOCK_GADGET_AVAILABLE_MAP_ID);
+            _dungeonButtonSprite.color = GetButtonColor(Constants.UNLOCK_DUNGEON_AVAILABLE_MAP_ID);
+            _goldRushButtonSprite.color = GetButtonColor(Constants.UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID);
         }
         else
         {
@@ -266,7 +266,7 @@ public class UIMainMenu : UIBase
     /// </summary>
     private void CheckGadgetNew()
     {
-        if (HometownManager.unlockedMapCount < 10)
+        if (HometownManager.unlockedMapCount < Constants.UNLOCK_GADGET_AVAILABLE_MAP_ID)
         {
             _gadgetNewGO.SetActive(false);
             return;
@@ -305,9 +305,9 @@ public class UIMainMenu : UIBase
 
     public void OnTechnologyClick()
     {
-        if (!HometownManager.IsMapUnlocked(10))
+        if (!HometownManager.IsMapUnlocked(Constants.UNLOCK_GADGET_AVAILABLE_MAP_ID))
         {
-            ShowLockedMessage(10);
+            ShowLockedMessage(Constants.UNLOCK_GADGET_AVAILABLE_MAP_ID);
             return;
         }
 
@@ -317,9 +317,9 @@ public class UIMainMenu : UIBase
 
     public void OnGoldRushClick()
     {
-        if (!HometownManager.IsMapUnlocked(40))
+        if (!HometownManager.IsMapUnlocked(Constants.UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID))
         {
-            ShowLockedMessage(40);
+            ShowLockedMessage(Constants.UNLOCK_GOLD_RUSH_AVAILABLE_MAP_ID);
             return;
         }
 
@@ -331,9 +331,9 @@ public class UIMainMenu : UIBase
 
     public void OnDungeonClick()
     {
-        if (!HometownManager.IsMapUnlocked(15))
+        if (!HometownManager.IsMapUnlocked(Constants.UNLOCK_DUNGEON_AVAILABLE_MAP_ID))
         {
-            ShowLockedMessage(15);
+            ShowLockedMessage(Constants.UNLOCK_DUNGEON_AVAILABLE_MAP_ID);
             return;
         }
 
