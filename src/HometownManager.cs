@@ -86,7 +86,7 @@ public static class HometownManager
         // UnlockUnlockingMap. A pending unlock is restored only when both are present.
         if (PlayerPrefs.HasKey("MapUnlockEndDateTime") && PlayerPrefs.HasKey("MapUnlockIds"))
         {
-            DateTime futureSecondsPlayerPrefs = DateTimeUtils.GetFutureSecondsPlayerPrefs("MapUnlockEndDateTime", 1200, default(DateTime));
+            DateTime futureSecondsPlayerPrefs = DateTimeUtils.GetFutureSecondsPlayerPrefs("MapUnlockEndDateTime", Constants.MAP_UNLOCK_TIME_SECONDS, default(DateTime));
             List<int> list = new List<int>((IEnumerable<int>)CalriRio.PlayerPrefsX.GetIntArray("MapUnlockIds"));
             HometownManager.InitializeUnlockingMapItem(futureSecondsPlayerPrefs, list);
         }
@@ -239,9 +239,9 @@ public static class HometownManager
     /// </summary>
     public static void SetUnlockingNewMap()
     {
-        DateTime d = DateTimeUtils.Now().AddSeconds(1200.0);
+        DateTime d = DateTimeUtils.Now().AddSeconds(Constants.MAP_UNLOCK_TIME_SECONDS);
         List<int> list = new List<int>();
-        for (int i = 1; i <= 5; i++)
+        for (int i = 1; i <= Constants.UNLOCKING_MAP_COUNT; i++)
         {
             if (HometownManager.worldItem != null)
             {

@@ -30,7 +30,7 @@ public class MapItem : BaseItem
 	/// Assumes a 20-minute unlock, which is 1200 seconds. With 300 s left, progress is 1 - 300/1200
 	/// = 0.75. More than 1200 s left gives a negative value.
 	/// </summary>
-	public double unlockProgress { get { return 1f - unlockRemainingTimeSpan.TotalSeconds / (60f * 20); } }
+	public double unlockProgress { get { return 1f - unlockRemainingTimeSpan.TotalSeconds / Constants.MAP_UNLOCK_TIME_SECONDS; } }
 
     /// <summary>
     /// False when the list is null or does not contain the map; otherwise true only for the head of
@@ -57,7 +57,7 @@ public class MapItem : BaseItem
 	/// </summary>
 	private void UpdateUnlockCost()
 	{
-		unlockCost = new CurrencyItem(ItemType.Gem, 1);
+		unlockCost = new CurrencyItem(ItemType.Gem, Constants.MAP_UNLOCK_GEMS);
 	}
 
     /// <summary>
