@@ -87,7 +87,7 @@ public static class HometownManager
         if (PlayerPrefs.HasKey("MapUnlockEndDateTime") && PlayerPrefs.HasKey("MapUnlockIds"))
         {
             DateTime futureSecondsPlayerPrefs = DateTimeUtils.GetFutureSecondsPlayerPrefs("MapUnlockEndDateTime", Constants.MAP_UNLOCK_TIME_SECONDS, default(DateTime));
-            List<int> list = new List<int>((IEnumerable<int>)CalriRio.PlayerPrefsX.GetIntArray("MapUnlockIds"));
+            List<int> list = new List<int>(CalriRio.PlayerPrefsX.GetIntArray("MapUnlockIds"));
             HometownManager.InitializeUnlockingMapItem(futureSecondsPlayerPrefs, list);
         }
         else if (HometownManager.currentMapId > HometownManager.unlockedMapCount)
@@ -396,7 +396,7 @@ public static class HometownManager
                 HometownManager.Write();
             }
             AchievementManager.Report(Achievement.Maps, HometownManager.worldItem.unlockedMapCount);
-            LeaderboardManager.Report(Leaderboard.Maps, (long)HometownManager.worldItem.unlockedMapCount);
+            LeaderboardManager.Report(Leaderboard.Maps, HometownManager.worldItem.unlockedMapCount);
             HometownManager.CheckPostFacebookScore();
             GameFacebookManager.PostCelebrateStory(string.Format("map/{0}", HometownManager.currentMapId), false, false);
         }
