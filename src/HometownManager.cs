@@ -429,7 +429,7 @@ public static class HometownManager
     /// </summary>
     public static void VerifyUnlockedMaps()
     {
-        if (HometownManager.unlockedMapCount == 0 || HometownManager.currentMapId > HometownManager.unlockedMapCount + 5)
+        if (HometownManager.unlockedMapCount == 0 || HometownManager.currentMapId > HometownManager.unlockedMapCount + Constants.UNLOCKING_MAP_COUNT)
         {
             HometownManager.UnlockMapTo(HometownManager.currentMapId);
         }
