@@ -59,13 +59,13 @@ public static class HometownManager
     {
         get
         {
-            bool flag = HometownManager.IsMapUnlocked(HometownManager.currentMapId);
-            if (!flag && (HometownManager._unlockingMapItem == null || !HometownManager._unlockingMapItem.mapIdUnlockingList.Contains(HometownManager.currentMapId)))
+            bool isUnlocked = HometownManager.IsMapUnlocked(HometownManager.currentMapId);
+            if (!isUnlocked && (HometownManager._unlockingMapItem == null || !HometownManager._unlockingMapItem.mapIdUnlockingList.Contains(HometownManager.currentMapId)))
             {
                 HometownManager._unlockingMapItem = null;
-                flag = true;
+                isUnlocked = true;
             }
-            return flag;
+            return isUnlocked;
         }
     }
 
@@ -86,9 +86,9 @@ public static class HometownManager
         // UnlockUnlockingMap. A pending unlock is restored only when both are present.
         if (PlayerPrefs.HasKey("MapUnlockEndDateTime") && PlayerPrefs.HasKey("MapUnlockIds"))
         {
-            DateTime futureSecondsPlayerPrefs = DateTimeUtils.GetFutureSecondsPlayerPrefs("MapUnlockEndDateTime", Constants.MAP_UNLOCK_TIME_SECONDS, default(DateTime));
-            List<int> list = new List<int>(CalriRio.PlayerPrefsX.GetIntArray("MapUnlockIds"));
-            HometownManager.InitializeUnlockingMapItem(futureSecondsPlayerPrefs, list);
+            DateTime unlockEndDateTime = DateTimeUtils.GetFutureSecondsPlayerPrefs("MapUnlockEndDateTime", Constants.MAP_UNLOCK_TIME_SECONDS, default(DateTime));
+            List<int> mapIdsToUnlock = new List<int>(CalriRio.PlayerPrefsX.GetIntArray("MapUnlockIds"));
+            HometownManager.InitializeUnlockingMapItem(unlockEndDateTime, mapIdsToUnlock);
         }
         else if (HometownManager.currentMapId > HometownManager.unlockedMapCount)
         {
@@ -103,15 +103,15 @@ public static class HometownManager
 
     private static void LoadWorldItem()
     {
-        Dictionary<int, int> intDictionary = GameSaveManager.GetIntDictionary("mapStarsDict", 0, 0);
+        Dictionary<int, int> mapStarsDict = GameSaveManager.GetIntDictionary("mapStarsDict", 0, 0);
         // An empty star dictionary is treated as a possible corrupt save. The save is checked once
         // and then read again.
-        if (intDictionary.Count <= 0)
+        if (mapStarsDict.Count <= 0)
         {
             ServerGameSave.instance.CheckCorrupted();
-            intDictionary = GameSaveManager.GetIntDictionary("mapStarsDict", 0, 0);
+            mapStarsDict = GameSaveManager.GetIntDictionary("mapStarsDict", 0, 0);
         }
-        HometownManager.worldItem = new WorldItem(WorldDatabase.GetData(WorldType.Hometown), intDictionary);
+        HometownManager.worldItem = new WorldItem(WorldDatabase.GetData(WorldType.Hometown), mapStarsDict);
         if (HometownManager.worldItemUpdatedEvent != null)
         {
             HometownManager.worldItemUpdatedEvent();
@@ -169,9 +169,9 @@ public static class HometownManager
     /// </summary>
     public static void GoToMap(int mapId, bool isFade = false)
     {
-        bool flag = false;
-        bool flag2 = HometownManager.IsMapUnlocked(mapId);
-        if (!flag2 && HometownManager._unlockingMapItem != null && HometownManager._unlockingMapItem.IsMapUnlocking(mapId))
+        bool isUnlocking = false;
+        bool isUnlocked = HometownManager.IsMapUnlocked(mapId);
+        if (!isUnlocked && HometownManager._unlockingMapItem != null && HometownManager._unlockingMapItem.IsMapUnlocking(mapId))
         {
             if (DateTimeUtils.IsPast(HometownManager._unlockingMapItem.unlockEndDateTime))
             {
@@ -181,22 +181,22 @@ public static class HometownManager
             }
             else
             {
-                flag = true;
+                isUnlocking = true;
             }
         }
-        HometownManager.ToggleMapUnlocking(flag, isFade);
+        HometownManager.ToggleMapUnlocking(isUnlocking, isFade);
         HometownManager.SetCurrentMapId(mapId);
         // A partial build progress is shown only while the map is still unlocking. Otherwise the
         // map is shown in full (1).
-        WorldManager.ChangeCurrentWorldMap(HometownManager.currentMapId, flag ? ((float)HometownManager._unlockingMapItem.unlockProgress) : 1f);
+        WorldManager.ChangeCurrentWorldMap(HometownManager.currentMapId, isUnlocking ? ((float)HometownManager._unlockingMapItem.unlockProgress) : 1f);
         TwoTouchPan.ResetPanPosition();
         GE_OrbitCamera.AutoZoom();
         if (HometownManager.mapChangedEvent != null)
         {
-            int arg = flag2 ? HometownManager.GetStarCount(mapId) : 0;
-            bool arg2 = mapId >= 2;
-            bool arg3 = HometownManager.GetStarCount(mapId) >= 1;
-            HometownManager.mapChangedEvent(HometownManager.currentMapId, arg, arg2, arg3);
+            int starCount = isUnlocked ? HometownManager.GetStarCount(mapId) : 0;
+            bool unlockPrevBtn = mapId >= 2;
+            bool unlockNextBtn = HometownManager.GetStarCount(mapId) >= 1;
+            HometownManager.mapChangedEvent(HometownManager.currentMapId, starCount, unlockPrevBtn, unlockNextBtn);
         }
         GadgetManager.ResetGadgets();
     }
@@ -213,13 +213,13 @@ public static class HometownManager
             return;
         }
         int earliestUnclearedMap = HometownManager.worldItem.GetEarliestUnclearedMap();
-        bool flag = earliestUnclearedMap <= 0;
-        int mapId = (!flag) ? earliestUnclearedMap : (HometownManager.worldItem.unlockedMapCount + 1);
-        if (flag)
+        bool allMapsCleared = earliestUnclearedMap <= 0;
+        int mapId = (!allMapsCleared) ? earliestUnclearedMap : (HometownManager.worldItem.unlockedMapCount + 1);
+        if (allMapsCleared)
         {
             if (mapId >= Constants.STARTING_LOCKED_MAP)
             {
-                if (HometownManager._unlockingMapItem == null && flag)
+                if (HometownManager._unlockingMapItem == null && allMapsCleared)
                 {
                     HometownManager.SetUnlockingNewMap();
                 }
@@ -239,18 +239,18 @@ public static class HometownManager
     /// </summary>
     public static void SetUnlockingNewMap()
     {
-        DateTime d = DateTimeUtils.Now().AddSeconds(Constants.MAP_UNLOCK_TIME_SECONDS);
-        List<int> list = new List<int>();
+        DateTime unlockEndDateTime = DateTimeUtils.Now().AddSeconds(Constants.MAP_UNLOCK_TIME_SECONDS);
+        List<int> mapIdsToUnlock = new List<int>();
         for (int i = 1; i <= Constants.UNLOCKING_MAP_COUNT; i++)
         {
             if (HometownManager.worldItem != null)
             {
-                list.Add(HometownManager.worldItem.unlockedMapCount + i);
+                mapIdsToUnlock.Add(HometownManager.worldItem.unlockedMapCount + i);
             }
         }
-        HometownManager.InitializeUnlockingMapItem(d, list);
-        DateTimeUtils.SetPlayerPrefs("MapUnlockEndDateTime", d);
-        PlayerPrefsX.SetIntArray("MapUnlockIds", list.ToArray());
+        HometownManager.InitializeUnlockingMapItem(unlockEndDateTime, mapIdsToUnlock);
+        DateTimeUtils.SetPlayerPrefs("MapUnlockEndDateTime", unlockEndDateTime);
+        PlayerPrefsX.SetIntArray("MapUnlockIds", mapIdsToUnlock.ToArray());
     }
 
     public static void InitializeUnlockingMapItem(DateTime unlockEndDateTime, List<int> mapIdsToUnlock)
@@ -460,16 +460,16 @@ public static class HometownManager
         HometownManager.Write();
         if (HometownManager._unlockingMapItem != null)
         {
-            int num = 0;
+            int unlockedCount = 0;
             foreach (int unlockingMapId in HometownManager._unlockingMapItem.mapIdUnlockingList)
             {
                 if (HometownManager.IsMapUnlocked(unlockingMapId))
                 {
-                    num++;
+                    unlockedCount++;
                 }
             }
             // The pending unlock is dropped only when all of its maps are already unlocked.
-            if (num >= HometownManager._unlockingMapItem.mapIdUnlockingList.Count)
+            if (unlockedCount >= HometownManager._unlockingMapItem.mapIdUnlockingList.Count)
             {
                 HometownManager._unlockingMapItem = null;
             }
