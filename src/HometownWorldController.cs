@@ -41,9 +41,9 @@ public class HometownWorldController : WorldController
 		{
 			// The environment changes every 25 maps and cycles through the controllers. Example:
 			// with 2 controllers, map 26 uses index 1 and map 51 uses index 0.
-			int num = (this.mapId - 1) / HometownWorldController.CHANGE_HABITAT_MAP_COUNT;
-			num %= this._mapControllers.Length;
-			EnvironmentManager.SetEnvironment(this._mapControllers[num]);
+			int habitatIndex = (this.mapId - 1) / HometownWorldController.CHANGE_HABITAT_MAP_COUNT;
+			habitatIndex %= this._mapControllers.Length;
+			EnvironmentManager.SetEnvironment(this._mapControllers[habitatIndex]);
 		}
 	}
 
@@ -54,8 +54,8 @@ public class HometownWorldController : WorldController
 			string[] worldNames = HometownWorldController._instance._worldNames;
 			// Names cycle through _worldNames, and a suffix is added from the second cycle on.
 			// Example: with 3 names, id 4 gives name 1 plus " 2.0".
-			int num = id / worldNames.Length + 1;
-			return LocalizeUtils.Localize(TermCategory.World, worldNames[id % worldNames.Length]) + ((num <= 1) ? string.Empty : string.Format(" {0:0.0}", num));
+			int cycle = id / worldNames.Length + 1;
+			return LocalizeUtils.Localize(TermCategory.World, worldNames[id % worldNames.Length]) + ((cycle <= 1) ? string.Empty : string.Format(" {0:0.0}", cycle));
 		}
 		return string.Empty;
 	}
@@ -94,34 +94,34 @@ public class HometownWorldController : WorldController
 		if (base.isStaticMap)
 		{
 			MapGenerator.CleanUp();
-			Transform transform = ObjectsGenerator.SpawnLots(base.GetCurrentStaticMapPrefab().transform, Vector3.zero);
+			Transform staticMapTF = ObjectsGenerator.SpawnLots(base.GetCurrentStaticMapPrefab().transform, Vector3.zero);
 			PathGenerator.hasSecondPath = false;
-			if (transform != null)
+			if (staticMapTF != null)
 			{
-				StaticMap component = transform.GetComponent<StaticMap>();
-				if (component != null)
+				StaticMap staticMap = staticMapTF.GetComponent<StaticMap>();
+				if (staticMap != null)
 				{
-					MapGenerator.SetInstanceSize(component.width, component.length);
-					PathGenerator.step = component.totalStep;
-					transform.SetParent(MapGeneratorController.containerTF);
+					MapGenerator.SetInstanceSize(staticMap.width, staticMap.length);
+					PathGenerator.step = staticMap.totalStep;
+					staticMapTF.SetParent(MapGeneratorController.containerTF);
 				}
 			}
 		}
 		else
 		{
-			int num = this.mapId;
+			int randomSeed = this.mapId;
 			// Remote settings can override the seed per map. The default is mapId.
-			num = RemoteSettings.GetInt("level_seed_" + this.mapId, num);
-			if (num != this.mapId)
+			randomSeed = RemoteSettings.GetInt("level_seed_" + this.mapId, randomSeed);
+			if (randomSeed != this.mapId)
 			{
 				Debug.LogFormat("HometownWorldController:ChangeMap - Using Remote Settings value, mapId={0}, randomSeed={1}", new object[]
 				{
 					this.mapId,
-					num
+					randomSeed
 				});
 			}
 			MapGenerator.SetInstanceMaxHeight(4);
-			MapGenerator.StartGenerate(num, percentage);
+			MapGenerator.StartGenerate(randomSeed, percentage);
 		}
 		// This resolves to the protected one-argument overload, which refreshes the start button
 		// after the map is built.
