@@ -67,8 +67,8 @@ public abstract class WorldController : MonoBehaviour
 		{
 			for (int i = 0; i < this._staticMapGOs.Length; i++)
 			{
-				StaticMap component = this._staticMapGOs[i].GetComponent<StaticMap>();
-				if (component != null && component.mapId == this.mapId)
+				StaticMap staticMap = this._staticMapGOs[i].GetComponent<StaticMap>();
+				if (staticMap != null && staticMap.mapId == this.mapId)
 				{
 					return true;
 				}
@@ -80,13 +80,13 @@ public abstract class WorldController : MonoBehaviour
 	public StaticMap GetStaticMap(int mapId)
 	{
 		int i = 0;
-		int num = this._staticMapGOs.Length;
-		while (i < num)
+		int count = this._staticMapGOs.Length;
+		while (i < count)
 		{
-			StaticMap component = this._staticMapGOs[i].GetComponent<StaticMap>();
-			if (component != null && component.mapId == mapId)
+			StaticMap staticMap = this._staticMapGOs[i].GetComponent<StaticMap>();
+			if (staticMap != null && staticMap.mapId == mapId)
 			{
-				return component;
+				return staticMap;
 			}
 			i++;
 		}
@@ -180,8 +180,8 @@ public abstract class WorldController : MonoBehaviour
 		}
 		for (int i = 0; i < this._staticMapGOs.Length; i++)
 		{
-			StaticMap component = this._staticMapGOs[i].GetComponent<StaticMap>();
-			if (component != null && component.mapId == this.mapId)
+			StaticMap staticMap = this._staticMapGOs[i].GetComponent<StaticMap>();
+			if (staticMap != null && staticMap.mapId == this.mapId)
 			{
 				return this._staticMapGOs[i];
 			}
