@@ -202,8 +202,7 @@ public abstract class WorldController : MonoBehaviour
 		GameObject currentStaticMapPrefab = WorldController._current.GetCurrentStaticMapPrefab();
 		if (currentStaticMapPrefab != null)
 		{
-			StaticMap component = currentStaticMapPrefab.GetComponent<StaticMap>();
-			return component;
+			return currentStaticMapPrefab.GetComponent<StaticMap>();
 		}
 		return null;
 	}
