@@ -52,7 +52,7 @@ public class UIFriendMap : UIScrollSlots
 		int maxScore = players[0].score;
 		maxScore = Mathf.Max(maxScore, HometownManager.unlockedMapCount);
 
-		int mapsPerSlot = 25;
+		int mapsPerSlot = HometownWorldController.CHANGE_HABITAT_MAP_COUNT;
 		int slotCount = Mathf.Max(1, Mathf.CeilToInt(1f * maxScore/mapsPerSlot));
 
 		for (int i = 0; i < slotCount; ++i)
@@ -108,7 +108,7 @@ public class UIFriendMap : UIScrollSlots
 
 	float SetPlayerSlotPosition(Transform tf, int mapLevel)
 	{
-		int mapsPerSlot = 25;
+		int mapsPerSlot = HometownWorldController.CHANGE_HABITAT_MAP_COUNT;
 		// X grows with the level. Y zigzags within each slot: 70 at mod 0, 0 at 0.25, -70 at 0.5,
 		// 0 at 0.75 and back toward 70.
 		float XPos = 1f * mapLevel/mapsPerSlot * _grid.cellWidth;
