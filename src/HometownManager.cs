@@ -195,7 +195,7 @@ public static class HometownManager
         {
             int starCount = isUnlocked ? HometownManager.GetStarCount(mapId) : 0;
             bool unlockPrevBtn = mapId >= 2;
-            bool unlockNextBtn = HometownManager.GetStarCount(mapId) >= 1;
+            bool unlockNextBtn = HometownManager.GetStarCount(mapId) >= Constants.MIN_HOME_TOWN_UNLOCK_STAR_COUNT;
             HometownManager.mapChangedEvent(HometownManager.currentMapId, starCount, unlockPrevBtn, unlockNextBtn);
         }
         GadgetManager.ResetGadgets();
