@@ -294,9 +294,9 @@ public abstract class MapGenerator : MonoBehaviour
         _pathPoints = _pathGenerator.pathPoints;
 
         // spawn path from house to ground
-        PathPoint dad = _pathPoints[_pathPoints.Count - 1];
+        PathPoint lastPathPoint = _pathPoints[_pathPoints.Count - 1];
         // The cell next to the house starts at platform height.
-        SetTerrain(dad.x, dad.z, _housePlatformPosition.y);
+        SetTerrain(lastPathPoint.x, lastPathPoint.z, _housePlatformPosition.y);
 
         int lastHeight = (int)_housePlatformPosition.y;
         int secondLastHeight = -1;
