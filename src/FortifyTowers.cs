@@ -28,7 +28,7 @@ public class FortifyTowers : MonoBehaviour {
         var extraHealingPercentage = repairAllGadget != null ? repairAllGadget.effectAmount / 100f : 0f;
         
         // heal
-        var healingPercentage = 0.25f + extraHealingPercentage; // base 25% + extra %
+        var healingPercentage = Constants.REPAIR_ALL_BASE_AMOUNT + extraHealingPercentage; // base 25% + extra %
         var healAmount = Mathf.CeilToInt(House.instanceMaxHp * healingPercentage);
         House.HealInstance(healAmount);
         

@@ -125,7 +125,7 @@ public class House : Tower {
 		_allowRevive = true;
 
 		// Base 100 plus the gadget buff.
-		maxHp = 100 + GadgetManager.GetBuffHP();
+		maxHp = Constants.HOUSE_BASE_HP + GadgetManager.GetBuffHP();
 		hp = maxHp;
 		UpdateHp();
 		

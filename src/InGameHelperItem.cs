@@ -20,7 +20,7 @@ public class InGameHelperItem : BaseItem
 		{
     		case DealType.Gem:
     			costItemType = ItemType.Gem;
-    			cutsAmount = 2;
+    			cutsAmount = Constants.GEM_IN_GAME_HELPER_COST;
     			break;
             case DealType.VideoReward:
                 costItemType = ItemType.RewardedVideo;

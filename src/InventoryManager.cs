@@ -56,7 +56,7 @@ public static class InventoryManager
                 // list never shrinks, so after two adds only the slot-filling paths run.
                 _equippedGadgetList[_equippedGadgetList.IndexOf(gi)] = null;
             }
-            else if (_equippedGadgetList.Count < 2)
+            else if (_equippedGadgetList.Count < Constants.MAX_EQUIPPED_GADGETS)
             { // add
                 if (null != gi && !_equippedGadgetOrderedList.Contains(gi))
                 {

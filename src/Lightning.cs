@@ -21,7 +21,7 @@ public class Lightning : MonoBehaviour {
 		var bonusPercentage = lightningMasteryGadget != null ? lightningMasteryGadget.effectAmount / 100f : 0f;
 
 		// adjust damage
-		var baseDamage = 5000;
+		var baseDamage = Constants.CONSUMABLE_LIGHTNING_BASE_DAMAGE;
 		var bonusDamage = Mathf.CeilToInt(baseDamage * bonusPercentage);
 		var damage = baseDamage + bonusDamage;
 		var bullet = GetComponentInChildren<Bullet>();

@@ -13,7 +13,7 @@ public class Meteor : MonoBehaviour {
         var bonusPercentage = meteorMasteryGadget != null ? meteorMasteryGadget.effectAmount / 100f : 0f;
 
         // adjust damage
-        var baseDamage = 300000;
+        var baseDamage = Constants.CONSUMABLE_METEOR_BASE_DAMAGE;
         var bonusDamage = Mathf.CeilToInt(baseDamage * bonusPercentage);
         var damage = baseDamage + bonusDamage;
         var bullet = GetComponentInChildren<Bullet>();
