@@ -69,9 +69,9 @@ namespace CalriRio
                 // before multiples of 5, since 20 also passes the 5 test. At 20 there is a 5%
                 // chance of legendary ranks, then the counter resets to 0 and is incremented to 1.
                 // At 5, 10 and 15 there is an 80% chance of an epic rank.
-                if (advanceUsageCount != 0 && advanceUsageCount % 20 == 0)
+                if (advanceUsageCount != 0 && advanceUsageCount % Constants.ADVANCE_CARD_MACHINE_LEGENDARY_BASE_ATTEMP == 0)
                 {
-                    if (specialChance <= 0.05f)
+                    if (specialChance <= Constants.ADVANCE_CARD_MACHINE_LEGENDARY_CHANCE)
                     {
                         cardRankList.AddRange(Constants.LEGENDARY_CARD_RANK_LIST);
                     }
@@ -82,9 +82,9 @@ namespace CalriRio
 
                     CardShopManager.ResetAdvanceUsageCount();
                 }
-                else if (advanceUsageCount != 0 && advanceUsageCount % 5 == 0)
+                else if (advanceUsageCount != 0 && advanceUsageCount % Constants.ADVANCE_CARD_MACHINE_EPIC_BASE_ATTEMPT == 0)
                 {
-                    if (specialChance <= 0.8f)
+                    if (specialChance <= Constants.ADVANCE_CARD_MACHINE_EPIC_CHANCE)
                     {
                         cardRankList.Add(DecideEpicRank());
                     }
@@ -108,9 +108,9 @@ namespace CalriRio
 
                 // At 20, a 5% roll gives an epic rank, and after the increment below the counter
                 // restarts at 1.
-                if (rewardedVideoUsageCount != 0 && rewardedVideoUsageCount % 20 == 0)
+                if (rewardedVideoUsageCount != 0 && rewardedVideoUsageCount % Constants.REWARDED_VIDEO_CARD_MACHINE_EPIC_BASE_ATTEMPT == 0)
                 {
-                    if (specialChance <= 0.05f)
+                    if (specialChance <= Constants.REWARDED_VIDEO_CARD_MACHINE_EPIC_CHANCE)
                     {
                         cardRankList.Add(DecideEpicRank());
                     }
@@ -134,7 +134,7 @@ namespace CalriRio
                 // Rolled again here. On 5% of draws only the rare ranks of the machine list are
                 // used, otherwise only its non-rare ranks. An empty result yields null.
                 specialChance = Random.value;
-                bool hasSpecialChance = specialChance <= 0.05f;
+                bool hasSpecialChance = specialChance <= Constants.CARD_MACHINE_RARE_CHANCE;
                 List<int> cardRankList = new List<int>();
                 foreach (int cardRank in Constants.CARD_MACHINE_CARD_RANK_LIST)
                 {
@@ -165,7 +165,7 @@ namespace CalriRio
         private static int DecideEpicRank()
         {
             float epicChance = Random.value;
-            return epicChance <= 0.15f ? 6 : 5;
+            return epicChance <= Constants.ADVANCE_CARD_MACHINE_RANK_6_CHANCE ? 6 : 5;
         }
         
         /// <summary>
