@@ -225,7 +225,7 @@ public class House : Tower {
 			base.DoDying();
 		}
 
-		if (HometownManager.unlockedMapCount >= 11 && ARKitManager.isOn == false) ScreenshotCamera.TakeScreenshot(false, false);
+		if (HometownManager.unlockedMapCount >= UIEnding.LEVEL_COUNT_REPLACE_OK_TO_SHARE && ARKitManager.isOn == false) ScreenshotCamera.TakeScreenshot(false, false);
 	}
 
 	protected override void OnPostDying() {

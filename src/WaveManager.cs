@@ -246,7 +246,7 @@ public abstract class WaveManager : MonoBehaviour
 		
 			SoundManager.PlaySFX("AUDIENCE_CHEERS");
 
-			if (HometownManager.unlockedMapCount >= 11 && !ARKitManager.isOn)
+			if (HometownManager.unlockedMapCount >= UIEnding.LEVEL_COUNT_REPLACE_OK_TO_SHARE && !ARKitManager.isOn)
 			{
 				ScreenshotCamera.TakeScreenshot(3f);
 			}
