@@ -142,9 +142,7 @@ namespace CalriRio
 
         public static void SetNextRewardedVideo()
         {
-            // Uses a literal one hour. REWARDED_VIDEO_DRAW_HOURS is read only by the static
-            // constructor.
-            DateTime nextRewardTime = DateTimeUtils.Now().AddHours(1);
+            DateTime nextRewardTime = DateTimeUtils.Now().AddHours(REWARDED_VIDEO_DRAW_HOURS);
             SetNextRewardedVideo(nextRewardTime);
         }
 
