@@ -132,7 +132,7 @@ public class MPELOMatchPlayer
     public MPELOMatchPlayer(string nic)
     {
         this.nic = nic;
-        this.rating = 1000; // default
+        this.rating = MPELORating.defaultRating; // default
     }
 
     public int NewRating

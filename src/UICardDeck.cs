@@ -100,7 +100,7 @@ public class UICardDeck : UIGroupedBaseSlots
         }
 
         // Toggle locked slot 
-        int lockAmount = 8 - CardManager.deckSize;
+        int lockAmount = CardManager.MAX_DECK_SIZE - CardManager.deckSize;
 
         if (lockAmount > 0)
         {
