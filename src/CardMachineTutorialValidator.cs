@@ -5,9 +5,9 @@ public class CardMachineTutorialValidator : TutorialValidator {
     /// Needs 25 gems, map 5 or later, the hometown world and no daily-login dialog on screen.
     /// </summary>
     public override bool IsValidated() {
-        return (int)CurrencyManager.gemCount >= 25
+        return CurrencyManager.gemCount >= 25
         && HometownManager.currentMapId >= 5
-        && (int)WorldManager.currentWorldType == (int)WorldType.Hometown 
+        && WorldManager.currentWorldType == WorldType.Hometown 
         && !UIBase.IsUIShown<UIDailyLogins>();
     }
     

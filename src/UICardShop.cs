@@ -180,7 +180,7 @@ public class UICardShop : UIBase
         _selectedCardMachineShopItem = _basicCardMachineShopItem;
 
         ShopManager.TryPurchase(_selectedCardMachineShopItem, OnPurchaseSucceed, OnPurchaseFailed);
-        GameAnalyticsManager.StoreItemClick("card", _selectedCardMachineShopItem.shopData.name, (int)CurrencyManager.coinCount);
+        GameAnalyticsManager.StoreItemClick("card", _selectedCardMachineShopItem.shopData.name, CurrencyManager.coinCount);
     }
 
     public void OnAdvanceCardMachineShopClick()
@@ -191,7 +191,7 @@ public class UICardShop : UIBase
         _selectedCardMachineShopItem = _advanceCardMachineShopItem;
 
         ShopManager.TryPurchase(_selectedCardMachineShopItem, OnPurchaseSucceed, OnPurchaseFailed);
-        GameAnalyticsManager.StoreItemClick("card", _selectedCardMachineShopItem.shopData.name, (int)CurrencyManager.gemCount);
+        GameAnalyticsManager.StoreItemClick("card", _selectedCardMachineShopItem.shopData.name, CurrencyManager.gemCount);
     }
 
     public void OnRewardedVideoCardMachineShopClick()

@@ -45,8 +45,8 @@ public class UITopLeft : UIBase {
 	private void Start () {
 		// The change events fire only on later changes, so the labels are filled once with the
 		// current counts.
-		UpdateCoins((int)CurrencyManager.coinCount);
-		UpdateGems((int)CurrencyManager.gemCount);
+		UpdateCoins(CurrencyManager.coinCount);
+		UpdateGems(CurrencyManager.gemCount);
 		// The video buttons start hidden and appear only once an ad is reported available.
 		ToggleVideoRewardButtons(false);
 		StartCoroutine(CheckAdsAvailableCoroutine());

@@ -161,7 +161,7 @@ namespace CalriRio {
                     case ItemType.Consumable:
                         // For consumables, rewardId holds the ConsumableType value.
                         var type = (ConsumableType)shopData.rewardId;
-                        GameAnalyticsManager.ConsumableAcquiredFromShop(_lastShopItem.amount, type.ToString(), (int)CurrencyManager.coinCount);
+                        GameAnalyticsManager.ConsumableAcquiredFromShop(_lastShopItem.amount, type.ToString(), CurrencyManager.coinCount);
                         break;
                     case ItemType.Resource:
 
