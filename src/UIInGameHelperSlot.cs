@@ -52,7 +52,7 @@ public class UIInGameHelperSlot : UIBaseSlot {
         // Shows as many stars as the card's rank; a rank above the number of star objects shows
         // all of them.
         for (int i = 0; i < _starGOs.Length; i++) {
-            _starGOs[i].SetActive(i < (int)cardItem.rank);
+            _starGOs[i].SetActive(i < cardItem.rank);
         }
         // Asks the grid to lay out the visible stars again after toggling.
         _starsGrid.repositionNow = true;
