@@ -133,16 +133,16 @@ public class RealityMapper : Singleton<RealityMapper>
                         {
                             Debug.Log("RealityMapper:GenerateBlocksCoroutine - _cubePrefab is null");
                         }
-                        var lag = Instantiate(_cubePrefab).transform;
-                        lag.parent = arPlane.transform;
+                        var cubeTF = Instantiate(_cubePrefab).transform;
+                        cubeTF.parent = arPlane.transform;
                         var pos = new Vector3(posX, (a + 0.5f) * gridSize, posZ);
                         // Each cube starts 10 local units above its slot and eases down into place
                         // over 0.5 s.
-                        lag.localPosition = pos + Vector3.up * 10;
-                        lag.localRotation = Quaternion.Euler(0, 0, 0);
-                        lag.localScale = Vector3.one * gridSize;
-                        LeanTween.moveLocalY(lag.gameObject, pos.y, 0.5f).setEase(LeanTweenType.easeOutCubic);
-                        _cubes.Add(lag);
+                        cubeTF.localPosition = pos + Vector3.up * 10;
+                        cubeTF.localRotation = Quaternion.Euler(0, 0, 0);
+                        cubeTF.localScale = Vector3.one * gridSize;
+                        LeanTween.moveLocalY(cubeTF.gameObject, pos.y, 0.5f).setEase(LeanTweenType.easeOutCubic);
+                        _cubes.Add(cubeTF);
                     }
                     heights[x, z].MarkBuild();
                 }

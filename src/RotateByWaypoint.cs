@@ -33,8 +33,8 @@ public class RotateByWaypoint : MonoBehaviour {
 			var otherPos = previousWaypoint;
 			otherPos.y = 0;
 
-			var temp = (myPos - otherPos).normalized;
-			var angle = Mathf.Atan2(temp.x, temp.z) * Mathf.Rad2Deg;
+			var direction = (myPos - otherPos).normalized;
+			var angle = Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg;
 
 			// The yaw is the heading from the previous waypoint to here, plus 90. For example, a
 			// heading along +Z gives Atan2(0, 1) = 0, so y = 90.

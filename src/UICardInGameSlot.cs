@@ -167,14 +167,14 @@ public class UICardInGameSlot : UIBaseSlot
 		// placement hints.
 		if (!_hasGoldToBuild)
 		{
-            var doa = new FloatingText
+            var ft = new FloatingText
             {
                 text = LocalizeUtils.Localize(TermCategory.Game, "No enough golds"),
                 position = FloatingTextPosition.Middle,
                 duration = 1.5f
             };
 
-			doa.Show();
+			ft.Show();
 			return;
 		}
 

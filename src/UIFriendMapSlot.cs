@@ -23,7 +23,7 @@ public class UIFriendMapSlot : UISlot
 
 		// Slot index covers map ids index*25+1 to (index+1)*25, so slot 0 holds maps 1 to 25, with
 		// 75 stars at most.
-		for (int id = index * mapsPerSlot + 1, id2 = (index + 1) * mapsPerSlot; id <= id2; ++id)
+		for (int id = index * mapsPerSlot + 1, lastId = (index + 1) * mapsPerSlot; id <= lastId; ++id)
 		{
 			starCount += HometownManager.GetStarCount(id);
 		}
