@@ -22,8 +22,7 @@ public class EndlessWorldController : WorldController
 		// Seeds with the argument directly, so mapId is left unchanged by this call.
 		RandomUtils.InitState(i);
 		MapGenerator.SetInstanceMaxHeight(4);
-		int chosenmap = i;
-		MapGenerator.StartGenerate(chosenmap, percentage);
+		MapGenerator.StartGenerate(i, percentage);
 	}
 
 	public override bool IsMapUnlocked(int mapId)

@@ -51,8 +51,7 @@ public class RotateByWaypoint : MonoBehaviour {
 
 		RaycastHit hit;
 		if(Physics.Raycast(ray, out hit, 1)) {
-			var temp = hit.transform.GetComponent<Waypoint>();
-			return temp;
+			return hit.transform.GetComponent<Waypoint>();
 		}
 
 		return null;
