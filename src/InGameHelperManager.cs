@@ -112,7 +112,7 @@ public class InGameHelperManager : Singleton<InGameHelperManager> {
 
         var list = new List<BaseItem>();
         // The first offer is 3 cards at the player's average owned rank, paid with coins.
-        list.Add(GetCardItemByRankList(DealType.Regular, 3));
+        list.Add(GetCardItemByRankList(DealType.Regular, Constants.IN_GAME_HELPER_FREE_BASE_AMOUNT));
 
         // Chance that the second offer is paid by video rather than gems: T1 always, T2 one in
         // ten, T3 one in four, any other tier one in two.
@@ -125,7 +125,7 @@ public class InGameHelperManager : Singleton<InGameHelperManager> {
         }
         rate = AdsManager.IsRewardedVideoAvailable(AdTag.HelperBalloon) ? rate : 1;
         // The second offer is 5 cards, two ranks above the average.
-        list.Add(GetCardItemByRankList(RandomUtils.Value() <= rate ? DealType.VideoReward : DealType.Gem, 5));
+        list.Add(GetCardItemByRankList(RandomUtils.Value() <= rate ? DealType.VideoReward : DealType.Gem, Constants.IN_GAME_HELPER_BASE_AMOUNT));
 
         if (inGameHelperInitEvent != null) {
             inGameHelperInitEvent(list);
