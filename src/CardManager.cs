@@ -212,15 +212,15 @@ public static class CardManager
             _lockedCardsDict.Remove(cardId);
         }
 
-        var magicCard = (CardItem)cardItem;
+        var addedCard = (CardItem)cardItem;
         // Reports the total amount held after the addition, not the amount added.
-        GameAnalyticsManager.CardAcquired(cardItem.amount, magicCard.cardData.name);
+        GameAnalyticsManager.CardAcquired(cardItem.amount, addedCard.cardData.name);
         // Writes on every call, so a batch of additions saves once per card.
         Write();
 
         if (doShow)
         {
-            CardUIManager.ShowCardInfo(magicCard, true, false);
+            CardUIManager.ShowCardInfo(addedCard, true, false);
         }
 
         return true;

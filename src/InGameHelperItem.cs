@@ -15,19 +15,19 @@ public class InGameHelperItem : BaseItem
 		// Gem deals cost 2 gems and VideoReward deals cost one rewarded video. Any other deal type
 		// costs 0 coins.
 		ItemType costItemType = ItemType.Coin;
-		int cutsAmount = 0;
+		int costAmount = 0;
 		switch (dealType) 
 		{
     		case DealType.Gem:
     			costItemType = ItemType.Gem;
-    			cutsAmount = Constants.GEM_IN_GAME_HELPER_COST;
+    			costAmount = Constants.GEM_IN_GAME_HELPER_COST;
     			break;
             case DealType.VideoReward:
                 costItemType = ItemType.RewardedVideo;
-                cutsAmount = 1;
+                costAmount = 1;
                 break;
 		}
 
-		this.cost = new CurrencyItem(costItemType, cutsAmount);
+		this.cost = new CurrencyItem(costItemType, costAmount);
 	}
 }

@@ -34,7 +34,7 @@ public static class ShareManager
 
         // This captures the text before the link and hashtags are appended, so the third argument
         // is the bare message.
-        string text = context;
+        string bareMessage = context;
 
         if(!string.IsNullOrEmpty(link))
         {
@@ -49,7 +49,7 @@ public static class ShareManager
         // The first argument is the message with the link and hashtags, each on its own line.
         EtceteraAndroid.shareWithNativeShareIntent(context,
                                                    title,
-                                                   text,
+                                                   bareMessage,
                                                    path);
 
 
