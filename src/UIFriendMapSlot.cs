@@ -15,7 +15,7 @@ public class UIFriendMapSlot : UISlot
 
 	public void Set(int index)
     {
-		int mapsPerSlot = 25;
+		int mapsPerSlot = HometownWorldController.CHANGE_HABITAT_MAP_COUNT;
 		_levelLabel.text = ((index + 1) * mapsPerSlot).ToString();
 		_mapLabel.text = HometownWorldController.GetHabitatName(index);
 
