@@ -47,12 +47,7 @@ namespace CalriRio
 		{
 			if (_retryMessages.Count > 0)
 			{
-				Message message = _retryMessages.Dequeue();
-				if (_peningMessage == message)
-				{
-					_peningMessage = null;
-				}
-				Show(message);
+				Show(_retryMessages.Dequeue());
 			}
 		}
 
