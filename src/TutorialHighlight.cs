@@ -242,22 +242,7 @@ public class TutorialHighlight : TutorialShowPanel
 
     public override void ResetTutorialMask()
     {
-        if (!showBackgroundMask)
-        {
-            if (!doNotResetHighlightedObjectOnComplete)
-            {
-                foreach (var c in _disableColliders)
-                {
-                    if (c != null)
-                    {
-                        c.enabled = true;
-                    }
-                }
-            }
-            return;
-        }
-
-        if (!doNotResetPanelOnComplete)
+        if (showBackgroundMask && !doNotResetPanelOnComplete)
         {
             tutorialPanel.ToggleBackgroundMask(false);
 
