@@ -199,9 +199,9 @@ namespace Tests
             Assert.Equal(25, WaveManager.maxWaves);
 
             // Towers on the whale's build spots, on the campaign's first map. The flying attackers fly to
-            // the house; an attacker stops to shoot each tower it passes (nothing else hurts a
-            // tower here) till it falls, then flies on to shoot the house. The waves count on; the battle passed
-            // is won: the campaign moves on and is saved.
+            // the house; an attacker stops to shoot each tower it passes (nothing else hurts a tower here)
+            // till it falls, then flies on to shoot the house. The waves count on; the battle passed is
+            // won: the campaign moves on and is saved.
             int map = WorldManager.currentMapId;
             Assert.Equal(1, map);
             BuildTower("Ballista");
