@@ -21,8 +21,6 @@ public static class BuildingGoldManager
         }
     }
 
-    static float _lastChangedTime;
-
 
 
     public static void AddGold(int c)
@@ -71,16 +69,9 @@ public static class BuildingGoldManager
 
     static void OnGoldChanged()
     {
-        // Listeners are notified at most once per second. Changes within a second of the last
-        // notification raise no event.
-        if (Time.time < (_lastChangedTime + 1.0f)) return;
-
         if (goldChangedEvent != null)
         {
             goldChangedEvent();
         }
-
-        _lastChangedTime = Time.time;
-
     }
 }

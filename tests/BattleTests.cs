@@ -123,6 +123,13 @@ namespace Tests
             // Bolts kill Little Chickas (60 hp, 10 a bolt), each dropping 1 gold.
             Assert.True(Engine.RunUntil(() => EnemyCounter.killCount >= 2, 1500));
             Assert.Equal(190 + EnemyCounter.killCount, (int)BuildingGoldManager.goldCount);
+
+            // The battle's gold label (the scene's, not the host's) follows two towers built in a row.
+            UILabel golds = new GameObject("Golds", typeof(UILabel), typeof(UICoinLabel)).GetComponent<UILabel>();
+            Build(Blocks(CardData.PlacementType.TopBlock)[1], "Ballista");
+            Build(Blocks(CardData.PlacementType.TopBlock)[2], "Ballista");
+            Assert.Equal(3, Tower.towerList.Count(t => !t.isHouseInstance));
+            Assert.Equal("Golds: " + (int)BuildingGoldManager.goldCount, golds.text);
             Assert.DoesNotContain(Debug.logLines, line => line.StartsWith("[Exception]") || line.Contains("bulletTF=null"));
         }
 
