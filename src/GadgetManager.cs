@@ -246,8 +246,8 @@ public static class GadgetManager {
         new Message(){format = MessageFormat.Reward, title = LocalizeUtils.Localize(TermCategory.Menu, "Technology"), content = LocalizeUtils.LocalizeFormat(gadgetItem.isOwned ? "{0} upgraded!" : "{0} obtained!", gadgetItem.gadgetData.localizedName)}.Show();
         if (!gadgetItem.isOwned) {
             gadgetItem.ToggleOwned (true);
-            AchievementManager.Report(Achievement.Gadgets, _ownedGadgetItemDict.Count);
             _ownedGadgetItemDict.Add (gadgetType, gadgetItem);
+            AchievementManager.Report(Achievement.Gadgets, _ownedGadgetItemDict.Count);
             InvokeGadgetUnlocked(gadgetType);
         }
 

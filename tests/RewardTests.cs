@@ -232,6 +232,8 @@ namespace Tests
             Assert.Equal(0, CurrencyManager.coinCount);
             Assert.Same(gadget, GadgetManager.GetOwnedGadgetItemByType(GadgetType.GoldMaster));
             Assert.Equal(1, gadget.level);
+            // The achievement counts the gadget just obtained.
+            Assert.Contains("[Log] AchievementManager:Report(Gadgets, 1)", Debug.logLines);
             NoExceptions();
         }
 
