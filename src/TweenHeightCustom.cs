@@ -44,8 +44,8 @@ public class TweenHeightCustom : UITweener {
 		}
 	}
 
-	static public TweenHeight Begin (UIWidget widget, float duration, int height) {
-		TweenHeight comp = UITweener.Begin<TweenHeight>(widget.gameObject, duration);
+	static public TweenHeightCustom Begin (UIWidget widget, float duration, int height) {
+		TweenHeightCustom comp = UITweener.Begin<TweenHeightCustom>(widget.gameObject, duration);
 		comp.from = widget.height;
 		comp.to = height;
 
