@@ -24,8 +24,12 @@ public class WeaponGroundPlaceableChecker : WeaponPlaceableChecker
 	{
 		yield return null;//for findchild to work properly on Awake
 
-		// Starts as placeable and visible, then the ray may turn it red.
-		_renderer.material = _enableMat;
+		// Visible, and placeable unless an overlap has already forbidden the build; then the ray
+		// may turn it red.
+		if(_weapon.buildAvailable)
+		{
+			_renderer.material = _enableMat;
+		}
 		_renderer.enabled = true;
 
 		Ray ray = new Ray(transform.position, Vector3.down);
